@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CaptureScreenShot : MonoBehaviour
+{
+	public string fileName = "ScreenShot.PNG";
+	void Start() 
+	{ 
+		Application.CaptureScreenshot (Application.persistentDataPath+"/"+fileName);
+	}
+}

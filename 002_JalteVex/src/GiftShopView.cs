@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder behaviour with no logic yet.
+/// </summary>
+public class GiftShopView : MonoBehaviour
+{
+	
+
+	// Use this for initialization
+	void Start ()
+    {
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+	
+	}
+}

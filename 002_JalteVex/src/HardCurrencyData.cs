@@ -1,0 +1,4 @@
+/// <summary>
+/// Carries only the amount, with no reason, unlike InventoryEvent.
+/// </summary>
+public delegate void HardCurrencyEvent(int amount);

@@ -1,0 +1,7 @@
+public interface IPassengersQueueWO
+{
+    /// <summary>
+    /// The passenger counterpart of IAirplanesQueueWO.
+    /// </summary>
+    PassengersQueue GetPassengersQueue();
+}

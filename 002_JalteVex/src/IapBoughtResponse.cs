@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the whole transaction record, not just a product ID.
+/// </summary>
+public delegate void IapBoughtResponse(StoreTransactionData transactionData);
