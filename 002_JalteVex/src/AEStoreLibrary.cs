@@ -395,7 +395,7 @@ public class AEStoreLibrary : MonoBehaviour {
         var softToHardCurrency = 1000f;
 
         foreach (var Miscellaneous in Miscellaneous) {
-            if (Miscellaneous.PackageType == AEMiscellaneousItem.MiscellaneousPackageType.BuildingPack) {
+            if (Miscellaneous.PackageType == PackageType.BuildingPack) {
                 totalCost = 0;
                 foreach (var entityObject in Miscellaneous.BuildingPack_List) {
                     var store = Buildings.Find(item => entityObject.type.ToString() == item.Storeid);

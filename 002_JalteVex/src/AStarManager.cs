@@ -177,7 +177,7 @@ public class AStarManager : MonoBehaviour
 				// walkable point.
 				if(item.CurrentDestinationKey == currentAirportWorldObject.Key) // is going to *current* airport
 				{
-					if(item.State == AirplaneState.inMaintenance)
+					if(item.State == AirplaneState.atMaintenance)
 					{
 						assignDestinationEntityToPlane( addAirplane(item, true), AirportEntityFunction.maintenance, true );
 					}
@@ -196,7 +196,7 @@ public class AStarManager : MonoBehaviour
 				}
 				else if(item.CurrentAirportKey == currentAirportWorldObject.Key) // is going to *another* airport
 				{
-					if(item.State == AirplaneState.inMaintenance)
+					if(item.State == AirplaneState.atMaintenance)
 					{
 						assignDestinationEntityToPlane( addAirplane(item, true, true), AirportEntityFunction.maintenance, true );
 					}
@@ -258,7 +258,7 @@ public class AStarManager : MonoBehaviour
 			L2Airplane plane = AirplaneExistsOnAirport(sender);
 			if(plane != null)
 			{
-				if(targetState == AirplaneState.inMaintenance)
+				if(targetState == AirplaneState.atMaintenance)
 				{
 					assignDestinationEntityToPlane(plane, AirportEntityFunction.maintenance);
 					plane.SetVisible(true);
@@ -612,7 +612,7 @@ public class AStarManager : MonoBehaviour
 						dt * 5.0f);
 				}
 			}
-			else if( airplane.myAirplaneWO.State == AirplaneState.inMaintenance ||
+			else if( airplane.myAirplaneWO.State == AirplaneState.atMaintenance ||
 				airplane.myAirplaneWO.State == AirplaneState.taxiToGate ||
 				airplane.myAirplaneWO.State == AirplaneState.taxiToMaintenance ||
 				airplane.myAirplaneWO.State == AirplaneState.taxiToDeicing ||

@@ -54,7 +54,7 @@ public class AdSalePopup : BasePopup
 		AdSalePopup adSalePopup = UnityEngine.Object.Instantiate(Resources.Load<AdSalePopup>("Prefabs/Popups/AdSalePopup"));
 		adSalePopup.buttonClickedCallback = buttonClicked;
 		adSalePopup.cancelButtonClickedCallback = cancelButtonClickedCallback;
-		VisualizedStoreItem item2 = new VisualizedStoreItem(item.Itemtype, item.VisualIdentifier, activateThumbnailCamera: false)
+		VisualizedStoreItem item2 = new VisualizedStoreItem(item.Itemtype, item.VisualIdentifier, unlockedOrOwned: false)
 		{
 			transitionInStyle = VisualizedStoreItem.TransitionInStyle.none,
 			transitionOutStyle = VisualizedStoreItem.TransitionOutStyle.none

@@ -749,7 +749,7 @@ public class AirplaneComponent : MonoBehaviour, IGameTimeListener, IWorldObjectC
         {
             AlterSmokeParticles(true, 1.5f);
         }
-        else if (currentHealth == HealthClassification.bad)
+        else if (currentHealth == HealthClassification.broke)
         {
             AlterSmokeParticles(true, 3);
         }

@@ -1,23 +1,10 @@
 using UnityEngine;
 using JalteVex.Garvavik.Util;
 
-/// <summary>
-/// Each level selects one fixed set of building counts in updateNumberOfBuildings.
-/// </summary>
-public enum AirportDensityLevel
-{
-	_1,
-	_2,
-	_3,
-	_4,
-	_5
-
-}
-
 public class AirportInjector : MonoBehaviour
 {
 	public AirportDensityLevel airportDensityLevel = AirportDensityLevel._1;
-	public Era era = Era.Old;
+	public Era era = Era.Pioneers;
 	
 	private int numberOfTerminals;
 	private int numberOfGatesPerTerminal;
@@ -61,7 +48,7 @@ public class AirportInjector : MonoBehaviour
 	{
 		// Any function the era does not list returns terminalOld. The Old era has no subAtc case.
 		AirportEntityType result = AirportEntityType.terminalOld;
-		if (era == Era.Old)
+		if (era == Era.Pioneers)
 		{
 			if (f == AirportEntityFunction.terminal)
 			{
@@ -245,7 +232,7 @@ public class AirportInjector : MonoBehaviour
 		}
 		// The Old era gets no tower upgrades, which matches getBuildingByEra having no subAtc
 		// entry for Old.
-		if (era != Era.Old)
+		if (era != Era.Pioneers)
 		{
 			for (int j = 0; j < numberOFATCUpgrades; j++)
 			{

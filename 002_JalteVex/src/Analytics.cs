@@ -246,7 +246,7 @@ public static class Analytics
 			.AddParam("productID", storeItem.Storeid)
 			.AddParam("transactionType", TRANSACTION_TYPE.SALE.ToString())
 			.AddParam("productsReceived", new Product()
-			    .AddVirtualCurrency(SOFT_CURRENCY_NAME, CURRENCY_TYPE.GRIND.ToString(), PriceHelper.GetSellPrice(storeItem.Itemtype, storeItem.SoftCurrencyPrice)))
+			    .AddVirtualCurrency(SOFT_CURRENCY_NAME, CURRENCY_TYPE.GRIND.ToString(), PriceHelper.GetSellPrice(storeItem.Itemtype, storeItem.SoftCurrencyPrice, 1)))
 			.AddParam("productsSpent", new Product()
 			    .AddItem(storeItem.Title, storeItem.Itemtype.ToString(), 1));		
 		

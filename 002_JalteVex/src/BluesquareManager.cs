@@ -7,8 +7,6 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using BRAROZA;
 
-public delegate void BlueSquareLandmarksEvent(BlueSquareLocationStatus status, GpsLocation location, BlueSquareLandmark closestLandmark, bool isAvailable, string errorMessage);
-
 public class BlueSquareManager : UniqueMonoBehaviour 
 {
 	public bool DrawDebugControlls;

@@ -79,7 +79,7 @@ public class BuildingInventoryView : BaseInventoryView
         if(item == null){
         
             AMCore.Instance.UI.BuildingShopView.Show();
-            AMCore.Instance.UI.BuildingShopView.SelectBuilding(building);
+            AMCore.Instance.UI.BuildingShopView.SelectBuilding(building, true);
 		
         }else{
 		

@@ -12,5 +12,6 @@ public enum ChangeSoftCurrencyType
     fuel,
     maintenance,
     fuelPenalty,
-    happinessPenalty
+    happinessPenalty,
+    initial
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 /// after a scene change until SetDirty is called.
 /// </summary>
 public class DalneRix {
+    public static class SIMPLE_AUDIO_CHANNEL { public const int SFX = AEAudioChannel.sharedLayers; }
 
     //====================================================================================================================//
 

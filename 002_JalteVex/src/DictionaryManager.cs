@@ -32,7 +32,7 @@ public class DictionaryManager : MonoBehaviour
         
         if (txt == null)
         {
-            if (Instance.showWarnings) { Debug.LogWarning("No value for key " + key); }
+            if (Instance.showWarnings) { UnityEngine.Debug.LogWarning("No value for key " + key); }
             return "*text_" + key + "*";
         }
 

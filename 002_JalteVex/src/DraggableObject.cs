@@ -93,7 +93,7 @@ public class DraggableObject : MonoBehaviour {
 			// area, matching the terminal's era.
 			for (int i = 0; i < 2; i++) {
 				AirportEntityData gateData = new AirportEntityData ();
-				gateData.airportEntityType = (myAirportEntityData.airportEntityType == AirportEntityType.terminalOld) ? AirportEntityType.gateOld : AirportEntityType.gateModern;
+				gateData.airportEntityType = (myAirportEntityData.airportEntityType == AirportEntityType.terminalOld) ? AirportEntityType.terminalGateOld : AirportEntityType.terminalGateModern;
 				gateData.areaName = myAirportEntityData.areaName;
 				gateData.slotName = "slot_gate_" + (i + 1);
 

@@ -13,4 +13,9 @@ public enum Era
     Global,
     Jet,
     Modern,
+    /// <summary>
+    /// Not a playable era and past the end of the era tables; WeatherManager skips its weather
+    /// refresh for it.
+    /// </summary>
+    Tutorial,
 }

@@ -40,7 +40,7 @@ public class FieldHistory : IPersistEncodeNotifyable, IPersistDecodeNotifyable {
 		}
 
 		if ( historyData.Count > AbsoluteHistoryCountCap )
-			Log.Do(Log.P.Severe, "BEFORE: FieldHistory PostDataSet: " + historyData.Count + ", after: " + AbsoluteHistoryCountCap);
+			Log.Do(DebugPriority.Critical, "BEFORE: FieldHistory PostDataSet: " + historyData.Count + ", after: " + AbsoluteHistoryCountCap);
 		// MaxCount is clamped to the hard cap before trimming; a MaxCount of -1 from an unsaved
 		// instance makes the trim below remove every entry.
 		MaxCount=Mathf.Min(MaxCount, AbsoluteHistoryCountCap);
@@ -61,7 +61,7 @@ public class FieldHistory : IPersistEncodeNotifyable, IPersistDecodeNotifyable {
 		if ( historyData == null ||  historyData.Count == 0 ) return;
 
 		if ( historyData.Count > AbsoluteHistoryCountCap )
-			Log.Do(Log.P.Severe, "BEFORE: FieldHistory PreDataGet: " + historyData.Count + ", after: " + AbsoluteHistoryCountCap);
+			Log.Do(DebugPriority.Critical, "BEFORE: FieldHistory PreDataGet: " + historyData.Count + ", after: " + AbsoluteHistoryCountCap);
 		MaxCount=Mathf.Min(MaxCount, AbsoluteHistoryCountCap);
 
 		int removeCount;

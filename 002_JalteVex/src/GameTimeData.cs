@@ -1,19 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// Different game times.
-/// </summary>
-public enum GameTimeStatus
-{
-    pause,
-    play,
-    stop,
-    speedRealTime,
-    speedNormal,
-    speedFast
-}
-
-/// <summary>
 /// Game time event to init/update simulation.
 /// </summary>
 public delegate void GameTimeEvent(GameTimeStatus status);

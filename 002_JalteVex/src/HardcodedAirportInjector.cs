@@ -316,7 +316,7 @@ public class HardcodedAirportInjector : MonoBehaviour {
 
 
 		
-		Log.DoWarning("DONE Injecting Hardcoded AirportData!");
+		Log.DoWarning(DebugPriority.Warning, "DONE Injecting Hardcoded AirportData!");
 	}
 
 }

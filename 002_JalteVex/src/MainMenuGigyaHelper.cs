@@ -101,7 +101,7 @@ public class MainMenuGigyaHelper
 			{
 			case GigyaEventTypes.Login:
 			case GigyaEventTypes.AutoLogin:
-                    BRAROZA.Log.Do(DebugPriority.Debug, "Autologin!");
+                    BRAROZA.Log.Do(BRAROZA.DebugPriority.Debug, "Autologin!");
 				// Login data must be a Hashtable; any other type throws InvalidCastException here.
 				onLogin((Hashtable)data);
 				break;

@@ -343,7 +343,7 @@ public class Objective
                 numObjectivesCompleted++;
                 checkNextSubobjective();
             }
-            else if (_subObjectives[subObjectiveIndex].objective == SubObjectiveType.countOwnedPlanes && !done && _subObjectives[subObjectiveIndex].done && !forceCompleted)
+            else if (_subObjectives[subObjectiveIndex].objective == PlayerObjectiveType.hasAirplanesTotal && !done && _subObjectives[subObjectiveIndex].done && !forceCompleted)
             {
                 _subObjectives[subObjectiveIndex].done = false;
 

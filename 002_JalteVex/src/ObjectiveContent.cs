@@ -497,7 +497,7 @@ public class ObjectiveContent
             new List<SubObjective>
             {
                 new SubObjective(false, "Add a transit centre to Amsterdam", PlayerObjectiveType.hasBuilding, new object[] { new AirportEntityType[]{ AirportEntityType.transitCenter }, 1, "AMS" }, 0, null, null, null, false),
-                new SubObjective(false, "Add a service centre to Amsterdam", PlayerObjectiveType.hasBuilding, new object[] { new AirportEntityType[]{ AirportEntityType.serviceCenterBaggage }, 1, "AMS" }, 0, null, null, null, false),
+                new SubObjective(false, "Add a service centre to Amsterdam", PlayerObjectiveType.hasBuilding, new object[] { new AirportEntityType[]{ AirportEntityType.serviceCenter }, 1, "AMS" }, 0, null, null, null, false),
                 new SubObjective(false, "Add a security centre to Amsterdam", PlayerObjectiveType.hasBuilding, new object[] { new AirportEntityType[]{ AirportEntityType.securityCenter }, 1, "AMS" }, 0, null, null, null, false)
             },
             1952, "Add a transit centre to Amsterdam",

@@ -98,7 +98,7 @@ public static class ObjectiveHelper
 				foreach (ConnectionData connection in connections)
 				{
 					MoneyMakingClassification thisClassification = GameStatsHelper.GetOverTime_ConnnectionMoneyMaking(connection);
-					if (thisClassification == MoneyMakingClassification.costly || thisClassification == MoneyMakingClassification.underCapacity)
+					if (thisClassification == MoneyMakingClassification.costly || thisClassification == MoneyMakingClassification.ruinous)
 						newConnections.Add(connection);
 				}
 				return newConnections.ToArray();

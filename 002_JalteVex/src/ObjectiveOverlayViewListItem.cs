@@ -22,7 +22,7 @@ public class ObjectiveOverlayViewListItem : ObjectiveViewListItem
 	{
 		if (isHelpAvailable)
 		{
-			AMCore.Instance.UI.ObjectiveOverlayView.ShowAdvisorHelpText(helpText);
+			AMCore.Instance.UI.ObjectiveOverlayView.ShowAdvisorHelpText(helpText, true);
 		}
 	}
 

@@ -46,7 +46,7 @@ public static class PersistenceHelper
     /// </summary>
     /// <param name="values"></param>
     /// <returns></returns>
-    public static string ConcatenateValues(string[] values)
+    public static string ConcatenateValues(params string[] values)
     {
 		if(values == null || values.Length == 0)
 			return string.Empty;

@@ -26,7 +26,7 @@ public class RewardView : UnityEngine.MonoBehaviour
     #endregion
 
     #region public methods
-    public void Show(Reward reward, float showDelay, float moveDelay)
+    public void Show(Reward reward, float showDelay = 0f, float moveDelay = 0f)
     {
         Reward unlockThisReward = reward; // For some reason the reward var needs to be held like this in order to be properly unlocked in the delegate below
         RewardViewItem rewardView = GetItem(reward);

@@ -196,7 +196,7 @@ public partial class RouteWizard : MonoBehaviour {
         AMCore.Instance.controllers.airplanes.AttachAirplaneComponent(newAirplane);
 
         // The plane leaves the inventory only after it has been placed in the world.
-        AMCore.Instance.inventoryData.RemoveAirplane(this.selectedAirplaneInfo.Key);
+        AMCore.Instance.inventoryData.RemoveAirplane(this.selectedAirplaneInfo.Key, false);
         ScoreManager.Instance.checkRoutes();
 
         AMCore.Instance.visualizers.worldActivityNotifier.ShowExclamations();

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using Airport.AirplaneManagement;
 using BlueSquareRALTAVEL;
 using CloudOnce;
 using DeltaDNAAds;

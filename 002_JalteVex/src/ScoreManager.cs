@@ -442,7 +442,7 @@ public class ScoreManager
 		
 		// A caller-supplied value takes precedence over the file on disk.
 		if(tmpScore == null)
-			PersistenceHelper.LoadFromPersistentDataPath(SavePackageKey_Score, out tmpScore);
+			PersistenceHelper.LoadFromPersistentDataPath(SavePackageKey_Score, out tmpScore, false);
 		
 		
 		if(tmpScore != null) {

@@ -57,7 +57,7 @@ public class SharedInfoLibrary : MonoBehaviour
             var newPrice = 0f;
             var era = (int) airportEntity.EraClass;
             newPrice += airportEntity.isMainBuilding ? baseCostByEra_MainBuilding[era] : baseCostByEra_SidePart[era];
-            if (airportEntity.EntityFunction != AirportFunctionType.None)
+            if (airportEntity.EntityFunction != AirportEntityFunction.none)
                 newPrice += baseCostByEra_Gate[era];
 
             // Each buff is cast to int and used as an index, so a buff must be a whole number from

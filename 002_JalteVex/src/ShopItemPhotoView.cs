@@ -26,7 +26,7 @@ public class ShopItemPhotoView : MonoBehaviour, IPointerClickHandler
 
         // The item must be activated in the render-to-texture viewer before its result texture is
         // read on the next line.
-        AMCore.Instance.store.renderToTextureViewer.ActivateStoreItem(item.Itemtype, item.VisualIdentifier);
+        AMCore.Instance.store.renderToTextureViewer.ActivateStoreItem(item.Itemtype, item.VisualIdentifier, false);
 
         rawImage.texture = AMCore.Instance.store.renderToTextureViewer.GetResult();
 

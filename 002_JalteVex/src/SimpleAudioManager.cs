@@ -48,6 +48,8 @@ public class SimpleAudioChannel
 /// </summary>
 public class SimpleAudioManager : JITResourceLoader
 {
+    public static class AudioTypes { public const int SoundEffect = AEAudioChannel.sharedLayers; }
+    public static class SimpleAudioType { public const int UI = AEAudioChannel.sharedLayers; }
     public float MasterVolume = 1f;
 
     private bool isMuted = false;

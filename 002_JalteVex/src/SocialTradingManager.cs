@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BRAROZA;
+using TalriNix;
 using TalriNix.Aviation;
 using UnityEngine;
 

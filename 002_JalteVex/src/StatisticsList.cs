@@ -10,7 +10,7 @@ public class StatisticsList : MonoBehaviour
 	public bool Initialized = false;
 	public bool DataLoaded = false;
 
-	public StatsTab tab = null;
+	public StatsTab tab = StatsTab.none;
 	public StatisticsListHeader header = null;
 	public StatisticsListItem listItem = null;
 	public GameObject container = null;

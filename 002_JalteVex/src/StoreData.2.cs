@@ -12,7 +12,8 @@ public enum AEStoreItemType
     Airports,
     Buildings,
     Template,
-    Gift
+    Gift,
+    Rows
 }
 
 [Serializable]

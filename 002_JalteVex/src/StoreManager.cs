@@ -16,7 +16,7 @@ public class StoreManager : MonoBehaviour {
 
 	public MultipleIapResponse OnIapsReceived;
 	public PurchaseEvent OnPurchaseCompleet;
-	public PurchaseErrorEvent OnPurchaseError;
+	public ErrorReceivedResponse OnPurchaseError;
 	public SellEvent OnSellCompleet;
 
 	public SimpleResponse OnRestoreComplete;

@@ -348,7 +348,7 @@ public class StoreTemplateHelper : MonoBehaviour {
                 // Moves to the target airport only if another airport is open; the loop waits for
                 // the layer transition to finish.
                 if (AMCore.Instance.gameLayerManager.currentAirportWorldObject != airport) {
-                    AMCore.Instance.gameLayerManager.GotoNextAirport(airport);
+                    AMCore.Instance.gameLayerManager.GotoNextAirport(airport, 1, null);
                     while (AMCore.Instance.gameLayerManager.transitionBusy) {
                         yield return new WaitForEndOfFrame();
                     }
@@ -431,12 +431,12 @@ public class StoreTemplateHelper : MonoBehaviour {
             List<AirportEntityWO> newUpgradeBuildings = allNewEntities.FindAll(item => !item.mySharedInfo.isMainBuilding);
 
             foreach (AirportEntityWO entity in newMainBuildings) {
-                airportManager.PlaceEntity(entity);
+                airportManager.PlaceEntity(entity, false);
                 yield return new WaitForSeconds(0.04f);
             }
 
             foreach (AirportEntityWO entity in newUpgradeBuildings) {
-                airportManager.PlaceEntity(entity);
+                airportManager.PlaceEntity(entity, false);
                 yield return new WaitForSeconds(0.04f);
             }
 

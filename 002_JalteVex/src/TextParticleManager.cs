@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class TextParticleManager {
 
-	public static void AddTextParticle(Transform referenceTransform, string txt, float delay, bool makeRed ,float yOfset = 10f  ) {
+	public static void AddTextParticle(Transform referenceTransform, string txt, float delay, bool makeRed = false ,float yOfset = 10f  ) {
 		GameObject go = new GameObject ();
 		// Only the position is copied; the particle is not parented, so it does not follow the
 		// reference. yOfset is not used.

@@ -240,7 +240,7 @@ public class WorldActivityNotification : MonoBehaviour, IPointerDownHandler
 		// Drawn above sibling notifications while the reward text plays.
 		transform.SetAsLastSibling();
 		visible = false;
-		DalneRix.Instance.simpleAudioManager.Play(sourceId: 4, sampleName: "GenericButton", volume: 1f, isLooping: false, pitch: 0f);
+		DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "GenericButton", targetVolume: 1f, loop: false, pitch: 0f);
 		warningIcon.gameObject.SetActive(false);
 		balloonCanvasGroup.alpha = 1;
 		balloonCanvasGroup.DOKill();
@@ -278,13 +278,13 @@ public class WorldActivityNotification : MonoBehaviour, IPointerDownHandler
 		{
 			// Only positive non-video bubbles pay 10 soft currency. Negative ones only play a
 			// sound.
-			Reward reward = new Reward (rewardType: RewardType.softCurrency, value: "10");
+			Reward reward = new Reward (type: RewardType.softCurrency, identifier: "10");
 			AMCore.Instance.UI.RewardView.Show (reward, 0f, 0);
-			DalneRix.Instance.simpleAudioManager.Play(sourceId: 4, sampleName: "CrowdHappySurprised", volume: 0.5f, isLooping: false, pitch: 0f);
+			DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "CrowdHappySurprised", targetVolume: 0.5f, loop: false, pitch: 0f);
 		} 
 		else
 		{
-			DalneRix.Instance.simpleAudioManager.Play(sourceId: 4, sampleName: "CrowdDissapointedSurprise", volume: 0.5f, isLooping: false, pitch: 0f);
+			DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "CrowdDissapointedSurprise", targetVolume: 0.5f, loop: false, pitch: 0f);
 		}
 	}
 		else

@@ -406,7 +406,7 @@ public class WorldActivityNotifier : MonoBehaviour
 
         // Positive and negative passenger moods use different notification types; airports use a
         // single type with only the positive flag differing.
-        type = positive ? WorldActivityNotification.Type.Passengers : WorldActivityNotification.Type.PassengersNegative;
+        type = positive ? WorldActivityNotification.Type.HappyPassengers : WorldActivityNotification.Type.AngryPassengers;
         CreateNotification(position, type, positive, null, keys);
     }
 
@@ -556,7 +556,7 @@ public class WorldActivityNotifier : MonoBehaviour
             if (!notify && conn.Gate != null)
             {
                 GateHappinessClassification happinessClass = GameStatsHelper.GetCurrent_GateHappiness(conn.Gate);
-                if (lastMood != PassengerMood.negative_Angry && happinessClass == GateHappinessClassification.idle)
+                if (lastMood != PassengerMood.negative_Angry && happinessClass == GateHappinessClassification.angry)
                 {
                     notify = true;
                     mood = PassengerMood.negative_Angry;
@@ -980,7 +980,7 @@ public class WorldActivityNotifier : MonoBehaviour
                     }
                 case AirportMood.negative_NeedLandingSlots:
                     {
-                        if (GameStatsHelper.GetCurrent_AirportLandingCapacity(airport) == AirportCapacityClassification.empty)
+                        if (GameStatsHelper.GetCurrent_AirportLandingCapacity(airport) == LandingCapacityClassification.shortage)
                         {
                             notify = true;
                             mood = shuffeldMoods[i];
@@ -989,7 +989,7 @@ public class WorldActivityNotifier : MonoBehaviour
                     }
                 case AirportMood.positive_Flow:
                     {
-                        if (GameStatsHelper.GetCurrent_AirportHappinessClass(airport) > SatisfactionClassification.poor)
+                        if (GameStatsHelper.GetCurrent_AirportHappinessClass(airport) > HappinessClassification.unhappy)
                         {
                             notify = true;
                             mood = shuffeldMoods[i];
@@ -1036,7 +1036,7 @@ public class WorldActivityNotifier : MonoBehaviour
                     }
                 case AirportMood.positive_WeatherGood:
                     {
-                        if (airport.weatherCondition == WeatherCondition.clear)
+                        if (airport.weatherCondition == WeatherCondition.good)
                         {
                             notify = true;
                             mood = shuffeldMoods[i];
@@ -1359,7 +1359,7 @@ public class WorldActivityNotifier : MonoBehaviour
         {
             return false;
         }
-        if (AMCore.Instance.controllers.worldCamera.camState != CameraState.idleCamera)
+        if (AMCore.Instance.controllers.worldCamera.camState != WorldCameraController.CameraState.idleCamera)
         {
             return false;
         }

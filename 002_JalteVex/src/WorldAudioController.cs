@@ -155,7 +155,7 @@ public class WorldAudioController : MonoBehaviour
                 {
                     DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "ATC_" + aWO.weatherCondition.ToString() + UnityEngine.Random.Range(1, 4), 0.5f, false, 0f, 1f, false);
                 }
-                else if (GameStatsHelper.GetCurrent_AirportMaintenance(aWO) < GameStatsHelper.StatLevel.n2 || GameStatsHelper.GetCurrent_AirportLandingCapacity(aWO) < GameStatsHelper.StatLevel.n2)
+                else if (GameStatsHelper.GetCurrent_AirportMaintenance(aWO) < MaintenanceClassification.normal || GameStatsHelper.GetCurrent_AirportLandingCapacity(aWO) < LandingCapacityClassification.even)
                 {
                     //Maintenance OR landing capacity not sufficient
                     DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "ATC_LackOfInfrastructure" + UnityEngine.Random.Range(1, 4), 0.5f, false, 0f, 1f, false);

@@ -704,9 +704,9 @@ public class WorldData : MonoBehaviour
                     continue;
                 }
 
-                // This relies on Era ordering, so only eras strictly later than recent1945_1960
+                // This relies on Era ordering, so only eras strictly later than Global
                 // are removed.
-                if (airport.Entities[counter3].mySharedInfo.EraClass > Era.recent1945_1960)
+                if (airport.Entities[counter3].mySharedInfo.EraClass > Era.Global)
                 {
                     airport.Entities.RemoveAt(counter3);
                     countErasRemoved++;
@@ -723,13 +723,13 @@ public class WorldData : MonoBehaviour
                 int counter2 = terminal.Gates.Count;
                 while (--counter2 > -1)
                 {
-                    if (terminal.Gates[counter2].mySharedInfo.EraClass > Era.recent1945_1960)
+                    if (terminal.Gates[counter2].mySharedInfo.EraClass > Era.Global)
                     {
                         terminal.Gates.RemoveAt(counter2);
                         countErasRemoved++;
                     }
                 }
-                if (airport.Terminals[counter3].mySharedInfo.EraClass > Era.recent1945_1960)
+                if (airport.Terminals[counter3].mySharedInfo.EraClass > Era.Global)
                 {
                     airport.Terminals.RemoveAt(counter3);
                     countErasRemoved++;

@@ -838,7 +838,7 @@ public class WorldInputManager : MonoBehaviour {
         else DisableInput();
         // Also toggles airport-layer gestures, so disabling input here affects both the globe and
         // the airport camera.
-        Airport.Cameras.AirportCameraController.allowGestures = state;
+        AirportCameraController.allowGestures = state;
     }
 
     //Enables input

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class GameLayerManager : MonoBehaviour {
 
-    public Era currentEra = Era.Prop;
+    public Era currentEra = Era.Pioneers;
     public Era CurrentEra {
         get {
             // If we don't have a manager, return the default one.

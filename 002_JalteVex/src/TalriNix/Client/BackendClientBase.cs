@@ -1,5 +1,6 @@
 using RestSharp;
 using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using TalriNix.Signal;
 using TalriNix.Threading;
 using System.Reflection;

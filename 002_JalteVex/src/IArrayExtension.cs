@@ -1,0 +1,16 @@
+public static class IArrayExtension
+{
+	/// <summary>
+	/// Puts the elements of array in a random order, in place (Fisher-Yates).
+	/// </summary>
+	public static void Shuffle<T>(this T[] array)
+	{
+		for (int i = array.Length - 1; i > 0; i--)
+		{
+			int j = UnityEngine.Random.Range(0, i + 1);
+			T tmp = array[i];
+			array[i] = array[j];
+			array[j] = tmp;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// How PassengersController runs its passenger state machine.
+/// </summary>
+[Serializable]
+public enum PassengerStatemachineThreading
+{
+    singleThread
+}

@@ -1,0 +1,43 @@
+/// <summary>
+/// What a sub objective checks; ObjectiveInterpreter.objectiveAchieved has one case per value.
+/// </summary>
+public enum PlayerObjectiveType
+{
+    hasAirport,
+    hasAirportByLuxury,
+    hasAirportByHappyness,
+    hasAirportTotal,
+    hasAirportWith,
+    hasBuilding,
+    hasConnection,
+    hasConnectionFrom,
+    hasConnectionFromTo,
+    tutorialProgress,
+    hasPlaneByMoneyMaking,
+    hasPlane,
+    hasMaximumPlanes,
+    hasZoomedIn,
+    hasZoomedOut,
+    hasCredits,
+    hasCreditsEarned,
+    hasCreditsSpend,
+    hasCreditsIsSmaller,
+    hasCreditsIsBigger,
+    hasSelected,
+    hasMultipleConnectionsFromTo,
+    hasConnectionBetween,
+    hasAirplanesTotal,
+    hasAirplanes,
+    hasAirplanesBought,
+    hasAirportPopularity,
+    hasNoAirplanesWithIcing,
+    hasAllAirplanesMaintained,
+    hasPopularityBetween,
+    achievedYear,
+    hasNumberOfPlanesOnAConnection,
+    playedBetween,
+    playedOnDate,
+    connectionsWithHappyness,
+    hasPlaneAndMakingProfit,
+    hasTotalAirportsWithPopularity
+}

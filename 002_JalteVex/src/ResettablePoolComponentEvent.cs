@@ -1,0 +1,1 @@
+public delegate void ResettablePoolComponentEvent(IResettablePoolComponent sender);

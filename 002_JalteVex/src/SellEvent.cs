@@ -1,0 +1,1 @@
+public delegate void SellEvent(string localId, int amount);

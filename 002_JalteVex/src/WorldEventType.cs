@@ -1,0 +1,7 @@
+public enum WorldEventType
+{
+    Hurricane,
+    BigEvent,
+    Airshow,
+    Stranded
+}
