@@ -25,7 +25,7 @@ public class ProductionBuildParameters : BaseBuildParameters
     public override string BackendURL{
 		get
 		{
-			return "https://backend.example/";
+			return System.Environment.GetEnvironmentVariable("BACKEND_URL") ?? "https://backend.example/";
 		}
     }
     public override bool DebugBuild
