@@ -311,7 +311,7 @@ public class InventoryData : MonoBehaviour
                 ScoreManager.Instance.addPoints("buildings_bought");
                 break;
 		    case (AEStoreItemType.Miscellaneous):
-                this.AddMiscellaneous(storeItem.Storeid);
+                this.HandleMiscellaneous(storeItem);
                 break;
 		}
 	}

@@ -24,7 +24,7 @@ public static class ObjectiveInterpreter {
         switch (obj)
         {
             case PlayerObjectiveType.hasAirport:
-                if (ObjectiveHelper.GetAirport((string)objParams[0]) != null)
+                if (ObjectiveHelper.GetAirport((string)objParams[0], true) != null)
                 {
                     ret_o = 1;
                 }else{

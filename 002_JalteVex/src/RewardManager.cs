@@ -134,13 +134,11 @@ public class RewardManager
             }
             else if (rd.rewards[i].type == RewardType.softCurrencyAdReward && AMCore.Instance.inventoryData.HasUnlockedBonusObjectiveReward)
             {
-                // The ad bonus is shown once per unlock of the flag; without the flag it falls to
-                // unlock, whose switch ignores that type's amount only if unhandled, here it pays
-                // credits.
+                // The ad bonus is paid only once its ad was watched, once per unlock of the flag.
                 AMCore.Instance.inventoryData.HasUnlockedBonusObjectiveReward = false;
                 rewardView.Show(rd.rewards[i], i * 0.05f, i * 0.1f);
             }
-            else
+            else if (rd.rewards[i].type != RewardType.softCurrencyAdReward)
             {
                 rd.rewards[i].unlock();
             }

@@ -913,6 +913,8 @@ public class SaveGameManager : UniqueMonoBehaviour
                         Log.DoError(DebugPriority.High, logPrefix + "LoadSaveGameFromStorage - ObjectiveManager SetSaveData Error : " + objectivesResult);
                     }
 
+                    AMCore.Instance.historyManager.SetHistoryData(saveGameData.historyData);
+
                     saveGameData.Dispose();
                 }
                 else

@@ -32,6 +32,21 @@ namespace CloudOnce
 
     public static class Cloud
     {
+        // A game that the host has forgotten (Host.Reset) leaves no listeners, sign-in or loaded variables behind, as a
+        // new process starts without them (the storage file stays).
+        static Cloud()
+        {
+            UnityEngine.StandIn.Host.Resetting += () =>
+            {
+                OnSignedInChanged = null;
+                OnSignInFailed = null;
+                OnCloudSaveComplete = null;
+                OnCloudLoadComplete = null;
+                IsSignedIn = false;
+                CloudVariables.values.Clear();
+            };
+        }
+
         public static event Action<bool> OnSignedInChanged;
         public static event Action OnSignInFailed;
         public static event Action<bool> OnCloudSaveComplete;

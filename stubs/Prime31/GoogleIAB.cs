@@ -53,6 +53,22 @@ namespace Prime31
 
     public static class GoogleIABManager
     {
+        // The listeners of a game that the host has forgotten (Host.Reset) are dropped.
+        static GoogleIABManager()
+        {
+            UnityEngine.StandIn.Host.Resetting += () =>
+            {
+                billingSupportedEvent = null;
+                billingNotSupportedEvent = null;
+                queryInventorySucceededEvent = null;
+                queryInventoryFailedEvent = null;
+                purchaseCompleteAwaitingVerificationEvent = null;
+                purchaseSucceededEvent = null;
+                purchaseFailedEvent = null;
+                consumePurchaseFailedEvent = null;
+            };
+        }
+
         public static event Action billingSupportedEvent;
         public static event Action<string> billingNotSupportedEvent;
         public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;

@@ -17,6 +17,7 @@ internal static class NextFrame
         {
             hooked = true;
             Host.FrameUpdate += OnFrame;
+            Host.Resetting += () => pending = new List<Action>();
         }
         pending.Add(action);
     }

@@ -58,6 +58,8 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_Started;
         internal bool m_EnableSent;
+        // Placeholders given: at the first Awake, or copied with the fields when cloned.
+        internal bool m_Filled;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 

@@ -166,7 +166,7 @@ namespace UnityEngine
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
-                Placeholders.Fill(mb);
+                if (!mb.m_Filled) { mb.m_Filled = true; Placeholders.Fill(mb); }
                 Send(mb, "Awake");
             }
             if (mb.m_Enabled && !mb.m_EnableSent && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)

@@ -116,7 +116,11 @@ namespace UnityEngine.StandIn
         public static void Focus(bool focused) { Engine.Broadcast("OnApplicationFocus", focused); }
 
         // Forgets all objects, coroutines, pending loads, time and cached prefs/resources, without sending messages.
-        // Paths, device answers, scene builders and event handlers stay.
-        public static void Reset() { Engine.Reset(); InputFeed.Reset(); }
+        // Paths, device answers, scene builders and event handlers stay; the package stand-ins drop theirs (Resetting).
+        public static void Reset() { Engine.Reset(); InputFeed.Reset(); if (Resetting != null) Resetting(); }
+
+        // Raised by Reset: the package stand-ins drop the callbacks and listeners of the forgotten game, as a new
+        // process starts without them.
+        internal static event Action Resetting;
     }
 }

@@ -161,9 +161,15 @@ namespace UnityEngine
                 return null;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (t.Assembly == SerializedData.s_StandIn) return NewChild(owner, name).AddComponent(t);
+                if (t.Assembly == SerializedData.s_StandIn)
+                {
+                    GameObject go = NewChild(owner, name);
+                    // A button or toggle of a scene draws with an Image on its object, its target graphic.
+                    if (typeof(UI.Selectable).IsAssignableFrom(t)) go.AddComponent<UI.Image>();
+                    return go.AddComponent(t);
+                }
                 Object held = Engine.FindObjects(t, true).FirstOrDefault(o => !Engine.IsAsset(((Component)o).gameObject));
-                if (held != null || s_Depth >= 2) return held;
+                if (held != null || s_Depth >= 6) return held;
                 s_Depth++;
                 try { return NewChild(owner, name).AddComponent(t); }
                 finally { s_Depth--; }
@@ -275,6 +281,7 @@ namespace UnityEngine
         {
             Behaviour b = from as Behaviour;
             if (b != null) ((Behaviour)to).m_Enabled = b.m_Enabled;
+            if (from is MonoBehaviour) ((MonoBehaviour)to).m_Filled = ((MonoBehaviour)from).m_Filled;
             to.hideFlags = from.hideFlags;
             IEnumerable<FieldInfo> fields = from.GetType().Assembly == SerializedData.s_StandIn
                 ? SerializedData.AllFields(from.GetType())

@@ -32,6 +32,9 @@ namespace UnityEngine
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
+        // For the blank placeholders of scene references and Resources assets.
+        Material() { }
+
         public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
@@ -77,6 +80,9 @@ namespace UnityEngine
         Color[] pixels;
         byte[] imageBytes;
         bool bogus;
+
+        // For the blank placeholders of scene references and Resources assets.
+        Texture2D() : this(1, 1) { }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }

@@ -1,0 +1,252 @@
+// The scenes of the game, as the shortest code that creates the objects the game looks up in them (Unity loads them
+// from scene files, which don't ship). Inspector values come from Resources/SceneData/<Class>.json, populated into
+// the component's serialized fields; references left empty get the stand-in's placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using BackendStandIn;
+
+public static class Scenes
+{
+    // Resources beside the start's assembly (the exe's folder, or a test's output folder; CodeBase, as a test runner
+    // may run a shadow copy).
+    public static string ResourcesFolder
+    {
+        get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(Scenes).Assembly.CodeBase).LocalPath), "Resources"); }
+    }
+
+    // Points the host at the save folder, forgets any earlier run, registers the scenes and loads the first one;
+    // the caller then runs Host.Frame / Host.Run.
+    public static void Boot(string saveFolder)
+    {
+        Host.Reset();
+        // The game's server: the stand-in on loopback, where the BACKEND_URL setting points the client.
+        Environment.SetEnvironmentVariable("BACKEND_URL", BackendServer.Start(Encryption.EncryptData, Encryption.DecryptData).Url);
+        Host.ResourcesPath = ResourcesFolder;
+        Host.PersistentDataPath = saveFolder;
+        Host.PrefsPath = Path.Combine(saveFolder, "prefs.txt");
+        Host.ResourceTypes["Sounds/"] = typeof(AudioClip);
+        // Run-time references that the scene holds empty (set when a connection is selected or inspected).
+        Host.NoPlaceholders.Add("ConnectionInspectorView.Bridge");
+        Host.NoPlaceholders.Add("PassengerConnectionVisualizer.selectedBridge");
+        Register();
+        SceneManager.LoadScene(SceneTransitionManager.SceneName_ResolutionChanger);
+    }
+
+    // Writes a line to the console whenever the boot reaches a new step: the scene, the transition state, the
+    // populated world, the game clock and the save file (the game's own log is quiet in a release build).
+    public static void LogSteps()
+    {
+        string last = null;
+        DateTime? saved = null;
+        Host.FrameUpdate += () =>
+        {
+            if (Time.frameCount % 10 != 0) return;
+            SceneTransitionManager transition = UnityEngine.Object.FindObjectOfType<SceneTransitionManager>();
+            WorldPopulator populator = UnityEngine.Object.FindObjectOfType<WorldPopulator>();
+            WorldData world = UnityEngine.Object.FindObjectOfType<WorldData>();
+            string step = "scene " + SceneManager.GetActiveScene().name
+                + (transition ? ", transition " + transition.currentScene + (transition.isBusy ? " (busy)" : "") : "")
+                + (populator && populator.IsComplete ? ", world populated with " + world.airports.Count + " airports" : "")
+                + ", game time " + GameTime.CurrentTimeStatus;
+            if (step != last) Console.WriteLine("Start: " + (last = step));
+            string save = Path.Combine(Host.PersistentDataPath, SaveGameManager.SavePackageKey_Resume);
+            DateTime time = File.Exists(save) ? File.GetLastWriteTimeUtc(save) : DateTime.MinValue;
+            if (saved == null && time != DateTime.MinValue) Console.WriteLine("Start: save found: " + save);
+            else if (saved != null && time != saved) Console.WriteLine("Start: save written: " + save);
+            saved = time;
+        };
+    }
+
+    public static void Register()
+    {
+        Host.RegisterScene(SceneTransitionManager.SceneName_ResolutionChanger, ResolutionChanger);
+        Host.RegisterScene(SceneTransitionManager.SceneName_MainMenu, MainMenu);
+        Host.RegisterScene(SceneTransitionManager.SceneName_LoadScene, LoadScene);
+        Host.RegisterScene(SceneTransitionManager.SceneName_GameScene, GameScene);
+    }
+
+    // The first scene: the splash and the managers that persist through every scene.
+    public static void ResolutionChanger()
+    {
+        GameObject splash = new GameObject("SplashScreen");
+        Add<SplashScreen>(splash);
+        Add<global::ResolutionChanger>(splash);
+
+        Add<SceneTransitionManager>(new GameObject("SceneTransitionManager"));
+        Add<LoadingSceneView>(new GameObject("LoadingSceneView", typeof(RectTransform))).transform.SetParent(GameObject.Find("SceneTransitionManager").transform, false);
+        foreach (Type t in new[] { typeof(SaveGameManager), typeof(DebugMaster), typeof(SimpleAudioManager), typeof(TextureResourceLoader),
+            typeof(TextureUtility), typeof(SocialSharingManager),
+            typeof(BlueSquareManager), typeof(PlatformPerformanceWatchdog), typeof(RateThisApp) })
+            Add(new GameObject(t.Name), t);
+        Add<TextUtility>(new GameObject("TextUtility", typeof(Camera)));
+        Add<SocialNetworkingManager>(new GameObject("SocialNetworkingManager", typeof(SocialTradingManager)));
+        Add<FingerGestureManager>(new GameObject("FingerGestureManager", typeof(DragRecognizer), typeof(PinchRecognizer),
+            typeof(TwistRecognizer), typeof(TapRecognizer), typeof(LongPressRecognizer)));
+    }
+
+    public static void MainMenu()
+    {
+        Add<global::MainMenu>(new GameObject("MainMenu"));
+    }
+
+    // An empty bridge between the menu and the game.
+    public static void LoadScene()
+    {
+    }
+
+    public static void GameScene()
+    {
+        // Its Awake marks AMCore dirty, so that the game scene's objects find each other.
+        Add<SceneResourceLoader>(new GameObject("SceneResourceLoader"));
+        // The store (kept from here on): its billing answers, such as purchases paid but not yet granted, reach the
+        // game's inventory, which hooks them up in Start and grants them once the world is populated.
+        Add<StoreManager>(new GameObject("StoreManager"));
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        GameObject managers = new GameObject("Managers");
+        foreach (Type t in new[] { typeof(WorldData), typeof(InventoryData), typeof(WorldPopulator), typeof(AirportPopulator), typeof(Airport),
+            typeof(GameLayerManager), typeof(WorldInputManager), typeof(RouteWizard), typeof(WeatherManager), typeof(ObjectiveManager),
+            typeof(AchievementManager), typeof(TutorialManager), typeof(HistoryManager), typeof(Autoplay), typeof(WorldEventManager),
+            typeof(AirplaneSaleManager), typeof(HardCurrencySaleManager), typeof(StoreTemplateHelper), typeof(DayNightManager),
+            typeof(ObjectiveInterface), typeof(GameTimer) })
+            Child(managers, t);
+        Child(Child(managers, typeof(RenderToTextureViewer)).gameObject, "RenderToTextureCamera", typeof(Camera));
+
+        GameObject controllers = new GameObject("Controllers");
+        foreach (Type t in new[] { typeof(AirportsController), typeof(AirportEntityController), typeof(AirplanesController),
+            typeof(PassengersController), typeof(WorldCameraController), typeof(AirportCameraController), typeof(WorldAudioController),
+            typeof(AirportAudioController) })
+            Child(controllers, t);
+
+        GameObject settings = new GameObject("Settings");
+        foreach (Type t in new[] { typeof(WaveGeneratorSettings), typeof(FinancialSettings), typeof(PassengerStateSettings),
+            typeof(AirplaneStateSettings), typeof(HumanActivitySettings), typeof(GameStatsSettings), typeof(AdvertisementSettings) })
+            Child(settings, t);
+
+        GameObject libraries = new GameObject("Libraries");
+        foreach (Type t in new[] { typeof(SharedInfoLibrary), typeof(WorldEventLibrary), typeof(AirportGUILibrary), typeof(AEStoreLibrary) })
+            Child(libraries, t);
+        // Prefabs: templates under an inactive root, out of the running scene, as assets are.
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        FXLibrary fx = (FXLibrary)Child(libraries, typeof(FXLibrary));
+        fx.WorldAirportPin = Child(prefabs, "WorldAirportPin");
+        GameObject pin = Child(fx.WorldAirportPin, "r_Pin", typeof(Animation));
+        Child(pin, "r_AirportIcon_buy");
+        Child(pin, "airportIcon", typeof(MeshRenderer));
+        foreach (string pool in new[] { "WorldAirplanePool", "AirportAirplanePool", "AirportVehiclePool", "AirportEntitiePool",
+            "StoreAirplanePool", "StoreMiscPool" })
+        {
+            GameObject go = new GameObject(pool);
+            go.transform.SetParent(libraries.transform, false);
+            Add<PrefabPool>(go, pool);
+        }
+
+        GameObject visualizers = new GameObject("Visualizers");
+        foreach (Type t in new[] { typeof(AirportIconsView), typeof(PassengerConnectionVisualizer), typeof(PassengerBoosterVisualizer),
+            typeof(AirportHighlighter), typeof(GlobeVisualStateHandler), typeof(WorldActivityNotifier), typeof(GameTimeDebugView),
+            typeof(AirplanesDebugView), typeof(PassengersDebugView) })
+            Child(visualizers, t);
+
+        // The UI; its views come as placeholders, but for these that need more on their objects.
+        GameObject ui = new GameObject("UI", typeof(RectTransform), typeof(Canvas));
+        // Views with inspector values that the jobs need: the reward items by type (RewardView.json), the advisor's
+        // portraits, the objective poster's aspect fitter.
+        Add<RewardView>(Child(ui, "RewardView", typeof(RectTransform)));
+        Set(Add<TutorialView>(Child(ui, "TutorialView", typeof(RectTransform))), "stewardesSprites",
+            new List<Sprite> { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+        ObjectiveOverlayView overlay = Add<ObjectiveOverlayView>(Child(ui, "ObjectiveOverlayView", typeof(RectTransform)));
+        Set(overlay, "objectiveImage", Child(overlay.gameObject, "objectiveImage", typeof(RectTransform), typeof(Image), typeof(AspectRatioFitter)).GetComponent<Image>());
+        // The hard-currency shop's pack slots, filled in order with the library's hard-currency packs.
+        SpecialShopView specialShop = Add<SpecialShopView>(Child(ui, "SpecialShopView", typeof(RectTransform)));
+        Set(specialShop, "itemList", new List<HardCurrencyShopItem> {
+            Add<HardCurrencyShopItem>(Child(specialShop.gameObject, "HardCurrencyShopItem1", typeof(RectTransform))),
+            Add<HardCurrencyShopItem>(Child(specialShop.gameObject, "HardCurrencyShopItem2", typeof(RectTransform))) });
+        Add<UI>(ui);
+        Child(ui, "ObjectiveView", typeof(RectTransform), typeof(CanvasGroup), typeof(ObjectiveView));
+        GameObject inspector = Child(ui, "AirportInspectorView", typeof(RectTransform), typeof(AirportInspectorView), typeof(WorldLevelBehaviour), typeof(AirportLevelBehaviour));
+        inspector.GetComponent<WorldLevelBehaviour>().enabled = inspector.GetComponent<AirportLevelBehaviour>().enabled = false;
+        AirplaneInventoryView inventory = Child(ui, "AirplaneInventoryView", typeof(RectTransform), typeof(AirplaneInventoryView)).GetComponent<AirplaneInventoryView>();
+        Set(inventory, "airplaneTabButton", Child(inventory.gameObject, "airplaneTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
+        Set(inventory, "idleTabButton", Child(inventory.gameObject, "idleTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
+
+        // The globe and the objects whose materials GlobeVisualStateHandler finds by name.
+        GameObject globe = new GameObject("Globe");
+        foreach (string part in new[] { "land", "water", "earthVegetatie", "AtmosphereSpacePlane" })
+            Child(globe, part, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = part };
+        new GameObject("Atmosphere");
+        new GameObject("worldAirplane");
+        new GameObject("Mouse Gestures");
+    }
+
+    // --- helpers ---------------------------------------------------------------------------------------------------
+
+    static Component Child(GameObject parent, Type type)
+    {
+        return Add(Child(parent, type.Name), type);
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // Sets an inspector reference (a private [SerializeField] field).
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    static T Add<T>(GameObject go, string data = null) where T : Component { return (T)Add(go, typeof(T), data); }
+
+    // Adds the component and sets its inspector values from SceneData/<data or class name>.json, if there is one.
+    static Component Add(GameObject go, Type type, string data = null)
+    {
+        Component c = go.AddComponent(type);
+        string file = Path.Combine(Path.Combine(ResourcesFolder, "SceneData"), (data ?? type.Name) + ".json");
+        if (File.Exists(file)) JsonConvert.PopulateObject(File.ReadAllText(file), c, JsonSettings);
+        return c;
+    }
+
+    static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
+    {
+        ContractResolver = new SerializedFieldsResolver(),
+        ObjectCreationHandling = ObjectCreationHandling.Replace,
+        MissingMemberHandling = MissingMemberHandling.Error,
+        Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() },
+    };
+
+    // Unity's inspector fields: public or [SerializeField] instance fields, not [NonSerialized]; no properties.
+    class SerializedFieldsResolver : DefaultContractResolver
+    {
+        protected override List<MemberInfo> GetSerializableMembers(Type type)
+        {
+            List<MemberInfo> fields = new List<MemberInfo>();
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                bool engine = t.Assembly == typeof(GameObject).Assembly;
+                if (engine && typeof(UnityEngine.Object).IsAssignableFrom(t)) break;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsNotSerialized && (f.IsPublic || (!engine && f.IsDefined(typeof(SerializeField), true)))) fields.Add(f);
+            }
+            return fields;
+        }
+
+        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+        {
+            JsonProperty p = base.CreateProperty(member, memberSerialization);
+            p.Readable = p.Writable = true;
+            return p;
+        }
+    }
+}
