@@ -34,9 +34,17 @@ public static class Scenes
         Host.PersistentDataPath = saveFolder;
         Host.PrefsPath = Path.Combine(saveFolder, "prefs.txt");
         Host.ResourceTypes["Sounds/"] = typeof(AudioClip);
-        // Run-time references that the scene holds empty (set when a connection is selected or inspected).
+        // Run-time references that the scene holds empty (set when a connection is selected or inspected, a settings tab shown).
         Host.NoPlaceholders.Add("ConnectionInspectorView.Bridge");
         Host.NoPlaceholders.Add("PassengerConnectionVisualizer.selectedBridge");
+        Host.NoPlaceholders.Add("SettingsView.currentTab");
+        // The views' widgets: each view has its own.
+        Host.OwnPlaceholders.UnionWith(new[] { "BuyButton", "InventoryStatusBarView", "TutorialViewContainer", "TouchDownButton",
+            "AirplaneInspectorDestinationItemProfitItem", "ConnectionInspectorGateView", "ShopItemPhotoView", "BuildingItemPhotoView",
+            "SaveGameView", "SettingsTabButton" });
+        // The sprites of a status bar (one per step) and the advisor's portraits.
+        Host.PlaceholderAssets["InventoryStatusBarView.images"] = 6;
+        Host.PlaceholderAssets["TutorialView.stewardesSprites"] = 3;
         Register();
         SceneManager.LoadScene(SceneTransitionManager.SceneName_ResolutionChanger);
     }
@@ -72,6 +80,7 @@ public static class Scenes
         Host.RegisterScene(SceneTransitionManager.SceneName_MainMenu, MainMenu);
         Host.RegisterScene(SceneTransitionManager.SceneName_LoadScene, LoadScene);
         Host.RegisterScene(SceneTransitionManager.SceneName_GameScene, GameScene);
+        Host.RegisterScene(SceneName_Airshow, Airshow);
     }
 
     // The first scene: the splash and the managers that persist through every scene.
@@ -85,7 +94,7 @@ public static class Scenes
         Add<LoadingSceneView>(new GameObject("LoadingSceneView", typeof(RectTransform))).transform.SetParent(GameObject.Find("SceneTransitionManager").transform, false);
         foreach (Type t in new[] { typeof(SaveGameManager), typeof(DebugMaster), typeof(SimpleAudioManager), typeof(TextureResourceLoader),
             typeof(TextureUtility), typeof(SocialSharingManager),
-            typeof(BlueSquareManager), typeof(PlatformPerformanceWatchdog), typeof(RateThisApp) })
+            typeof(BlueSquareManager), typeof(BlueSquareAEManager), typeof(PlatformPerformanceWatchdog), typeof(RateThisApp) })
             Add(new GameObject(t.Name), t);
         Add<TextUtility>(new GameObject("TextUtility", typeof(Camera)));
         Add<SocialNetworkingManager>(new GameObject("SocialNetworkingManager", typeof(SocialTradingManager)));
@@ -96,6 +105,24 @@ public static class Scenes
     public static void MainMenu()
     {
         Add<global::MainMenu>(new GameObject("MainMenu"));
+    }
+
+    // The airshow's own scene (no code of the game names it): its music, the path animation, and one step of the
+    // show, an airplane flown along a path, with its trail.
+    public const string SceneName_Airshow = "Airshow";
+
+    public static void Airshow()
+    {
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        GameObject show = new GameObject("AirshowManager", typeof(AudioSource));
+        show.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/Music/Airshow");
+        show.GetComponent<AudioSource>().loop = true;
+        Child(show, "Paths", typeof(Animation));
+        AirshowManager manager = Add<AirshowManager>(show);
+        Set(manager, "Particles", Child(prefabs, "Particles"));
+        manager.sequence = new AirshowSequence { Items = new[] { new AirshowSequenceItem { Type = AirshowSequenceType.Flyby1,
+            Airplanes = new[] { Child(prefabs, "Airplane") }, RootObjects = new[] { Child(show, "Path").transform } } } };
     }
 
     // An empty bridge between the menu and the game.
@@ -158,11 +185,9 @@ public static class Scenes
 
         // The UI; its views come as placeholders, but for these that need more on their objects.
         GameObject ui = new GameObject("UI", typeof(RectTransform), typeof(Canvas));
-        // Views with inspector values that the jobs need: the reward items by type (RewardView.json), the advisor's
-        // portraits, the objective poster's aspect fitter.
+        // Views with inspector values that the jobs need: the reward items by type (RewardView.json), the objective
+        // poster's aspect fitter.
         Add<RewardView>(Child(ui, "RewardView", typeof(RectTransform)));
-        Set(Add<TutorialView>(Child(ui, "TutorialView", typeof(RectTransform))), "stewardesSprites",
-            new List<Sprite> { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
         ObjectiveOverlayView overlay = Add<ObjectiveOverlayView>(Child(ui, "ObjectiveOverlayView", typeof(RectTransform)));
         Set(overlay, "objectiveImage", Child(overlay.gameObject, "objectiveImage", typeof(RectTransform), typeof(Image), typeof(AspectRatioFitter)).GetComponent<Image>());
         // The hard-currency shop's pack slots, filled in order with the library's hard-currency packs.
@@ -170,19 +195,35 @@ public static class Scenes
         Set(specialShop, "itemList", new List<HardCurrencyShopItem> {
             Add<HardCurrencyShopItem>(Child(specialShop.gameObject, "HardCurrencyShopItem1", typeof(RectTransform))),
             Add<HardCurrencyShopItem>(Child(specialShop.gameObject, "HardCurrencyShopItem2", typeof(RectTransform))) });
+        // The settings window with its tabs (it gathers its child tabs).
+        GameObject settingsView = Child(ui, "SettingsView", typeof(RectTransform));
+        foreach (Type t in new[] { typeof(ProfileSettingsTab), typeof(GiftSettingsTab) })
+            Child(settingsView, t);
+        Add<SettingsView>(settingsView);
         Add<UI>(ui);
         Child(ui, "ObjectiveView", typeof(RectTransform), typeof(CanvasGroup), typeof(ObjectiveView));
         GameObject inspector = Child(ui, "AirportInspectorView", typeof(RectTransform), typeof(AirportInspectorView), typeof(WorldLevelBehaviour), typeof(AirportLevelBehaviour));
         inspector.GetComponent<WorldLevelBehaviour>().enabled = inspector.GetComponent<AirportLevelBehaviour>().enabled = false;
-        AirplaneInventoryView inventory = Child(ui, "AirplaneInventoryView", typeof(RectTransform), typeof(AirplaneInventoryView)).GetComponent<AirplaneInventoryView>();
+        AirplaneInventoryView inventory = Child(ui, "AirplaneInventoryView", typeof(RectTransform), typeof(Image), typeof(AirplaneInventoryView)).GetComponent<AirplaneInventoryView>();
         Set(inventory, "airplaneTabButton", Child(inventory.gameObject, "airplaneTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
         Set(inventory, "idleTabButton", Child(inventory.gameObject, "idleTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
+        Child(ui, "AirplaneShopView", typeof(RectTransform), typeof(CanvasGroup), typeof(AirplaneShopView));
 
         // The globe and the objects whose materials GlobeVisualStateHandler finds by name.
         GameObject globe = new GameObject("Globe");
         foreach (string part in new[] { "land", "water", "earthVegetatie", "AtmosphereSpacePlane" })
             Child(globe, part, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = part };
-        new GameObject("Atmosphere");
+        // The visual managers that follow day and night, the layer and the weather: the space backdrop around the globe,
+        // the fog, the shadows, the globe's light, and the camera's weather and era effects.
+        Set(Add<AtmosphereController>(new GameObject("Atmosphere")), "earth", globe.transform);
+        foreach (Type t in new[] { typeof(FogManager), typeof(ShadowManager), typeof(WeatherMaterialManager) })
+            Child(managers, t);
+        new GameObject("Directional Light", typeof(AirportLightEnabler));
+        Add<WeatherShaderManager>(Camera.main.gameObject);
+        Add<ShaderManager>(Camera.main.gameObject);
+        // The airport layer's objects, hidden on the globe: the airport camera, which the fog, the shadows and the light follow.
+        Set(managers.GetComponentInChildren<GameLayerManager>(), "AirportLayerObjectsToHide",
+            new[] { controllers.GetComponentInChildren<AirportCameraController>().gameObject });
         new GameObject("worldAirplane");
         new GameObject("Mouse Gestures");
     }

@@ -49,6 +49,8 @@ public class BlueSquareAEManager : UniqueMonoBehaviour
         }
 
         airport.UnlockedByCheckin = true;
+        // The check-in that earns it is kept in the player's encrypted landmarks file.
+        DalneRix.Instance.blueSquareManager.Save();
 
         if (!airport.Owned)
         {

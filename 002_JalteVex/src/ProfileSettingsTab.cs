@@ -50,9 +50,9 @@ public class ProfileSettingsTab : BaseSettingsTab
     /// </summary>
     public override void Open()
     {
+        base.Open();
         profileStats.UpdateValues();
         UpdateLoginButtonState(false);
-        base.Open();
         var tutorialManager = AMCore.Instance.tutorialManager;
         tutorialManager.ShowTutorialOnce(new List<ITutorialStep> {
             new ProfileTabViewStep(),

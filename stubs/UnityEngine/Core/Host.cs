@@ -40,6 +40,12 @@ namespace UnityEngine.StandIn
         // or one field ("ClassName.fieldName").
         public static bool Placeholders { get; set; } = true;
         public static readonly HashSet<string> NoPlaceholders = new HashSet<string>();
+        // Widget classes (a button, a bar, a bubble) that each owner holds on its own: a placeholder for one is a new
+        // child of the owner, never the one the scene already holds.
+        public static readonly HashSet<string> OwnPlaceholders = new HashSet<string>();
+        // Asset lists of a view (sprites of a bar, portraits) that a placeholder fills with blank assets, by field
+        // ("ClassName.fieldName"): how many. Other lists come empty.
+        public static readonly Dictionary<string, int> PlaceholderAssets = new Dictionary<string, int>();
 
         // For Resources.Load(path) without a type, of an asset that isn't on disk: the type by path prefix
         // (GameObject when none fits). Types are looked up by name: they are written beside this file.
@@ -115,7 +121,8 @@ namespace UnityEngine.StandIn
 
         public static void Focus(bool focused) { Engine.Broadcast("OnApplicationFocus", focused); }
 
-        // Forgets all objects, coroutines, pending loads, time and cached prefs/resources, without sending messages.
+        // Ends the live objects (OnDisable, OnDestroy, as at quit), then forgets all objects, coroutines, pending loads,
+        // time and cached prefs/resources.
         // Paths, device answers, scene builders and event handlers stay; the package stand-ins drop theirs (Resetting).
         public static void Reset() { Engine.Reset(); InputFeed.Reset(); if (Resetting != null) Resetting(); }
 

@@ -116,16 +116,34 @@ namespace UnityEngine
             Type type = mb.GetType();
             if (!StandIn.Host.Placeholders || type.Assembly == SerializedData.s_StandIn) return;
             if (StandIn.Host.NoPlaceholders.Contains(type.Name) || StandIn.Host.NoPlaceholders.Contains(type.FullName)) return;
+            List<Component> made = new List<Component>();
             foreach (FieldInfo f in SerializedData.SerializedFields(type))
             {
                 if (f.GetValue(mb) != null || StandIn.Host.NoPlaceholders.Contains(type.Name + "." + f.Name)) continue;
                 object v;
                 if (typeof(Object).IsAssignableFrom(f.FieldType))
-                    v = f.IsDefined(typeof(HideInInspector), true) ? null : MakeObject(mb, f.FieldType, f.Name);
+                    v = f.IsDefined(typeof(HideInInspector), true) ? null : MakeObject(mb, f.FieldType, f.Name, made);
                 else
                     v = MakeData(f.FieldType, 0);
+                int count;
+                if (v is IList && StandIn.Host.PlaceholderAssets.TryGetValue(type.Name + "." + f.Name, out count))
+                    v = BlankAssets(f.FieldType, count);
                 if (v != null) f.SetValue(mb, v);
             }
+        }
+
+        // A list (or array) of count blank assets, for the asset lists of a view that the host names.
+        static IList BlankAssets(Type listType, int count)
+        {
+            Type element = listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
+            IList list = listType.IsArray ? (IList)Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(listType);
+            for (int i = 0; i < count; i++)
+            {
+                Object asset = (Object)Activator.CreateInstance(element, true);
+                asset.name = element.Name + i;
+                if (listType.IsArray) list[i] = asset; else list.Add(asset);
+            }
+            return list;
         }
 
         // What Unity's loader gives an unset serialized data field: "", an empty array or list, a new data object.
@@ -153,7 +171,21 @@ namespace UnityEngine
             return go;
         }
 
-        static object MakeObject(MonoBehaviour owner, Type t, string name)
+        // A button or toggle of a scene draws with an Image on its object, its target graphic: for a placeholder that
+        // is (or requires) one, the Image comes first. A button carries its label, a Text child, as Unity's UI Button.
+        static GameObject NewChild(MonoBehaviour owner, string name, Type t)
+        {
+            GameObject go = NewChild(owner, name);
+            if (typeof(UI.Selectable).IsAssignableFrom(t) || t.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>()
+                .Any(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Any(x => x != null && typeof(UI.Selectable).IsAssignableFrom(x))))
+                go.AddComponent<UI.Image>();
+            if (t == typeof(UI.Button))
+                new GameObject("Text", typeof(RectTransform), typeof(UI.Text)).transform.SetParent(go.transform, false);
+            return go;
+        }
+
+        // made: the placeholders already made for the owner's other fields (each field gets its own, not a sibling's).
+        static object MakeObject(MonoBehaviour owner, Type t, string name, List<Component> made)
         {
             if (t == typeof(GameObject)) return NewChild(owner, name);
             if (t == typeof(Transform)) return NewChild(owner, name).transform;
@@ -161,17 +193,12 @@ namespace UnityEngine
                 return null;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (t.Assembly == SerializedData.s_StandIn)
-                {
-                    GameObject go = NewChild(owner, name);
-                    // A button or toggle of a scene draws with an Image on its object, its target graphic.
-                    if (typeof(UI.Selectable).IsAssignableFrom(t)) go.AddComponent<UI.Image>();
-                    return go.AddComponent(t);
-                }
-                Object held = Engine.FindObjects(t, true).FirstOrDefault(o => !Engine.IsAsset(((Component)o).gameObject));
+                if (t.Assembly == SerializedData.s_StandIn) return NewChild(owner, name, t).AddComponent(t);
+                Object held = StandIn.Host.OwnPlaceholders.Contains(t.Name) ? null
+                    : Engine.FindObjects(t, true).FirstOrDefault(o => !Engine.IsAsset(((Component)o).gameObject) && !made.Contains((Component)o));
                 if (held != null || s_Depth >= 6) return held;
                 s_Depth++;
-                try { return NewChild(owner, name).AddComponent(t); }
+                try { Component c = NewChild(owner, name, t).AddComponent(t); made.Add(c); return c; }
                 finally { s_Depth--; }
             }
             if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;

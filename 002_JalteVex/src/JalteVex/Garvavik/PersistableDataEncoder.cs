@@ -201,14 +201,14 @@ namespace JalteVex.Garvavik {
                 if (dataObject is System.Collections.IList) {
                     var collection = dataObject as System.Collections.IList;
                     
-                    // Elements are walked from last to first, so among nested objects or
-                    // collections the highest index gets the lowest ID. Null elements stay null
-                    // rather than using the null markers.
+                    // Objects and collections are walked from first to last, the order in which the
+                    // decoder rebuilds them, so a repeated element refers back to one already
+                    // rebuilt. Null elements stay null rather than using the null markers.
                     switch (collectionDescriptor.collectionElementType) {//리스트, 배열인 상태
                         case PersistDataType.prim: var strprimitiveArr = new string[collection.Count]; i = collection.Count; while (--i > -1) { strprimitiveArr[i] = (collection[i] == null) ? null : collection[i].ToString();}     persistCollection.primitiveValues = PersistenceHelper.ConcatenateValues(strprimitiveArr);  break;
 
-                        case PersistDataType.obj : var objectsArr     = new PersistObject[collection.Count]; i = collection.Count; while (--i > -1) { objectsArr    [i] = (collection[i] == null) ? null : AnalyzeObjectRecursively(collection[i], packageInfo);    } persistCollection.objectReferences = objectsArr; break;
-                        case PersistDataType.coll: var collectionArr  = new PersistCollection[collection.Count]; i = collection.Count; while (--i > -1) { collectionArr [i] = (collection[i] == null) ? null : AnalyzeCollectionRecursively(collection[i], packageInfo); } persistCollection.collections = collectionArr; break;
+                        case PersistDataType.obj : var objectsArr     = new PersistObject[collection.Count]; for (i = 0; i < collection.Count; i++) { objectsArr    [i] = (collection[i] == null) ? null : AnalyzeObjectRecursively(collection[i], packageInfo);    } persistCollection.objectReferences = objectsArr; break;
+                        case PersistDataType.coll: var collectionArr  = new PersistCollection[collection.Count]; for (i = 0; i < collection.Count; i++) { collectionArr [i] = (collection[i] == null) ? null : AnalyzeCollectionRecursively(collection[i], packageInfo); } persistCollection.collections = collectionArr; break;
                     }
                 } else {
                     // Other collection types still get a descriptor and IDs, but no element data.
