@@ -28,6 +28,10 @@ public static class Scenes
     public static void Boot(string saveFolder)
     {
         Host.Reset();
+        // The game's service locators look the objects up again (on a boot after another in this process, their
+        // statics still hold the ended run's), as in a new process.
+        AMCore.SetDirty();
+        DalneRix.SetDirty();
         // The game's server: the stand-in on loopback, where the BACKEND_URL setting points the client.
         Environment.SetEnvironmentVariable("BACKEND_URL", BackendServer.Start(Encryption.EncryptData, Encryption.DecryptData).Url);
         Host.ResourcesPath = ResourcesFolder;
@@ -37,11 +41,15 @@ public static class Scenes
         // Run-time references that the scene holds empty (set when a connection is selected or inspected, a settings tab shown).
         Host.NoPlaceholders.Add("ConnectionInspectorView.Bridge");
         Host.NoPlaceholders.Add("PassengerConnectionVisualizer.selectedBridge");
+        // Set when the airport layer first loads its slot template.
+        Host.NoPlaceholders.Add("Airport.airportSlotsGO");
         Host.NoPlaceholders.Add("SettingsView.currentTab");
+        // A component that the game adds at run time (SocialNetworkingManager adds Gigya): no inspector values.
+        Host.NoPlaceholders.Add("Gigya");
         // The views' widgets: each view has its own.
         Host.OwnPlaceholders.UnionWith(new[] { "BuyButton", "InventoryStatusBarView", "TutorialViewContainer", "TouchDownButton",
             "AirplaneInspectorDestinationItemProfitItem", "ConnectionInspectorGateView", "ShopItemPhotoView", "BuildingItemPhotoView",
-            "SaveGameView", "SettingsTabButton" });
+            "SaveGameView", "SettingsTabButton", "BuildingShopItem" });
         // The sprites of a status bar (one per step) and the advisor's portraits.
         Host.PlaceholderAssets["InventoryStatusBarView.images"] = 6;
         Host.PlaceholderAssets["TutorialView.stewardesSprites"] = 3;
@@ -139,13 +147,19 @@ public static class Scenes
         Add<StoreManager>(new GameObject("StoreManager"));
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
         GameObject managers = new GameObject("Managers");
-        foreach (Type t in new[] { typeof(WorldData), typeof(InventoryData), typeof(WorldPopulator), typeof(AirportPopulator), typeof(Airport),
+        foreach (Type t in new[] { typeof(WorldData), typeof(InventoryData), typeof(WorldPopulator),
             typeof(GameLayerManager), typeof(WorldInputManager), typeof(RouteWizard), typeof(WeatherManager), typeof(ObjectiveManager),
             typeof(AchievementManager), typeof(TutorialManager), typeof(HistoryManager), typeof(Autoplay), typeof(WorldEventManager),
             typeof(AirplaneSaleManager), typeof(HardCurrencySaleManager), typeof(StoreTemplateHelper), typeof(DayNightManager),
             typeof(ObjectiveInterface), typeof(GameTimer) })
             Child(managers, t);
         Child(Child(managers, typeof(RenderToTextureViewer)).gameObject, "RenderToTextureCamera", typeof(Camera));
+        // The airport layer: the populator finds the airport, its path finder and the scenery on its own object.
+        GameObject airportLayer = Child(managers, "AirportLayer");
+        Add<Airport>(airportLayer);
+        Add<AStarManager>(airportLayer);
+        Add<AirportPopulator>(airportLayer);
+        Child(airportLayer, typeof(ModularAirportManager));
 
         GameObject controllers = new GameObject("Controllers");
         foreach (Type t in new[] { typeof(AirportsController), typeof(AirportEntityController), typeof(AirplanesController),
@@ -201,6 +215,10 @@ public static class Scenes
             Child(settingsView, t);
         Add<SettingsView>(settingsView);
         Add<UI>(ui);
+        // The building shop, and beside it its upgrade popup (it starts with the scene and hides itself).
+        Child(ui, "BuildingShopView", typeof(RectTransform), typeof(CanvasGroup), typeof(BuildingShopView));
+        Child(ui, "BuildingUpgradePopupView", typeof(RectTransform), typeof(BuildingUpgradePopupView));
+        Child(ui, "BuildingInventoryView", typeof(RectTransform), typeof(Image), typeof(BuildingInventoryView));
         Child(ui, "ObjectiveView", typeof(RectTransform), typeof(CanvasGroup), typeof(ObjectiveView));
         GameObject inspector = Child(ui, "AirportInspectorView", typeof(RectTransform), typeof(AirportInspectorView), typeof(WorldLevelBehaviour), typeof(AirportLevelBehaviour));
         inspector.GetComponent<WorldLevelBehaviour>().enabled = inspector.GetComponent<AirportLevelBehaviour>().enabled = false;

@@ -114,6 +114,15 @@ public class InventoryData : MonoBehaviour
         AMCore.Instance.store.manager.OnFailedPurchasesConsumed += this.OnFailedPurchasesConsumed;
     }
 
+    // The store outlives the game scene: a destroyed inventory must stop taking its purchases.
+    private void OnDestroy()
+    {
+        AMCore.Instance.store.manager.OnPurchaseCompleet -= this.OnPurchaseCompleet;
+        AMCore.Instance.store.manager.OnSellCompleet -= this.onSellCompleet;
+        AMCore.Instance.store.manager.OnRestoreComplete -= this.OnRestoreComplete;
+        AMCore.Instance.store.manager.OnFailedPurchasesConsumed -= this.OnFailedPurchasesConsumed;
+    }
+
 
     /// <summary>
     /// After this the lists and histories are null, and any further inventory call that uses them

@@ -203,11 +203,11 @@ public class ProfileSettingsTab : BaseSettingsTab
         if (!gigyaApi.isLoggedIn)
         {
 			// Writes the first Text child of the button, not LoginButtonLabel.
-			LoginButton.GetComponentInChildren<Text>().text = DictionaryDeserializer.GetText("LoginButton", true);
+			LoginButton.GetComponentInChildren<Text>(true).text = DictionaryDeserializer.GetText("LoginButton", true);
         }
         else
         {
-			LoginButton.GetComponentInChildren<Text>().text = DictionaryDeserializer.GetText("LogoutButton", true);
+			LoginButton.GetComponentInChildren<Text>(true).text = DictionaryDeserializer.GetText("LogoutButton", true);
         }
 
         LoginButton.interactable = true;

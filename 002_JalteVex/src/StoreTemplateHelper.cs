@@ -341,6 +341,10 @@ public class StoreTemplateHelper : MonoBehaviour {
             AMCore.Instance.worldInputManager.DisableInput();
             AirportCameraController.allowTap = false;
 
+            // An airport that is already shown keeps its old buildings standing until they are
+            // removed below.
+            bool alreadyShown = AMCore.Instance.gameLayerManager.currentGameLayer == GameLayerType.airport && AMCore.Instance.gameLayerManager.currentAirportWorldObject == airport;
+
             // Turned off while moving to the airport so the old layout is not populated, and back
             // on after the move.
             AMCore.Instance.airportPopulator.populateAirportOnInit = false;
@@ -372,13 +376,13 @@ public class StoreTemplateHelper : MonoBehaviour {
             AirportCameraController.allowTap = false;
 
             // Remove unused buildings that are connected to the airport's bank
-            if (entitiesToDispose != null) {
+            if (entitiesToDispose != null && !alreadyShown) {
                 BRAROZA.Log.Do(BRAROZA.DebugPriority.Low, "entitiesToDispose: " + entitiesToDispose.Length);
                 // PlaceEntity with true puts the displaced buildings in the scene so they are
                 // removed visually; the objects are disposed only at the end.
                 for (int i = entitiesToDispose.Length; --i > -1;) {
                     // Dispose in BG
-                    airportManager.PlaceEntity(entitiesToDispose[i], true);
+                    airportManager.PlaceEntity(entitiesToDispose[i], true, true);
                 }
             }
 
@@ -431,14 +435,17 @@ public class StoreTemplateHelper : MonoBehaviour {
             List<AirportEntityWO> newUpgradeBuildings = allNewEntities.FindAll(item => !item.mySharedInfo.isMainBuilding);
 
             foreach (AirportEntityWO entity in newMainBuildings) {
-                airportManager.PlaceEntity(entity, false);
+                airportManager.PlaceEntity(entity, false, true);
                 yield return new WaitForSeconds(0.04f);
             }
 
             foreach (AirportEntityWO entity in newUpgradeBuildings) {
-                airportManager.PlaceEntity(entity, false);
+                airportManager.PlaceEntity(entity, false, true);
                 yield return new WaitForSeconds(0.04f);
             }
+
+            // The paths are found again on the new layout.
+            AMCore.Instance.airportPopulator.aStarManager.Initialize(true);
 
             // Remove all unused buildings from the new list
             if (entitiesToDispose != null) {

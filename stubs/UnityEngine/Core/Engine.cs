@@ -605,10 +605,6 @@ namespace UnityEngine
         // Forgets every object and all loop state (configuration set through Host stays).
         internal static void Reset()
         {
-            // The live objects end first (OnDisable, OnDestroy), as when a player quits, so that the game's static
-            // listeners and events let go of them.
-            foreach (GameObject go in s_GameObjects.Where(g => !g.m_Destroyed && g.m_Transform.m_Parent == null).ToArray())
-                DestroyGameObject(go);
             foreach (GameObject go in s_GameObjects)
             {
                 foreach (Component c in go.m_Components) c.m_Destroyed = true;

@@ -121,8 +121,7 @@ namespace UnityEngine.StandIn
 
         public static void Focus(bool focused) { Engine.Broadcast("OnApplicationFocus", focused); }
 
-        // Ends the live objects (OnDisable, OnDestroy, as at quit), then forgets all objects, coroutines, pending loads,
-        // time and cached prefs/resources.
+        // Forgets all objects, coroutines, pending loads, time and cached prefs/resources, without sending messages.
         // Paths, device answers, scene builders and event handlers stay; the package stand-ins drop theirs (Resetting).
         public static void Reset() { Engine.Reset(); InputFeed.Reset(); if (Resetting != null) Resetting(); }
 

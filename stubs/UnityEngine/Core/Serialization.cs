@@ -72,6 +72,8 @@ namespace UnityEngine
             if (map.TryGetValue(value, out mapped)) return mapped;
             Type t = value.GetType();
             if (value is Object || value is string || value is Delegate || t.IsPrimitive || t.IsEnum) return value;
+            // Listeners added at run time are not serialized: a clone's events start without them.
+            if (value is Events.UnityEventBase) return map[value] = Activator.CreateInstance(t);
             if (t.IsArray)
             {
                 Array src = (Array)value;

@@ -1,7 +1,8 @@
 // Stands in for UnityEngine.Time, Application, Debug, PlayerPrefs, Resources, TextAsset and ScriptableObject (Unity 5
 // engine API), plus the RuntimePlatform, SystemLanguage and NetworkReachability enums. Time is driven by the player
 // loop; Application's data folders and device answers come from UnityEngine.StandIn.Host; Debug writes to the console;
-// PlayerPrefs live in a file; Resources reads text assets from a folder and gives blank placeholders for the rest.
+// PlayerPrefs live in a file; Resources reads text assets and prefabs (PrefabFiles.cs) from a folder and gives blank
+// placeholders for the rest.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,7 +198,9 @@ namespace UnityEngine
                     foreach (KeyValuePair<string, Type> kv in Host.ResourceTypes)
                         if (path.StartsWith(kv.Key, StringComparison.Ordinal)) { type = kv.Value; break; }
                 if (type == typeof(Object)) type = typeof(GameObject);
-                result = Placeholder(path, type);
+                GameObject prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? PrefabFiles.Load(path) : null;
+                if (prefab != null) result = type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
+                else result = Placeholder(path, type);
             }
             if (result != null) s_Cache[key] = result;
             return result;
