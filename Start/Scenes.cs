@@ -211,9 +211,34 @@ public static class Scenes
             Add<HardCurrencyShopItem>(Child(specialShop.gameObject, "HardCurrencyShopItem2", typeof(RectTransform))) });
         // The settings window with its tabs (it gathers its child tabs).
         GameObject settingsView = Child(ui, "SettingsView", typeof(RectTransform));
-        foreach (Type t in new[] { typeof(ProfileSettingsTab), typeof(GiftSettingsTab) })
+        foreach (Type t in new[] { typeof(ProfileSettingsTab), typeof(OptionsSettingsTab), typeof(GiftSettingsTab), typeof(GameServicesSettingsTab),
+            typeof(AboutSettingsTab), typeof(NewsSettingsTab) })
             Child(settingsView, t);
+        // The volume slider steps through the four sound levels; a score row holds its two labels.
+        Slider volume = Child(settingsView.transform.Find("OptionsSettingsTab").gameObject, "SoundLevelSlider", typeof(RectTransform), typeof(Slider)).GetComponent<Slider>();
+        volume.maxValue = (int)global::Settings.SoundLevel.HIGH;
+        volume.wholeNumbers = true;
+        Set(settingsView.GetComponentInChildren<OptionsSettingsTab>(true), "SoundLevelSlider", volume);
+        GameObject scoreRow = Child(settingsView.transform.Find("GameServicesSettingsTab").gameObject, "templateListItem", typeof(RectTransform));
+        Child(scoreRow, "r_Label", typeof(RectTransform), typeof(Text));
+        Child(scoreRow, "r_Value", typeof(RectTransform), typeof(Text));
+        Set(settingsView.GetComponentInChildren<GameServicesSettingsTab>(true), "templateListItem", scoreRow);
         Add<SettingsView>(settingsView);
+        // The statistics screen fades with its canvas group; its list shows one tab object at a time, cloned from this
+        // template, whose rows are laid out by their cells' layout elements.
+        GameObject statistics = Child(ui, "StatisticsView", typeof(RectTransform), typeof(CanvasGroup), typeof(StatisticsView));
+        GameObject statisticsList = Child(statistics, "statisticsList", typeof(RectTransform), typeof(StatisticsListView));
+        StatisticsList statisticsTab = Child(statisticsList, "templateTab", typeof(RectTransform), typeof(StatisticsList)).GetComponent<StatisticsList>();
+        statisticsTab.container = statisticsTab.gameObject;
+        statisticsTab.listItem = Child(statisticsTab.gameObject, "listItem", typeof(RectTransform), typeof(StatisticsListItem)).GetComponent<StatisticsListItem>();
+        Set(statisticsTab.listItem, "fieldTemplate", Child(statisticsTab.listItem.gameObject, "fieldTemplate", typeof(RectTransform), typeof(LayoutElement), typeof(StatisticsListField)).GetComponent<StatisticsListField>());
+        // The airplane card: each stop of its route has an arrow, sized by its layout element and tinted by its image.
+        GameObject airplaneCard = Child(ui, "AirplaneInspectorView", typeof(RectTransform), typeof(AirplaneInspectorView));
+        GameObject routeStop = Child(Child(airplaneCard, "destinationView", typeof(RectTransform), typeof(AirplaneInspectorDestinationView)),
+            "itemTemplate", typeof(RectTransform), typeof(AirplaneInspectorDestinationItem));
+        GameObject routeArrow = Child(routeStop, "arrowTransform", typeof(RectTransform), typeof(LayoutElement));
+        Child(routeArrow, "arrow", typeof(RectTransform), typeof(Image));
+        Set(routeStop.GetComponent<AirplaneInspectorDestinationItem>(), "arrowTransform", routeArrow.transform);
         Add<UI>(ui);
         // The building shop, and beside it its upgrade popup (it starts with the scene and hides itself).
         Child(ui, "BuildingShopView", typeof(RectTransform), typeof(CanvasGroup), typeof(BuildingShopView));

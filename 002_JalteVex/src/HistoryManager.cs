@@ -209,9 +209,8 @@ public class HistoryManager : MonoBehaviour
 
     public List<FlightData> GetHistoryByPlaneKey(string key, int numberOfEntries = 10)
     {
-        // Results run newest first: open flights, then history from the end backwards. The limit
-        // is checked only after an add, so a numberOfEntries of 0 returns every match. A negative
-        // value throws from the List constructor.
+        // Results run newest first: open flights, then history from the end backwards, at most
+        // numberOfEntries (above 0) in all. A negative value throws from the List constructor.
         List<FlightData> listOfFlights = new List<FlightData>(numberOfEntries);
 
         int index = historyData.currentFlights.Count;
@@ -229,10 +228,8 @@ public class HistoryManager : MonoBehaviour
             }
         }
 
-        // If the limit was already reached above, the first match here lifts the count past it and
-        // the check never fires again. At most one extra entry per earlier full list can appear.
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].airplaneKey == key)
             {
@@ -268,7 +265,7 @@ public class HistoryManager : MonoBehaviour
         }
 
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].airplaneId == key)
             {
@@ -307,7 +304,7 @@ public class HistoryManager : MonoBehaviour
         }
 
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].startAirport == key)
             {
@@ -345,7 +342,7 @@ public class HistoryManager : MonoBehaviour
         }
 
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].destinationAirport == key)
             {
@@ -384,7 +381,7 @@ public class HistoryManager : MonoBehaviour
         }
 
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].startAirport == startKey &&
                 historyData.historyFlights[index].destinationAirport == destinationKey)
@@ -424,7 +421,7 @@ public class HistoryManager : MonoBehaviour
         }
 
         index = historyData.historyFlights.Count;
-        while (--index > -1)
+        while (--index > -1 && listOfFlights.Count < numberOfEntries)
         {
             if (historyData.historyFlights[index].airplaneId == id)
             {

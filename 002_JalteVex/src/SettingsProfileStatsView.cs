@@ -30,19 +30,19 @@ public class SettingsProfileStatsView : MonoBehaviour
 
         System.TimeSpan time = System.TimeSpan.FromSeconds(GameTime.TotalSecondsPlayed);
 
-        // Each branch shows one TimeSpan component, not a total. 50 hours gives Days 2 and shows
-        // "2". 90 minutes gives Hours 1, so it falls through and shows Minutes, which is 30.
+        // Each branch shows the whole time in one unit: 50 hours shows "2" days, 90 minutes shows
+        // "90" minutes.
         if (time.Days >= 2)
         {
             timePlayedLabel.text = DictionaryDeserializer.GetDynamicText("TimePlayedDays", new DictionaryTextVariable("time", time.Days));
         }
-        else if (time.Hours >= 2)
+        else if (time.TotalHours >= 2)
         {
-            timePlayedLabel.text = DictionaryDeserializer.GetDynamicText("TimePlayedHours", new DictionaryTextVariable("time", time.Hours));
+            timePlayedLabel.text = DictionaryDeserializer.GetDynamicText("TimePlayedHours", new DictionaryTextVariable("time", (int)time.TotalHours));
         }
         else
         {
-            timePlayedLabel.text = DictionaryDeserializer.GetDynamicText("TimePlayedMinutes", new DictionaryTextVariable("time", time.Minutes));
+            timePlayedLabel.text = DictionaryDeserializer.GetDynamicText("TimePlayedMinutes", new DictionaryTextVariable("time", (int)time.TotalMinutes));
         }
     }
 }

@@ -170,7 +170,7 @@ public class StatisticsListItem : MonoBehaviour
                 StatisticsListField newField = Instantiate(fieldTemplate) as StatisticsListField;
                 newField.transform.SetParent(transform, false);
                 newField.GetComponent<LayoutElement>().preferredWidth = (float)fieldData[i].width;
-                newField.GetComponentInChildren<Text>().alignment = fieldData[i].align;
+                newField.GetComponentInChildren<Text>(true).alignment = fieldData[i].align;
                 newField.Set(newFields[i], fieldData[i].fieldType);
                 newField.gameObject.SetActive(true);
                 fields.Add(newField);

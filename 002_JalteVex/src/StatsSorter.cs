@@ -175,7 +175,7 @@ public class StatsSorter
             case "Profit":
                 SortOnProfit(ref routesData);
                 break;
-            case "Airport":
+            case "Connection":
                 SortOnAlphabet(ref routesData);
                 break;
         }
@@ -191,8 +191,7 @@ public class StatsSorter
     {
         switch (statsHeader)
         {
-            // The airplane "Connection" header sorts by start airport, while on routes "Airport"
-            // does that.
+            // The airplane "Connection" header sorts by start airport, as the route one does.
             case "Connection":
                 SortOnRoute(ref airplanesData);
                 break;

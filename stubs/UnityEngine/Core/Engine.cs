@@ -196,8 +196,19 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now == wasActive) return;
-            if (now) ActivateTree(go);
+            if (now) { FillTree(go); ActivateTree(go); }
             else DeactivateTree(go);
+        }
+
+        // A loaded scene or prefab has the serialized fields of all its objects, active or not, before any Awake.
+        static void FillTree(GameObject go)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null && !mb.m_Filled && !mb.m_Destroyed) { mb.m_Filled = true; Placeholders.Fill(mb); }
+            }
+            foreach (Transform child in go.m_Transform.m_Children.ToArray()) FillTree(child.m_GameObject);
         }
 
         static void ActivateTree(GameObject go)
@@ -506,7 +517,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
             finally { s_BuildingScene = false; }
             foreach (GameObject go in SceneObjects().ToList())
-                if (go.m_Transform.m_Parent == null && go.activeInHierarchy) ActivateTree(go);
+                if (go.m_Transform.m_Parent == null && go.activeInHierarchy) { FillTree(go); ActivateTree(go); }
         }
 
         // --- the player loop -----------------------------------------------------------------------------------
