@@ -232,13 +232,6 @@ public static class Scenes
         statisticsTab.container = statisticsTab.gameObject;
         statisticsTab.listItem = Child(statisticsTab.gameObject, "listItem", typeof(RectTransform), typeof(StatisticsListItem)).GetComponent<StatisticsListItem>();
         Set(statisticsTab.listItem, "fieldTemplate", Child(statisticsTab.listItem.gameObject, "fieldTemplate", typeof(RectTransform), typeof(LayoutElement), typeof(StatisticsListField)).GetComponent<StatisticsListField>());
-        // The airplane card: each stop of its route has an arrow, sized by its layout element and tinted by its image.
-        GameObject airplaneCard = Child(ui, "AirplaneInspectorView", typeof(RectTransform), typeof(AirplaneInspectorView));
-        GameObject routeStop = Child(Child(airplaneCard, "destinationView", typeof(RectTransform), typeof(AirplaneInspectorDestinationView)),
-            "itemTemplate", typeof(RectTransform), typeof(AirplaneInspectorDestinationItem));
-        GameObject routeArrow = Child(routeStop, "arrowTransform", typeof(RectTransform), typeof(LayoutElement));
-        Child(routeArrow, "arrow", typeof(RectTransform), typeof(Image));
-        Set(routeStop.GetComponent<AirplaneInspectorDestinationItem>(), "arrowTransform", routeArrow.transform);
         Add<UI>(ui);
         // The building shop, and beside it its upgrade popup (it starts with the scene and hides itself).
         Child(ui, "BuildingShopView", typeof(RectTransform), typeof(CanvasGroup), typeof(BuildingShopView));
@@ -251,6 +244,35 @@ public static class Scenes
         Set(inventory, "airplaneTabButton", Child(inventory.gameObject, "airplaneTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
         Set(inventory, "idleTabButton", Child(inventory.gameObject, "idleTabButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>());
         Child(ui, "AirplaneShopView", typeof(RectTransform), typeof(CanvasGroup), typeof(AirplaneShopView));
+        // The airplane inspector's route stop (the template of its route list): the arrow to the next stop stretches
+        // with a layout element and is drawn by an image.
+        AirplaneInspectorDestinationItem stop = Child(ui, "AirplaneInspectorDestinationItem", typeof(RectTransform), typeof(AirplaneInspectorDestinationItem)).GetComponent<AirplaneInspectorDestinationItem>();
+        Set(stop, "arrowTransform", Child(stop.gameObject, "arrow", typeof(RectTransform), typeof(LayoutElement)).transform);
+        Child(stop.transform.Find("arrow").gameObject, "image", typeof(RectTransform), typeof(Image));
+        // The connection inspector's two gate views, each with its ticket price slider over the five price steps, and
+        // its three boost buttons, each with the management view that shows when its boost is ready again.
+        ConnectionInspectorView connectionInspector = Child(ui, "ConnectionInspectorView", typeof(RectTransform), typeof(ConnectionInspectorView)).GetComponent<ConnectionInspectorView>();
+        foreach (string side in new[] { "leftGateView", "rightGateView" })
+        {
+            ConnectionInspectorGateView gateView = Child(connectionInspector.gameObject, side, typeof(RectTransform), typeof(ConnectionInspectorGateView)).GetComponent<ConnectionInspectorGateView>();
+            Slider ticketPrice = Child(gateView.gameObject, "ticketPriceSlider", typeof(RectTransform), typeof(Slider)).GetComponent<Slider>();
+            ticketPrice.minValue = 0;
+            ticketPrice.maxValue = 4;
+            ticketPrice.wholeNumbers = true;
+            Set(gateView, "ticketPriceSlider", ticketPrice);
+            string[] boostButtons = { "increaseOccupancyButton", "decreaseOccupancyButton", "increaseHappinessButton" };
+            PassengerBoosterVisualizer.PassengerBoosterType[] boosts = { PassengerBoosterVisualizer.PassengerBoosterType.fastForward,
+                PassengerBoosterVisualizer.PassengerBoosterType.sleep, PassengerBoosterVisualizer.PassengerBoosterType.present };
+            for (int i = 0; i < boosts.Length; i++)
+            {
+                BuyButton boost = Child(gateView.gameObject, boostButtons[i], typeof(RectTransform), typeof(Image), typeof(Button), typeof(BuyButton)).GetComponent<BuyButton>();
+                Set(gateView, boostButtons[i], boost);
+                ConnectionInspectorGateManagementView management = Child(boost.gameObject, "management", typeof(RectTransform), typeof(ConnectionInspectorGateManagementView)).GetComponent<ConnectionInspectorGateManagementView>();
+                Set(management, "boosterType", boosts[i]);
+                Set(management, "buyButton", boost);
+            }
+            Set(connectionInspector, side, gateView);
+        }
 
         // The globe and the objects whose materials GlobeVisualStateHandler finds by name.
         GameObject globe = new GameObject("Globe");

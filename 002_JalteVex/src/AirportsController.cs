@@ -248,7 +248,7 @@ public class AirportsController : BaseController, IGameTimeListener
         ConnectionData connectionDataB = new ConnectionData(airportKeyB, airportKeyA);
 
         //MAKE SURE CANDY POPULARITY IS SAME OR HIGHER THAN POPULARITY SLOTS
-        connectionDataB.PopularityPoints = Mathf.Max(startPopularityPoints, (int)(airportA.GetPopularitySlots() * 0.8f));
+        connectionDataB.PopularityPoints = Mathf.Max(startPopularityPoints, (int)(airportA.GetPopularitySlots() / 0.8f));
 
 		connectionDataB.isPrimairy = false;
 		

@@ -25,7 +25,8 @@ public class TutorialManager : MonoBehaviour {
         if (steps != null && steps.Count > 0 ) {
             return (float) completedStepIndex / (float)(steps.Count - 1);
         }
-        return 1.0f;
+        // Without a step list the introduction is either finished or not begun yet.
+        return AMCore.Instance.inventoryData.HasFinishedTutorial ? 1.0f : 0f;
         
     }
 
