@@ -376,12 +376,12 @@ public class AirplaneJobsTests
             Assert.True(flights.Count >= 2, "flights: " + flights.Count);
             Assert.Subset(states, new HashSet<AirplaneState> { AirplaneState.atGate, AirplaneState.taxiToRunway, AirplaneState.isDeparting,
                 AirplaneState.isFlying, AirplaneState.isLanding, AirplaneState.atDropOff });
-            List<FlightData> done = flights;
-            Assert.True(done.Sum(f => f.amountOfPassengers) > 0);
-            Assert.Contains(done, f => f.startAirport == "LON" && f.destinationAirport == "AMS");
+            Assert.True(flights.Sum(f => f.amountOfPassengers) > 0);
+            Assert.Contains(flights, f => f.startAirport == "LON" && f.destinationAirport == "AMS");
             Assert.Equal(flights.Sum(f => f.income), booked[ChangeSoftCurrencyType.tickets]);
-            Assert.Equal(-done.Sum(f => f.fuelCost), booked[ChangeSoftCurrencyType.fuel]);
-            Assert.True(flights.Sum(f => f.income) > 0 && done.Sum(f => f.fuelCost) > 0);
+            Assert.Equal(-flights.Sum(f => f.fuelCost), booked[ChangeSoftCurrencyType.fuel]);
+            Assert.Equal(-flights.Sum(f => f.penaltyCost), booked.ContainsKey(ChangeSoftCurrencyType.fuelPenalty) ? booked[ChangeSoftCurrencyType.fuelPenalty] : 0);
+            Assert.True(flights.Sum(f => f.income) > 0 && flights.Sum(f => f.fuelCost) > 0);
             Assert.Equal(money + booked.Values.Sum(), Inv.SoftCurrency);
         }
     }
@@ -443,6 +443,17 @@ public class AirplaneJobsTests
             Assert.Equal(money - (int)(units * 75f), Inv.SoftCurrency);
             Assert.All(gate.gatePassengers.GetList(), p => Assert.Equal(300f, p.Happiness));
             Assert.False(boosters.CheckBoosterAvailability(PassengerBoosterVisualizer.PassengerBoosterType.present));
+
+            // The gate management shows the boost replenishing (20 game seconds), then ready again.
+            BuyButton boost = Field<BuyButton>(view, "increaseHappinessButton");
+            Text timer = Field<Text>(boost.GetComponentInChildren<ConnectionInspectorGateManagementView>(), "timerText");
+            TestGame.Frames(1);
+            Assert.True(timer.gameObject.activeSelf);
+            Assert.False(boost.Button.interactable);
+            GameTime.SetFastForward();
+            TestGame.Frames(100);
+            Assert.False(timer.gameObject.activeSelf);
+            Assert.True(boosters.CheckBoosterAvailability(PassengerBoosterVisualizer.PassengerBoosterType.present));
         }
     }
 
