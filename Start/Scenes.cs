@@ -94,9 +94,8 @@ public static class Scenes
     // The first scene: the splash and the managers that persist through every scene.
     public static void ResolutionChanger()
     {
-        GameObject splash = new GameObject("SplashScreen");
-        Add<SplashScreen>(splash);
-        Add<global::ResolutionChanger>(splash);
+        Add<global::ResolutionChanger>(new GameObject("ResolutionChanger"));
+        Add<SplashScreen>(new GameObject("SplashScreen"));
 
         Add<SceneTransitionManager>(new GameObject("SceneTransitionManager"));
         Add<LoadingSceneView>(new GameObject("LoadingSceneView", typeof(RectTransform))).transform.SetParent(GameObject.Find("SceneTransitionManager").transform, false);
@@ -104,6 +103,8 @@ public static class Scenes
             typeof(TextureUtility), typeof(SocialSharingManager),
             typeof(BlueSquareManager), typeof(BlueSquareAEManager), typeof(PlatformPerformanceWatchdog), typeof(RateThisApp) })
             Add(new GameObject(t.Name), t);
+        // The debug console (hidden until its gesture).
+        Add<DebugView>(new GameObject("DebugView", typeof(RectTransform)));
         Add<TextUtility>(new GameObject("TextUtility", typeof(Camera)));
         Add<SocialNetworkingManager>(new GameObject("SocialNetworkingManager", typeof(SocialTradingManager)));
         Add<FingerGestureManager>(new GameObject("FingerGestureManager", typeof(DragRecognizer), typeof(PinchRecognizer),
@@ -151,9 +152,24 @@ public static class Scenes
             typeof(GameLayerManager), typeof(WorldInputManager), typeof(RouteWizard), typeof(WeatherManager), typeof(ObjectiveManager),
             typeof(AchievementManager), typeof(TutorialManager), typeof(HistoryManager), typeof(Autoplay), typeof(WorldEventManager),
             typeof(AirplaneSaleManager), typeof(HardCurrencySaleManager), typeof(StoreTemplateHelper), typeof(DayNightManager),
-            typeof(ObjectiveInterface), typeof(GameTimer) })
+            typeof(ObjectiveInterface), typeof(GameTimer), typeof(LocalNotificationHelper) })
             Child(managers, t);
-        Child(Child(managers, typeof(RenderToTextureViewer)).gameObject, "RenderToTextureCamera", typeof(Camera));
+        // The stress testers that the debug options use.
+        GameObject testers = new GameObject("Testers");
+        foreach (Type t in new[] { typeof(AirplaneStressTester), typeof(ConnectionStressTester), typeof(PassengerStressTester) })
+            Child(testers, t);
+        // The store preview, with what it finds by name: its camera, the points a model stands on (in the air, on the
+        // floor), the decors behind the models and the buy and sell effects.
+        GameObject preview = Child(managers, typeof(RenderToTextureViewer)).gameObject;
+        Child(preview, "RenderToTextureCamera", typeof(Camera));
+        Child(preview, "SnapPointAir");
+        Child(preview, "SnapPointFloor");
+        GameObject decors = Child(preview, "Decors");
+        foreach (string decor in new[] { "AirplaneDefault", "AirplaneUnlocked", "BuildingDefault", "BuildingUnlocked", "AirportsForSale", "AirportsSold", "MiscDefault" })
+            Child(decors, "Decor_" + decor);
+        GameObject effects = Child(preview, "ParticleEmitters");
+        foreach (string effect in new[] { "BuyItemParticleEmitter", "SellItemParticleEmitter" })
+            Child(Child(effects, effect), "particles", typeof(ParticleSystem));
         // The airport layer: the populator finds the airport, its path finder and the scenery on its own object.
         GameObject airportLayer = Child(managers, "AirportLayer");
         Add<Airport>(airportLayer);
@@ -193,9 +209,11 @@ public static class Scenes
 
         GameObject visualizers = new GameObject("Visualizers");
         foreach (Type t in new[] { typeof(AirportIconsView), typeof(PassengerConnectionVisualizer), typeof(PassengerBoosterVisualizer),
-            typeof(AirportHighlighter), typeof(GlobeVisualStateHandler), typeof(WorldActivityNotifier), typeof(GameTimeDebugView),
-            typeof(AirplanesDebugView), typeof(PassengersDebugView) })
+            typeof(AirportHighlighter), typeof(GlobeVisualStateHandler), typeof(WorldActivityNotifier) })
             Child(visualizers, t);
+        // The debug overlays: off until the debug options turn them on.
+        foreach (Type t in new[] { typeof(GameTimeDebugView), typeof(AirplanesDebugView), typeof(PassengersDebugView) })
+            ((Behaviour)Child(visualizers, t)).enabled = false;
 
         // The UI; its views come as placeholders, but for these that need more on their objects.
         GameObject ui = new GameObject("UI", typeof(RectTransform), typeof(Canvas));

@@ -106,8 +106,8 @@ public class SimpleAudioManager : JITResourceLoader
             existingClip.source.pitch = pitch;
             existingClip.source.Play();
             existingClip.birthTimeStamp = Time.realtimeSinceStartup;
-            existingClip.targetVolume = this.GetVolume(ignoresMute, targetVolume, channelIDX);
-            existingClip.currentVolume = existingClip.source.volume;
+            existingClip.targetVolume = targetVolume;
+            existingClip.currentVolume = fadeSpeed <= 0f ? targetVolume : 0f;
             existingClip.loop = loop;
             existingClip.fadeSpeed = fadeSpeed;
             existingClip.pitch = pitch;
@@ -136,8 +136,8 @@ public class SimpleAudioManager : JITResourceLoader
             clipData.key = key;
             clipData.birthTimeStamp = Time.realtimeSinceStartup;
             clipData.source = source;
-            clipData.targetVolume = this.GetVolume(ignoresMute, targetVolume, channelIDX);
-            clipData.currentVolume = source.volume;
+            clipData.targetVolume = targetVolume;
+            clipData.currentVolume = fadeSpeed <= 0f ? targetVolume : 0f;
             clipData.loop = loop;
             clipData.fadeSpeed = fadeSpeed;
             clipData.pitch = pitch;

@@ -366,7 +366,7 @@ public class TextureUtility : UniqueMonoBehaviour {
 
         for (int i = 0; i < useTxt.Length; i++) {
             char c = useTxt[i];
-            int temp = c.GetHashCode();
+            int temp = c;
 
             // When wrapping is on, the width of the next word is measured ahead of time. If that
             // word would end within 20 px of wordWrapWidth, the whole word moves to a new line.

@@ -1,6 +1,7 @@
 // Stand-in for the DeltaDNA analytics SDK (namespace DeltaDNA): DDNA through Singleton<DDNA>.Instance, GameEvent,
 // Product, Engagement and Logger.Level. Nothing is sent anywhere: recorded events are logged and kept in
 // DDNA.RecordedEvents (for tests); an engagement request is answered with null on the next frame (no engage server).
+// A host reset drops the instances (SDK state, event handlers), as a new process starts without them.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -8,10 +9,15 @@ using UnityEngine;
 
 namespace DeltaDNA
 {
-    /// <summary>Lazily created single instance of T.</summary>
+    /// <summary>Lazily created single instance of T; dropped when the host resets (a new process has none yet).</summary>
     public class Singleton<T> where T : class, new()
     {
         private static T instance;
+
+        static Singleton()
+        {
+            UnityEngine.StandIn.Host.Resetting += () => instance = null;
+        }
 
         public static T Instance
         {

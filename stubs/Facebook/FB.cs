@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (namespace Facebook.Unity): FB.Init, IsInitialized, ActivateApp and
-// LogPurchase. Nothing is sent: Init completes on the next frame and the calls are logged.
+// LogPurchase. Nothing is sent: Init completes on the next frame and the calls are logged; a host reset makes the
+// SDK uninitialized again, as in a new process.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
+
+        static FB()
+        {
+            UnityEngine.StandIn.Host.Resetting += () => IsInitialized = false;
+        }
 
         public static void Init(InitDelegate onInitComplete = null)
         {

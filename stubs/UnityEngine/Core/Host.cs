@@ -32,6 +32,10 @@ namespace UnityEngine.StandIn
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // SystemInfo: the device's memory (MB) and processor count.
+        public static int SystemMemorySize { get; set; } = 3072;
+        public static int GraphicsMemorySize { get; set; } = 512;
+        public static int ProcessorCount { get; set; } = 4;
 
         // OnGUI is sent once a frame unless this is false.
         public static bool CallOnGUI { get; set; } = true;

@@ -1,5 +1,5 @@
 // Stand-in host API (no Unity counterpart): how the start or a test feeds the device's input to UnityEngine.Input
-// and UnityEngine.Screen: taps/touches, the mouse, keys, tilt, location and the screen size.
+// and UnityEngine.Screen: taps/touches, the mouse, keys, tilt, location, the screen size and clicks on OnGUI buttons.
 // The player loop calls EndFrame once at the end of each frame, so "Down"/"Up" states and touch phases
 // Began/Moved/Ended last exactly one frame.
 using System;
@@ -129,6 +129,21 @@ namespace UnityEngine.StandIn
             Input.location.m_Status = status;
         }
 
+        // --- OnGUI buttons -------------------------------------------------------------------------------------
+
+        static readonly List<string> s_GUIClicks = new List<string>();
+
+        /// <summary>A click, in this frame's OnGUI, on the first button (GUI/GUILayout.Button) whose text begins with text.</summary>
+        public static void ClickGUIButton(string text) { s_GUIClicks.Add(text); }
+
+        internal static bool TakeGUIClick(string text)
+        {
+            int i = s_GUIClicks.FindIndex(t => text != null && text.StartsWith(t, StringComparison.Ordinal));
+            if (i < 0) return false;
+            s_GUIClicks.RemoveAt(i);
+            return true;
+        }
+
         // --- frame ---------------------------------------------------------------------------------------------
 
         /// <summary>Ends the frame's one-frame states. The player loop calls this once at the end of every frame.</summary>
@@ -137,6 +152,7 @@ namespace UnityEngine.StandIn
             for (int i = 0; i < 3; i++) { s_MouseDown[i] = false; s_MouseUp[i] = false; }
             s_KeysDown.Clear();
             s_KeysUp.Clear();
+            s_GUIClicks.Clear();
             for (int i = s_Touches.Count - 1; i >= 0; i--)
             {
                 Touch t = s_Touches[i];
@@ -152,7 +168,8 @@ namespace UnityEngine.StandIn
             Camera.SampleVelocities();
         }
 
-        /// <summary>Back to no input: nothing held, no touches, flat tilt, location off, 1280x720 at 300 dpi.</summary>
+        /// <summary>Back to no input: nothing held, no touches, flat tilt, location off; the screen back to the display's
+        /// own size (the display, a device answer, stays).</summary>
         public static void Reset()
         {
             s_MousePosition = Vector3.zero;
@@ -167,7 +184,8 @@ namespace UnityEngine.StandIn
             s.m_HasFix = false;
             s.m_Status = LocationServiceStatus.Stopped;
             s.m_Data = new LocationInfo();
-            SetScreen(1280, 720, 300f);
+            s_GUIClicks.Clear();
+            SetScreen(Screen.s_Display.width, Screen.s_Display.height, Screen.s_Dpi);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUIUtility, GUIContent, GUIStyle, GUISkin,
-// Event, EventType, TextEditor, FocusType, ScaleMode). Nothing is drawn and no input reaches it: buttons answer false,
-// toggles and sliders answer the value given, scroll views the position given, windows the rect given.
+// Event, EventType, TextEditor, FocusType, ScaleMode). Nothing is drawn: a button answers true once for a click that
+// UnityEngine.StandIn.InputFeed.ClickGUIButton fed for this frame, else false; toggles and sliders answer the value
+// given, scroll views the position given, windows the rect given.
 namespace UnityEngine
 {
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -101,10 +102,10 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) { }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
 
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, GUIContent content) { return false; }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text) { return StandIn.InputFeed.TakeGUIClick(text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return StandIn.InputFeed.TakeGUIClick(text); }
+        public static bool Button(Rect position, GUIContent content) { return StandIn.InputFeed.TakeGUIClick(content.text); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return StandIn.InputFeed.TakeGUIClick(content.text); }
 
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
@@ -127,9 +128,9 @@ namespace UnityEngine
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return StandIn.InputFeed.TakeGUIClick(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return StandIn.InputFeed.TakeGUIClick(text); }
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return StandIn.InputFeed.TakeGUIClick(content.text); }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 

@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Graphics, QualitySettings, RenderSettings, SystemInfo, StaticBatchingUtility and
-// RectTransformUtility. Drawing calls do nothing; settings keep what is set; SystemInfo describes a plausible phone
-// (the processor count is this machine's); RectTransformUtility does the real screen/rect arithmetic.
+// RectTransformUtility. Drawing calls do nothing; settings keep what is set; SystemInfo describes the device that
+// UnityEngine.StandIn.Host sets (by default a plausible phone); RectTransformUtility does the real screen/rect arithmetic.
 using System;
 
 namespace UnityEngine
@@ -26,9 +26,9 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize { get { return 3072; } }
-        public static int graphicsMemorySize { get { return 512; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
+        public static int systemMemorySize { get { return StandIn.Host.SystemMemorySize; } }
+        public static int graphicsMemorySize { get { return StandIn.Host.GraphicsMemorySize; } }
+        public static int processorCount { get { return StandIn.Host.ProcessorCount; } }
         public static int graphicsShaderLevel { get { return 35; } }
         public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
         public static string graphicsDeviceVendor { get { return "Stand-in"; } }
