@@ -79,7 +79,7 @@ public class AirplaneJobsTests
     }
 
     // Buys an airplane, puts it on a route from the hangar, and returns it flying.
-    static AirplaneWO FlyRoute(string plane, params string[] airports)
+    internal static AirplaneWO FlyRoute(string plane, params string[] airports)
     {
         BuyInShop(plane);
         UseFromHangar(plane);
@@ -96,7 +96,7 @@ public class AirplaneJobsTests
     }
 
     // A new game with the tutorial's start money and London bought (the tutorial's first steps).
-    static TestGame NewGame(int money = 5000)
+    internal static TestGame NewGame(int money = 5000)
     {
         TestGame game = new TestGame();
         Inv.ChangeSoftCurrency(money + 1000);

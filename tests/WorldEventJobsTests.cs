@@ -44,6 +44,17 @@ public class WorldEventJobsTests
         AMCore.Instance.inventoryData.AddAirplane("DH9B");
     }
 
+    static void SetMoney(int amount)
+    {
+        AMCore.Instance.inventoryData.ChangeSoftCurrency(amount - AMCore.Instance.inventoryData.SoftCurrency);
+    }
+
+    static void SkipToYear(int year)
+    {
+        SROptions.Current.SkipToYearValue = year;
+        SROptions.Current.SkipToYear();
+    }
+
     static List<WorldActivityNotification> ActiveHints()
     {
         return AMCore.Instance.visualizers.worldActivityNotifier.GetComponentsInChildren<WorldActivityNotification>()
@@ -140,6 +151,67 @@ public class WorldEventJobsTests
     }
 
     [Fact]
+    public void EventAtAnAirportOfARouteChangesItsPassengersHappinessAndTheMoney()
+    {
+        using (AirplaneJobsTests.NewGame())
+        {
+            // A route between two owned airports in 1938, with too little money for a hurricane (over 200) or a big
+            // event (over 500): the stranded passengers come.
+            AirplaneJobsTests.FlyRoute("DH9B", "AMS", "LON");
+            SkipToYear(1938);
+            SetMoney(150);
+            // Travellers entering both airports, as the wave generator brings them.
+            AMCore.Instance.controllers.passengers.SpawnPassengersAtAirport(2, "LON", Airport("AMS"), 0f, false, 10);
+            AMCore.Instance.controllers.passengers.SpawnPassengersAtAirport(2, "AMS", Airport("LON"), 0f, false, 10);
+
+            PassNextEventTime();
+
+            EventPopupView popup = AMCore.Instance.UI.EventPopupView;
+            Assert.True(popup.IsShowing);
+            Assert.Equal("Stranded passengers", Label(popup, "eventTitleLabel"));
+            string description = Label(popup, "eventDescriptionLabel");
+            AirportWO airport = Airport(description.Contains("Amsterdam") ? "AMS" : "LON");
+            Assert.Equal("Passengers are stranded in " + (airport.Key == "AMS" ? "Amsterdam" : "London") + " after a strike at another airline.", description);
+            Dictionary<PassengerWO, float> before = AMCore.Instance.worldData.passengers.ToDictionary(p => p, p => p.Happiness);
+            List<PassengerWO> waiting = airport.GetPassengersQueue().GetList().ToList();
+            Assert.Equal(2, waiting.Count);
+
+            SolutionButtons().Single(b => Label(b, "eventSolutionDescriptionLabel") == "Fly in extra airplanes")
+                .GetComponentsInChildren<Button>(true).First(b => b.name == "button").onClick.Invoke();
+
+            // The travellers waiting in that airport get 100 happier, nobody else; the extra airplanes cost 100.
+            Assert.All(before, p => Assert.Equal(p.Value + (waiting.Contains(p.Key) ? 100f : 0f), p.Key.Happiness));
+            Assert.Equal(50, AMCore.Instance.inventoryData.SoftCurrency);
+            EffectNotification[] notes = AMCore.Instance.UI.EffectNotificationView.GetComponentsInChildren<EffectNotification>(true)
+                .Where(n => n.name.EndsWith("(Clone)")).ToArray();
+            Assert.Equal(new[] { "+100 happiness", "-100 money" }.OrderBy(s => s), notes.Select(n => Label(n, "textLabel")).OrderBy(s => s));
+        }
+    }
+
+    [Fact]
+    public void PassengerHintsRiseOverTheRoutesPlatformsWhenZoomedIn()
+    {
+        using (AirplaneJobsTests.NewGame())
+        {
+            AirplaneJobsTests.FlyRoute("DH9B", "AMS", "LON");
+            WorldCameraController camera = AMCore.Instance.controllers.worldCamera;
+            camera.MoveTo(Airport("AMS").WorldPosition);
+            // The player spreads two fingers: zoomed in, the route's passengers show on their platforms.
+            camera.StartPinch();
+            camera.Pinching(400f);
+            camera.StopPinch();
+            PassengerBridge bridge = AMCore.Instance.visualizers.passengerConnections.GetVisibleBridges().Single();
+            Func<WorldActivityNotification> hint = () => ActiveHints().FirstOrDefault(n => n.worldPosition == bridge.platformPosA || n.worldPosition == bridge.platformPosB);
+
+            for (int i = 0; i < 60 && hint() == null; i++)
+                TestGame.Frames(1, 1f);
+
+            Assert.NotNull(hint());
+            Assert.NotEmpty(hint().GetComponentInChildren<Text>(true).text);
+        }
+    }
+
+    [Fact]
     public void ActivityHintRisesOverAnAirportInFog()
     {
         using (new TestGame())
@@ -203,6 +275,33 @@ public class WorldEventJobsTests
             Assert.False(AMCore.Instance.UI.AreViewsOpen);
             TestGame.Frames(300);
             Assert.True(popup.IsShowing);
+        }
+    }
+
+    [Fact]
+    public void RouteEventsNeedARouteAYearPast1935AndMoneyByEra()
+    {
+        using (AirplaneJobsTests.NewGame())
+        {
+            IWorldEvent[] events = { new HurricaneEvent(), new StrandedEvent(), new BigEventEvent() };
+            Func<string> met = () => string.Join(",", events.Where(e => e.AreConditionsMet()).Select(e => e.Type));
+            SkipToYear(1938);
+            // Owned airports and money, but no route yet.
+            Assert.Equal("", met());
+
+            AirplaneJobsTests.FlyRoute("DH9B", "AMS", "LON");
+            SetMoney(600);
+            Assert.Equal("Hurricane,Stranded,BigEvent", met());
+            SetMoney(300);
+            Assert.Equal("Hurricane,Stranded", met());
+            SetMoney(150);
+            Assert.Equal("Stranded", met());
+            // A hurricane needs more money in later eras (over 2500 in the jet era).
+            AMCore.Instance.gameLayerManager.CurrentEra = Era.Jet;
+            SetMoney(2000);
+            Assert.Equal("Stranded,BigEvent", met());
+            SkipToYear(1919);
+            Assert.Equal("", met());
         }
     }
 
