@@ -411,6 +411,71 @@ public class AirplaneJobsTests
         }
     }
 
+    // Flies AMS-LON in the jet era, with snow in London until the airplane has ice, until done; the states it went through.
+    static AirplaneState[] FlyIntoLondonSnow(AirplaneWO plane, Func<bool> done)
+    {
+        AMCore.Instance.gameLayerManager.CurrentEra = Era.Jet;
+        List<AirplaneState> states = new List<AirplaneState>();
+        GameTime.SetFastForward();
+        for (int i = 0; i < 4000 && !done(); i++)
+        {
+            if (plane.AmountOfIce == 0f) AMCore.Instance.weatherManager.airportSetWeatherCondition(Airport("LON"), WeatherCondition.snow, false);
+            TestGame.Frames(1);
+            if (states.Count == 0 || states.Last() != plane.State) states.Add(plane.State);
+        }
+        return states.Skip(states.LastIndexOf(AirplaneState.isLanding)).ToArray();
+    }
+
+    [Fact]
+    public void AnAirplaneIcedByJetEraSnowIsDeicedAtAStationForFree()
+    {
+        using (NewGame())
+        {
+            // In London's airport layer the classic hangar is sold for a modern one with a de-icing station.
+            GameLayerManager layers = AMCore.Instance.gameLayerManager;
+            Airport layer = AMCore.Instance.airportManager;
+            AMCore.Instance.worldInputManager.SelectAirport(Airport("LON"), true);
+            Ui.AirportInspectorView.ZoomButton.onClick.Invoke();
+            for (int i = 0; i < 600 && (layers.currentGameLayer != GameLayerType.airport || layers.transitionBusy); i++) TestGame.Frames(1, 0.1f);
+            layer.entities.Single(e => e.airportEntityWO.myData.airportEntityType == AirportEntityType.hangarOld).OnDeleteEntity();
+            Click(Ui.AirportEntityView, "confirmButton");
+            foreach (AirportEntityType type in new[] { AirportEntityType.hangarModern, AirportEntityType.hangarModernDeicingStation })
+            {
+                Assert.Null(layer.RequestBuildingPlacement(type));
+                Click(Ui.AirportEntityView, "confirmButton");
+            }
+            Click(Ui.AirportInspectorView, "BackButton");
+            for (int i = 0; i < 600 && (layers.currentGameLayer != GameLayerType.world || layers.transitionBusy); i++) TestGame.Frames(1, 0.1f);
+
+            AirplaneWO plane = FlyRoute("DH9B", "AMS", "LON");
+            List<ChangeSoftCurrencyType> booked = new List<ChangeSoftCurrencyType>();
+            Inv.OnSoftCurrencyChanged += (i, amount, type) => { if (plane.State == AirplaneState.atDeicing) booked.Add(type); };
+            float ice = 0f;
+            AirplaneState[] states = FlyIntoLondonSnow(plane, () => (ice = Mathf.Max(ice, plane.AmountOfIce)) > 0f && plane.AmountOfIce == 0f && plane.State == AirplaneState.idle);
+
+            Assert.True(ice >= AMCore.Instance.settings.airplaneState.deicingAmountThreshold, "ice: " + ice);
+            Assert.Equal(new[] { AirplaneState.isLanding, AirplaneState.taxiToDropOff, AirplaneState.atDropOff, AirplaneState.taxiToDeicing,
+                AirplaneState.atDeicing, AirplaneState.idle }, states);
+            Assert.Equal("LON", plane.CurrentAirportKey);
+            Assert.Empty(booked);
+        }
+    }
+
+    [Fact]
+    public void WithoutAStationAnIcedAirplaneGoesIdleIcedAndItsAirportAsksForOne()
+    {
+        using (NewGame())
+        {
+            AirplaneWO plane = FlyRoute("DH9B", "AMS", "LON");
+            AirplaneState[] states = FlyIntoLondonSnow(plane, () => plane.AmountOfIce > 0f && plane.State == AirplaneState.idle);
+
+            Assert.Equal(new[] { AirplaneState.isLanding, AirplaneState.taxiToDropOff, AirplaneState.atDropOff, AirplaneState.idle }, states);
+            Assert.True(AirplanesStateHelper.CheckNeedsDeicing(plane));
+            Assert.True(GameStatsHelper.DoesAirportRequireDeicingBuilding(Airport("LON")));
+            Assert.False(GameStatsHelper.DoesAirportRequireDeicingBuilding(Airport("AMS")));
+        }
+    }
+
     // ---- 5. Tune a connection -----------------------------------------------------------------------------------
 
     // The route AMS-LON flown by a DH9B, selected: the connection inspector's gate view of AMS -> LON.
