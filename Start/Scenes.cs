@@ -38,6 +38,8 @@ public static class Scenes
         Host.PersistentDataPath = saveFolder;
         Host.PrefsPath = Path.Combine(saveFolder, "prefs.txt");
         Host.ResourceTypes["Sounds/"] = typeof(AudioClip);
+        // The project's physics layer that the game names: the globe's surface.
+        LayerNames.Set(9, "Earth");
         // Run-time references that the scene holds empty (set when a connection is selected or inspected, a settings tab shown).
         Host.NoPlaceholders.Add("ConnectionInspectorView.Bridge");
         Host.NoPlaceholders.Add("PassengerConnectionVisualizer.selectedBridge");
@@ -152,7 +154,7 @@ public static class Scenes
             typeof(GameLayerManager), typeof(WorldInputManager), typeof(RouteWizard), typeof(WeatherManager), typeof(ObjectiveManager),
             typeof(AchievementManager), typeof(TutorialManager), typeof(HistoryManager), typeof(Autoplay), typeof(WorldEventManager),
             typeof(AirplaneSaleManager), typeof(HardCurrencySaleManager), typeof(StoreTemplateHelper), typeof(DayNightManager),
-            typeof(ObjectiveInterface), typeof(GameTimer), typeof(LocalNotificationHelper) })
+            typeof(ObjectiveInterface), typeof(GameTimer), typeof(LocalNotificationHelper), typeof(FlyAirplane) })
             Child(managers, t);
         // The stress testers that the debug options use.
         GameObject testers = new GameObject("Testers");
@@ -296,6 +298,10 @@ public static class Scenes
         GameObject globe = new GameObject("Globe");
         foreach (string part in new[] { "land", "water", "earthVegetatie", "AtmosphereSpacePlane" })
             Child(globe, part, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = part };
+        // Its surface on the Earth layer, which a tap on a route is cast against.
+        globe.layer = LayerMask.NameToLayer("Earth");
+        globe.AddComponent<SphereCollider>().radius = GlobeHelper.GlobeRadius;
+        visualizers.GetComponentInChildren<PassengerConnectionVisualizer>().EarthLayerMask = LayerMask.GetMask("Earth");
         // The visual managers that follow day and night, the layer and the weather: the space backdrop around the globe,
         // the fog, the shadows, the globe's light, and the camera's weather and era effects.
         Set(Add<AtmosphereController>(new GameObject("Atmosphere")), "earth", globe.transform);

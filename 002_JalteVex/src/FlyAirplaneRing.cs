@@ -4,8 +4,8 @@ using UnityEngine;
 /// One stunt ring of the fly-the-airplane minigame (prefab "Prefabs/misc/StuntRing"). FlyAirplane
 /// owns the game state kept here (collected, active, marked for deletion, index in flight order);
 /// the ring itself handles its looks. It starts small and opens up to its full prefab size as the
-/// airplane nears once it is active, plays its "end" clip when flown through, and its tinted
-/// material copy is released in Dispose before the ring is destroyed.
+/// airplane nears once it is active, plays its "end" clip when flown through and then marks itself
+/// for deletion, and its tinted material copy is released in Dispose before the ring is destroyed.
 /// </summary>
 public class FlyAirplaneRing : MonoBehaviour
 {
@@ -43,6 +43,18 @@ public class FlyAirplaneRing : MonoBehaviour
         // Each ring tints its own copy of the material, so colouring one ring leaves the others.
         material = new Material(ringRenderer.sharedMaterial);
         ringRenderer.material = material;
+    }
+
+    /// <summary>
+    /// A ring flown through is done once its "end" clip has played; FlyAirplane then removes it, so
+    /// the rings after it move up into the three that can be collected.
+    /// </summary>
+    void Update()
+    {
+        if (collected && !ringAnimation.isPlaying)
+        {
+            markedForDeletion = true;
+        }
     }
 
     public void Activate()

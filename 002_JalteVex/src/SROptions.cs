@@ -216,6 +216,18 @@ public class SROptions
         AMCore.Instance.UI.UnlockEraView.Show(1929, "The Pioneer Age");
     }
 
+    [Category("General")]
+    public void StartFlightGame()
+    {
+        AMCore.Instance.inventoryData.IsCheater = true;
+
+        FlyAirplane flyAirplane = (FlyAirplane)GameObject.FindObjectOfType(typeof(FlyAirplane));
+        if (flyAirplane != null)
+        {
+            flyAirplane.StartFlightGame(AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.Find(item => item.Key == flyAirplane.currentAirplaneKey));
+        }
+    }
+
     /// <summary>
     /// Sort orders entries within the same category. Values restart at 1 in each category.
     /// </summary>

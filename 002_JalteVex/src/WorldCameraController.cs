@@ -148,9 +148,9 @@ public class WorldCameraController : MonoBehaviour {
         dragDelta += delta;
 
         // Finger right turns the orbit east, finger up turns it south, so the ground moves with
-        // the finger.
+        // the finger. A degree of longitude is shorter by the cosine of the latitude.
         float degrees = DegreesPerPixel();
-        Vector2 turn = new Vector2(delta.x * degrees, -delta.y * degrees);
+        Vector2 turn = new Vector2(delta.x * degrees / Mathf.Cos(latitude * Mathf.Deg2Rad), -delta.y * degrees);
         Turn(turn.x, turn.y);
 
         dragVelocity = turn / Mathf.Max(Time.deltaTime, 0.001f);
@@ -321,6 +321,11 @@ public class WorldCameraController : MonoBehaviour {
     }
 
     private void UpdateManual(float dt) {
+        // A finger held still stops the globe, so lifting it after a pause leaves no glide.
+        if (isDragging && Time.time > lastInputTime) {
+            dragVelocity = Vector2.zero;
+        }
+
         // Drag-end glide: the speed keeps dragEndVelocityFactor of itself per second.
         if (!isDragging && dragVelocity.sqrMagnitude > 0.01f) {
             Turn(dragVelocity.x * dt, dragVelocity.y * dt);

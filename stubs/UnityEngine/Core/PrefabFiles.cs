@@ -1,6 +1,7 @@
 // Stands in for Unity's prefab assets (engine internals, no public API): a prefab under Resources is read from
-// "<path>.prefab", a JSON tree of objects: {"name", "tag", "position", "scale", "primitive" ("Cube": a unit cube mesh,
-// its renderer and collider), "components": [type names], "children": [...]}.
+// "<path>.prefab", a JSON tree of objects: {"name", "tag", "layer", "position", "scale", "primitive" ("Cube": a unit cube
+// mesh, its renderer and collider), "components": [type names], "materials" (how many blank materials its renderer has),
+// "children": [...]}.
 // Resources.Load gives it as a template outside the scene, as it does a placeholder.
 using System;
 using System.IO;
@@ -26,6 +27,7 @@ namespace UnityEngine
             if (parent == null) go.m_IsAsset = true;
             else go.transform.SetParent(parent, false);
             if (o["tag"] != null) go.tag = (string)o["tag"];
+            if (o["layer"] != null) go.layer = (int)o["layer"];
             go.transform.localPosition = Vector(o["position"], Vector3.zero);
             go.transform.localScale = Vector(o["scale"], Vector3.one);
             if ((string)o["primitive"] == "Cube")
@@ -40,6 +42,8 @@ namespace UnityEngine
                 if (t == null) Debug.LogError("Prefab " + name + ": no component type " + c);
                 else go.AddComponent(t);
             }
+            if (o["materials"] != null)
+                go.GetComponent<Renderer>().materials = Enumerable.Range(0, (int)o["materials"]).Select(i => new Material(Shader.Find("Standard"))).ToArray();
             foreach (JToken child in o["children"] ?? new JArray())
                 Build((JObject)child, go.transform, "GameObject");
             return go;

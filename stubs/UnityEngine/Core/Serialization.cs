@@ -2,8 +2,9 @@
 // - Placeholders: a scene or prefab arrives with its inspector references set; the stand-in has no assets, so before a
 //   game MonoBehaviour's Awake every serialized field that is still null gets what Unity's loader would give: an empty
 //   string/array/list, a new [Serializable] data object, and for an object reference a blank placeholder (an engine
-//   component or GameObject on a child object named after the field; for a game MonoBehaviour type the one the scene
-//   already holds, else a blank child with that component; other engine objects a blank instance).
+//   component or GameObject on a child object named after the field, that child's own if it has one; for a game
+//   MonoBehaviour type the one the scene already holds, else a blank child with that component; other engine objects a
+//   blank instance).
 // - Instantiate: clones a GameObject hierarchy with its components; serialized fields are copied (lists and
 //   [Serializable] data deep, references into the cloned hierarchy pointed at the clones), then Awake/OnEnable run.
 using System;
@@ -195,7 +196,13 @@ namespace UnityEngine
                 return null;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (t.Assembly == SerializedData.s_StandIn) return NewChild(owner, name, t).AddComponent(t);
+                if (t.Assembly == SerializedData.s_StandIn)
+                {
+                    // A child named after the field that holds one (as a prefab file gives it) is the one meant.
+                    Transform named = owner.transform.Find(name);
+                    Component own = named != null ? named.GetComponent(t) : null;
+                    return own != null ? own : NewChild(owner, name, t).AddComponent(t);
+                }
                 Object held = StandIn.Host.OwnPlaceholders.Contains(t.Name) ? null
                     : Engine.FindObjects(t, true).FirstOrDefault(o => !Engine.IsAsset(((Component)o).gameObject) && !made.Contains((Component)o));
                 if (held != null || s_Depth >= 6) return held;
