@@ -164,9 +164,10 @@ public class WorldEventJobsTests
             AMCore.Instance.controllers.passengers.SpawnPassengersAtAirport(2, "LON", Airport("AMS"), 0f, false, 10);
             AMCore.Instance.controllers.passengers.SpawnPassengersAtAirport(2, "AMS", Airport("LON"), 0f, false, 10);
 
-            PassNextEventTime();
-
+            // The player closes what the year's skip opened; an event that does not fire is tried again later.
+            foreach (BaseView view in AMCore.Instance.UI.OpenedViews.ToArray()) view.Hide();
             EventPopupView popup = AMCore.Instance.UI.EventPopupView;
+            for (int i = 0; i < 20 && !popup.IsShowing; i++) PassNextEventTime();
             Assert.True(popup.IsShowing);
             Assert.Equal("Stranded passengers", Label(popup, "eventTitleLabel"));
             string description = Label(popup, "eventDescriptionLabel");
