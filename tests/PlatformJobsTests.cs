@@ -560,6 +560,13 @@ public class PlatformJobsTests
             InputFeed.ClickGUIButton("Resume Time");
             TestGame.Frames(1);
             Assert.False(GameTime.IsPaused);
+            // Its hotkey: F6 switches to the next era.
+            Era era = AMCore.Instance.gameLayerManager.CurrentEra;
+            InputFeed.PressKey(KeyCode.F6);
+            TestGame.Frames(1);
+            InputFeed.ReleaseKey(KeyCode.F6);
+            Assert.Equal(era + 1, AMCore.Instance.gameLayerManager.CurrentEra);
+            AMCore.Instance.gameLayerManager.CurrentEra = era;
 
             // The stress testers: every airport owned, popular connections between those with a free gate (Amsterdam
             // and London), an airplane on each, passengers for each.

@@ -15,10 +15,18 @@ namespace UnityEngine
 
     public sealed class Event
     {
-        // OnGUI isn't driven by input here, so the current event is always a repaint with the pointer at 0,0.
+        // OnGUI runs once a frame here: the current event is a key down in a frame where a key went down, else a
+        // repaint, with the pointer at 0,0.
         static readonly Event s_Current = new Event { type = EventType.Repaint };
 
-        public static Event current { get { return s_Current; } }
+        public static Event current
+        {
+            get
+            {
+                s_Current.type = StandIn.InputFeed.s_KeysDown.Count > 0 ? EventType.KeyDown : EventType.Repaint;
+                return s_Current;
+            }
+        }
 
         public EventType type { get; set; }
         public Vector2 mousePosition { get; set; }
