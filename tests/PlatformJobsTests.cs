@@ -571,7 +571,8 @@ public class PlatformJobsTests
             // The stress testers: every airport owned, popular connections between those with a free gate (Amsterdam
             // and London), an airplane on each, passengers for each.
             WorldData world = AMCore.Instance.worldData;
-            Press("AddRandomPopularConnections");
+            // Each airport tries a few random destinations and may find none: the tester is pressed again then.
+            for (int i = 0; i < 10 && world.airports.All(a => a.Connections.Count == 0); i++) Press("AddRandomPopularConnections");
             Assert.All(world.airports, a => Assert.True(a.Owned));
             Assert.Equal(new[] { "AMS>LON", "LON>AMS" }, world.airports.SelectMany(a => a.Connections.Select(c => c.StartKey + ">" + c.DestinationKey)));
             int connections = 2;
