@@ -462,4 +462,34 @@ public class InputJobsTests
             Assert.InRange(highest, game.maxAltitude - 2f, game.maxAltitude + 3f);
         }
     }
+
+    [Fact]
+    public void AFingerHeldOnTheTouchPadTurnsThePlaneAndOneBesideItDoesNot()
+    {
+        using (new TestGame())
+        {
+            FlyAirplane game = UnityEngine.Object.FindObjectOfType<FlyAirplane>();
+            game.StartFlightGame(AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.Find(a => a.Key == "FF18"));
+            Fly(() => UnityEngine.Object.FindObjectsOfType<FlyAirplaneRing>().Length > 0, 200, false);
+            Transform plane = GameObject.Find("worldAirplane").transform;
+            InputFeed.SetAcceleration(new Vector3(0f, 0.7f, -0.7f));
+
+            // The pad is drawn 35 px in from the lower right corner; the finger goes 60 px left of its middle, or
+            // a pad's width left of it.
+            Texture2D pad = AMCore.Instance.libraries.airportGUI.FlyGameFingerArea;
+            Vector2 middle = new Vector2(Screen.width - 35f - pad.width / 2f, 35f + pad.height / 2f);
+            foreach (bool onPad in new[] { false, true })
+            {
+                Vector3 up = plane.position.normalized, heading = plane.forward;
+                Vector2 finger = middle - new Vector2(onPad ? 60f : pad.width, 0f);
+                InputFeed.SetMouse(finger, true);
+                TestGame.Frames(20, 0.05f);
+                InputFeed.SetMouse(finger, false);
+                TestGame.Frames(1, 0.05f);
+                float turn = Mathf.Abs(Vector3.Dot(plane.forward, Vector3.Cross(up, heading)));
+                if (onPad) Assert.True(turn > 0.1f, "turned " + turn);
+                else Assert.True(turn < 0.02f, "turned " + turn);
+            }
+        }
+    }
 }

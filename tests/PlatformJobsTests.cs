@@ -331,7 +331,7 @@ public class PlatformJobsTests
             TestGame.Frames(1);
             Assert.False(rate);
             ConfirmActionPopup thanks = Top<ConfirmActionPopup>();
-            Assert.Equal(new[] { "Thank you for rating Aviation Empire!", "Rate us" }, new[] { F<Text>(thanks, "textField").text, F<Text>(thanks, "buttonLabel").text });
+            Assert.Equal(new[] { "Thank you for rating the game!", "Rate us" }, new[] { F<Text>(thanks, "textField").text, F<Text>(thanks, "buttonLabel").text });
             List<string> log = Logged(() => Tap(F<Button>(thanks, "button")));
             Assert.Contains("Application.OpenURL: market://details?id=" + BuildParameters.AndroidBundleIdentifier, log);
             TestGame.Frames(1);

@@ -112,6 +112,47 @@ public class SocialJobsTests
 	}
 
 	[Fact]
+	public void WhatAFriendSendsForARequestReachesTheOneWhoAskedADeclinedRequestNothing()
+	{
+		string ann = Name("Ann"), bob = Name("Bob");
+		using (var game = new TestGame())
+		{
+			LogIn(ann, bob);
+			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
+			foreach (string airplane in new[] { "FF18", "DC3" })
+			{
+				Tap(F<Button>(ChooseAirplane(tab, "requestButton", airplane), "continueButton"));
+				CloseResult();
+			}
+		}
+		// Bob buys the FF18 for Ann and declines the DC3.
+		using (var game = new TestGame())
+		{
+			LogIn(bob, ann);
+			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
+			AMCore.Instance.inventoryData.ChangeSoftCurrency(AMCore.Instance.store.library.GetAssetByStoreId("FF18").SoftCurrencyPrice, false);
+			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest && i.Gift.storeKey == "FF18"), "acceptButton"));
+			TestGame.Frames(2);
+			Tap(F<Button>(F<ConfirmRequestView>(tab, "confirmRequestview"), "buyButton"));
+			CloseResult();
+			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest), "removeButton"));
+			Until(() => Received(bob).All(t => t.Status != BackendServer.Pending || t.SenderID != GigyaFeed.UidOf(ann)));
+		}
+		// Ann finds the FF18 from Bob, and only that, and takes it into her hangar.
+		using (var game = new TestGame())
+		{
+			LogIn(ann, bob);
+			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
+			GiftListItem gift = Assert.Single(Items(tab), i => i.Gift.fromUserName == bob);
+			Assert.False(gift.Gift.isRequest);
+			Assert.Equal("FF18", gift.Gift.storeKey);
+			Tap(F<Button>(gift, "acceptButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Succes"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Assert.Equal(1, Owned("FF18"));
+		}
+	}
+
+	[Fact]
 	public void SharingAnAchievementPostsOnTheWallAndShowsTheResult()
 	{
 		string player = Name("Ann");

@@ -180,6 +180,10 @@ namespace BackendStandIn
                     var found = Received(a[1]).FirstOrDefault(t => t.ID.ToString() == a[0] && t.TransactionType == type);
                     if (found == null) return Error("no such transaction");
                     found.Status = name.Contains(".accept") ? Accepted : Declined;
+                    // An accepted request hands the asked item on: a pending gift from the one who accepted.
+                    if (name == "Transaction.acceptRequest")
+                        Transactions.Add(new Transaction { ID = Transactions.Count + 1, SenderID = found.RecipientID, RecipientID = found.SenderID, SID = found.SID,
+                            TransactionType = Gift, OutgoingAmount = found.IngoingAmount, Status = Pending });
                     return Ok(new[] { found });
                 default:
                     return Error("unknown method " + name);

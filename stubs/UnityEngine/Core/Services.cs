@@ -199,7 +199,15 @@ namespace UnityEngine
                         if (path.StartsWith(kv.Key, StringComparison.Ordinal)) { type = kv.Value; break; }
                 if (type == typeof(Object)) type = typeof(GameObject);
                 GameObject prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? PrefabFiles.Load(path) : null;
+                string image = Path.Combine(Host.ResourcesPath ?? "", path + ".png");
                 if (prefab != null) result = type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
+                else if (type == typeof(Texture2D) && File.Exists(image))
+                {
+                    // An image that ships: a texture of its size.
+                    var texture = new Texture2D(1, 1) { name = Path.GetFileName(path) };
+                    texture.LoadImage(File.ReadAllBytes(image));
+                    result = texture;
+                }
                 else result = Placeholder(path, type);
             }
             if (result != null) s_Cache[key] = result;
