@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // The airplane jobs (issue 6): buy an airplane, manage the fleet, create a route, fly it for money, tune a connection.
 // Each test boots the game from the start into GameScene and acts through the handlers that the game's buttons and
@@ -16,19 +17,6 @@ public class AirplaneJobsTests
     static RouteWizard Wizard { get { return AMCore.Instance.routeWizard; } }
 
     static AirportWO Airport(string key) { return AMCore.Instance.worldData.airports.First(a => a.Key == key); }
-
-    // An inspector reference of a view (its [SerializeField] field), as the scene wires it.
-    static T Field<T>(object owner, string name)
-    {
-        for (Type t = owner.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(owner);
-        }
-        throw new ArgumentException(owner.GetType().Name + " has no field " + name);
-    }
-
-    static void Click(object owner, string button) { Field<Button>(owner, button).onClick.Invoke(); }
 
     static List<BasePopup> OpenPopups { get { return Field<List<BasePopup>>(Ui.PopupContainerView, "openPopups"); } }
 

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Objectives, rewards, achievements, score and the tutorial, through the game's own handlers as the start joins them.
 public class ObjectiveJobsTests
@@ -457,15 +458,5 @@ public class ObjectiveJobsTests
     static object Call(object target, string name, params object[] args)
     {
         return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 }

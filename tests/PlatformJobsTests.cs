@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Issue 15: analytics, audio, local notifications and rate this app, the message views, the debug options, and the
 // platform adaptation and rendering helpers, from the start into GameScene.
@@ -16,31 +17,13 @@ public class PlatformJobsTests
     static InventoryData Inventory { get { return AMCore.Instance.inventoryData; } }
     static DDNA DeltaDNA { get { return Singleton<DDNA>.Instance; } }
 
-    // An inspector reference (or other field) of a game object, as the scene holds it.
-    static T F<T>(object o, string name)
-    {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(o);
-        }
-        throw new MissingFieldException(o.GetType().Name, name);
-    }
-
-    // A tap on a button, a frame after the last one.
-    static void Tap(Button button)
-    {
-        TestGame.Frames(1);
-        button.onClick.Invoke();
-    }
-
     // Opens the settings with the HUD's menu button and shows the tab of type T with its tab button.
     static T OpenSettings<T>() where T : BaseSettingsTab
     {
         SettingsView settings = AMCore.Instance.UI.SettingsView;
-        if (!settings.gameObject.activeSelf) Tap(F<Button>(AMCore.Instance.UI.HudView.CurrencyView, "menuButton"));
+        if (!settings.gameObject.activeSelf) Tap(Field<Button>(AMCore.Instance.UI.HudView.CurrencyView, "menuButton"));
         T tab = settings.GetComponentsInChildren<T>(true).Single();
-        if (settings.currentTab != tab) Tap(F<Button>(tab.Button, "buttonComponent"));
+        if (settings.currentTab != tab) Tap(Field<Button>(tab.Button, "buttonComponent"));
         TestGame.Frames(1);
         return tab;
     }
@@ -48,11 +31,11 @@ public class PlatformJobsTests
     // Opens the airplane shop (HUD, inventory, shop) on the range tab of the plane and returns the plane's card.
     static AirplaneShopItem ShopCard(string plane)
     {
-        Tap(F<Button>(AMCore.Instance.UI.HudView, "airplaneInventoryButton"));
-        Tap(F<Button>(AMCore.Instance.UI.InventoryView, "shopButton"));
+        Tap(Field<Button>(AMCore.Instance.UI.HudView, "airplaneInventoryButton"));
+        Tap(Field<Button>(AMCore.Instance.UI.InventoryView, "shopButton"));
         AirplaneShopView shop = AMCore.Instance.UI.AirplaneShopView;
-        AirplaneShopItem card = F<List<AirplaneShopItem>>(shop, "items").Single(i => i.StoreItem.Storeid == plane);
-        Tap(F<Button>(shop, new[] { "ShortRangeButton", "MediumRangeButton", "LongRangeButton" }[(int)card.Range]));
+        AirplaneShopItem card = Field<List<AirplaneShopItem>>(shop, "items").Single(i => i.StoreItem.Storeid == plane);
+        Tap(Field<Button>(shop, new[] { "ShortRangeButton", "MediumRangeButton", "LongRangeButton" }[(int)card.Range]));
         TestGame.Frames(1);
         return card;
     }
@@ -60,7 +43,7 @@ public class PlatformJobsTests
     static void BuyInShop(string plane)
     {
         AirplaneShopItem card = ShopCard(plane);
-        F<BuyButton>(card, "buyButton").OnClick.Invoke();
+        Field<BuyButton>(card, "buyButton").OnClick.Invoke();
         TestGame.Frames(1);
     }
 
@@ -111,10 +94,10 @@ public class PlatformJobsTests
 
             // The settings' usage statistics toggle, tapped off.
             OptionsSettingsTab options = OpenSettings<OptionsSettingsTab>();
-            F<TouchDownButton>(options, "UsageStatsButton").OnPointerDown(null);
+            Field<TouchDownButton>(options, "UsageStatsButton").OnPointerDown(null);
             Assert.False(Settings.GetValue<bool>(Settings.AnalyticsKey));
             Assert.False(DeltaDNA.HasStarted);
-            Tap(F<Button>(AMCore.Instance.UI.SettingsView, "CloseButton"));
+            Tap(Field<Button>(AMCore.Instance.UI.SettingsView, "CloseButton"));
 
             int events = DeltaDNA.RecordedEvents.Count;
             BuyInShop("DH9B");
@@ -138,7 +121,7 @@ public class PlatformJobsTests
             // Turned off, then on again: the SDK stays stopped until the next start.
             Inventory.IsCheater = false;
             OptionsSettingsTab options = OpenSettings<OptionsSettingsTab>();
-            TouchDownButton toggle = F<TouchDownButton>(options, "UsageStatsButton");
+            TouchDownButton toggle = Field<TouchDownButton>(options, "UsageStatsButton");
             toggle.OnPointerDown(null);
             toggle.OnPointerDown(null);
             Assert.True(Settings.GetValue<bool>(Settings.AnalyticsKey));
@@ -196,13 +179,13 @@ public class PlatformJobsTests
             Assert.Equal(0.75f * 0.5f, weather.source.volume, 4);
 
             // The settings' sound slider to high: after the level's one-second fade, full volume.
-            Slider slider = F<Slider>(OpenSettings<OptionsSettingsTab>(), "SoundLevelSlider");
+            Slider slider = Field<Slider>(OpenSettings<OptionsSettingsTab>(), "SoundLevelSlider");
             Assert.Equal((int)Settings.SoundLevel.MEDIUM, slider.value);
             slider.value = (int)Settings.SoundLevel.HIGH;
             Assert.Equal(Settings.SoundLevel.HIGH, Settings.GetValue<Settings.SoundLevel>(Settings.SoundKey));
             TestGame.Frames(35);
             Assert.Equal(0.75f, weather.source.volume, 4);
-            Tap(F<Button>(AMCore.Instance.UI.SettingsView, "CloseButton"));
+            Tap(Field<Button>(AMCore.Instance.UI.SettingsView, "CloseButton"));
 
             // Back to the globe: the airport's ambience fades out and ends, the world's is heard again.
             AMCore.Instance.UI.AirportInspectorView.BackButton.onClick.Invoke();
@@ -233,13 +216,13 @@ public class PlatformJobsTests
 
             // The user guide, opened from the settings, slides in with its sound at normal pitch.
             OptionsSettingsTab options = OpenSettings<OptionsSettingsTab>();
-            Tap(F<Button>(options, "UserGuideButton"));
+            Tap(Field<Button>(options, "UserGuideButton"));
             SimpleAudioClipData whoosh = Audio.GetActiveClipByKey("FastWhoosh");
             Assert.Equal(new[] { 1f, 1f }, new[] { whoosh.pitch, whoosh.source.pitch });
 
             // The settings' slider at mute: the loops go silent; a clip that ignores mute is heard at the low level.
             SimpleAudioClipData space = Audio.GetActiveClipByKey("SpaceAmbience");
-            F<Slider>(options, "SoundLevelSlider").value = (int)Settings.SoundLevel.MUTE;
+            Field<Slider>(options, "SoundLevelSlider").value = (int)Settings.SoundLevel.MUTE;
             TestGame.Frames(2);
             Assert.Equal(0f, space.source.volume);
             SimpleAudioClipData exempt = Audio.Play(AEAudioChannel.sharedLayers, "Notification", 1f, true, 0f, 1f, true);
@@ -269,8 +252,8 @@ public class PlatformJobsTests
         using (new TestGame())
         {
             HardCurrencySaleManager offer = AMCore.Instance.store.hardCurrencySaleManager;
-            Tap(F<Button>(AMCore.Instance.UI.HudView.CurrencyView, "hardCurrencyShop"));
-            Button free = F<Button>(AMCore.Instance.UI.SpecialShopView, "freeDiamondButton");
+            Tap(Field<Button>(AMCore.Instance.UI.HudView.CurrencyView, "hardCurrencyShop"));
+            Button free = Field<Button>(AMCore.Instance.UI.SpecialShopView, "freeDiamondButton");
             Tap(free);
             TestGame.Frames(3);
             DateTime now = DateTime.Now;
@@ -301,7 +284,7 @@ public class PlatformJobsTests
 
     static T Top<T>() where T : BasePopup
     {
-        return Assert.IsAssignableFrom<T>(F<List<BasePopup>>(AMCore.Instance.UI.PopupContainerView, "openPopups").Last());
+        return Assert.IsAssignableFrom<T>(Field<List<BasePopup>>(AMCore.Instance.UI.PopupContainerView, "openPopups").Last());
     }
 
     static bool PopupsOpen { get { return AMCore.Instance.UI.PopupContainerView.ArePopupsOpen; } }
@@ -321,18 +304,18 @@ public class PlatformJobsTests
             // The 1932 objective, completed with its continue button, unlocks its airplane.
             SkipTo(1932);
             DalneRix.Instance.debugMaster.EnableObjectiveSkipping = true;
-            Tap(F<Button>(AMCore.Instance.UI.HudView.ObjectiveView, "objectiveInfoButton"));
-            Tap(F<Button>(F<ObjectiveOverlayRewardPanel>(AMCore.Instance.UI.ObjectiveOverlayView, "rewardPanel"), "continueButton"));
+            Tap(Field<Button>(AMCore.Instance.UI.HudView.ObjectiveView, "objectiveInfoButton"));
+            Tap(Field<Button>(Field<ObjectiveOverlayRewardPanel>(AMCore.Instance.UI.ObjectiveOverlayView, "rewardPanel"), "continueButton"));
             TestGame.Frames(20, 0.5f);
             Assert.Equal(1933, AMCore.Instance.objectiveManager.getCurrentObjective().year);
 
             RateAppPopup rate = Top<RateAppPopup>();
-            Tap(F<Button>(rate, "star5Button"));
+            Tap(Field<Button>(rate, "star5Button"));
             TestGame.Frames(1);
             Assert.False(rate);
             ConfirmActionPopup thanks = Top<ConfirmActionPopup>();
-            Assert.Equal(new[] { "Thank you for rating the game!", "Rate us" }, new[] { F<Text>(thanks, "textField").text, F<Text>(thanks, "buttonLabel").text });
-            List<string> log = Logged(() => Tap(F<Button>(thanks, "button")));
+            Assert.Equal(new[] { "Thank you for rating the game!", "Rate us" }, new[] { Field<Text>(thanks, "textField").text, Field<Text>(thanks, "buttonLabel").text });
+            List<string> log = Logged(() => Tap(Field<Button>(thanks, "button")));
             Assert.Contains("Application.OpenURL: market://details?id=" + BuildParameters.AndroidBundleIdentifier, log);
             TestGame.Frames(1);
             Assert.False(PopupsOpen);
@@ -377,10 +360,10 @@ public class PlatformJobsTests
             }
 
             // Two stars: thanks, and never again.
-            Tap(F<Button>(Top<RateAppPopup>(), "star2Button"));
+            Tap(Field<Button>(Top<RateAppPopup>(), "star2Button"));
             ConfirmActionPopup thanks = Top<ConfirmActionPopup>();
-            Assert.Equal("Continue", F<Text>(thanks, "buttonLabel").text);
-            List<string> log = Logged(() => Tap(F<Button>(thanks, "button")));
+            Assert.Equal("Continue", Field<Text>(thanks, "buttonLabel").text);
+            List<string> log = Logged(() => Tap(Field<Button>(thanks, "button")));
             Assert.DoesNotContain(log, l => l.StartsWith("Application.OpenURL"));
             Assert.True(PlayerPrefs.HasKey("RateThisApp"));
             PlayerPrefs.SetInt("SessionsBeforeShow", 0);
@@ -399,16 +382,16 @@ public class PlatformJobsTests
         using (new TestGame())
         {
             Func<ShopNotification[]> banners = () => AMCore.Instance.UI.ShopNotificationView.GetComponentsInChildren<ShopNotification>()
-                .Where(n => n != F<ShopNotification>(AMCore.Instance.UI.ShopNotificationView, "shopNotificationTemplate")).ToArray();
+                .Where(n => n != Field<ShopNotification>(AMCore.Instance.UI.ShopNotificationView, "shopNotificationTemplate")).ToArray();
             Inventory.ChangeSoftCurrency(5000, false);
             BuyInShop("FF18");
             ShopNotification banner = Assert.Single(banners());
-            Assert.Equal("You bought the airplane " + DictionaryDeserializer.GetText("AirplaneName_FF18") + ".", F<Text>(banner, "notificationLabel").text);
-            Assert.True(F<GameObject>(banner, "airplaneIcon").activeSelf);
+            Assert.Equal("You bought the airplane " + DictionaryDeserializer.GetText("AirplaneName_FF18") + ".", Field<Text>(banner, "notificationLabel").text);
+            Assert.True(Field<GameObject>(banner, "airplaneIcon").activeSelf);
             BuyInShop("DH9B");
             RunFor(0.5f);
             banner = Assert.Single(banners());
-            Assert.Contains(DictionaryDeserializer.GetText("AirplaneName_DH9B"), F<Text>(banner, "notificationLabel").text);
+            Assert.Contains(DictionaryDeserializer.GetText("AirplaneName_DH9B"), Field<Text>(banner, "notificationLabel").text);
             RunFor(3.5f);
             Assert.Empty(banners());
 
@@ -424,7 +407,7 @@ public class PlatformJobsTests
             AMCore.Instance.airportManager.RequestBuildingPlacement(AirportEntityType.terminalGateOld);
             RunFor(0.5f);
             ErrorAlertItem alert = Assert.Single(alerts());
-            Assert.Contains(DictionaryDeserializer.GetText("BuildingTitle_terminalOld"), F<Text>(alert, "textLabel").text);
+            Assert.Contains(DictionaryDeserializer.GetText("BuildingTitle_terminalOld"), Field<Text>(alert, "textLabel").text);
             alert.OnPointerDown(null); // a tap takes it away
             RunFor(0.5f);
             Assert.Empty(alerts());
@@ -490,10 +473,10 @@ public class PlatformJobsTests
 
             // Everything unlocked: the shop's planes of later years can be bought.
             AirplaneShopItem dc3 = ShopCard("DC3");
-            Assert.True(F<RectTransform>(dc3, "lockedImage").gameObject.activeSelf);
+            Assert.True(Field<RectTransform>(dc3, "lockedImage").gameObject.activeSelf);
             Press("UnlockEverything");
             dc3.UpdateBuyButtonState();
-            Assert.False(F<RectTransform>(dc3, "lockedImage").gameObject.activeSelf);
+            Assert.False(Field<RectTransform>(dc3, "lockedImage").gameObject.activeSelf);
 
             SRDebugger.StandIn.DebugPanel.Set("SkipToYearValue", 1938);
             Press("SkipToYear");
@@ -507,7 +490,7 @@ public class PlatformJobsTests
             Assert.True(popup.IsShowing);
             popup.GetComponentsInChildren<EventResultButton>()[0].GetComponentsInChildren<Button>(true).First(b => b.name == "button").onClick.Invoke();
             EffectNotification note = AMCore.Instance.UI.EffectNotificationView.GetComponentsInChildren<EffectNotification>(true).First(n => n.name.EndsWith("(Clone)"));
-            Assert.NotEqual("", F<Text>(note, "textLabel").text);
+            Assert.NotEqual("", Field<Text>(note, "textLabel").text);
 
             // The ad tests show an ad of each kind.
             int ads = DeltaDNAAds.SmartAdsTestHooks.ShownAds.Count;
@@ -588,7 +571,7 @@ public class PlatformJobsTests
             TestGame.Frames(1);
             InputFeed.ClickGUIButton("PU's: ");
             TestGame.Frames(1);
-            Assert.Same(first, F<AirplaneWO>(views.passengersDebugView, "selectedAirplane"));
+            Assert.Same(first, Field<AirplaneWO>(views.passengersDebugView, "selectedAirplane"));
             InputFeed.ClickGUIButton("X");
             TestGame.Frames(1);
             Assert.DoesNotContain(first, world.airplanes);
@@ -613,7 +596,7 @@ public class PlatformJobsTests
             TestGame.Frames(1);
             InputFeed.ReleaseKey(KeyCode.D);
             Assert.True(console.Visible);
-            Tap(F<Button>(console, "closeButton"));
+            Tap(Field<Button>(console, "closeButton"));
             Assert.False(console.Visible);
         }
     }
@@ -637,7 +620,7 @@ public class PlatformJobsTests
             TestGame.Frames(1);
             RenderToTextureViewer viewer = AMCore.Instance.store.renderToTextureViewer;
             List<AEStoreItem> planes = AMCore.Instance.store.library.Airplanes;
-            Func<VisualizedStoreItem> shown = () => F<List<VisualizedStoreItem>>(viewer, "activeItems").LastOrDefault();
+            Func<VisualizedStoreItem> shown = () => Field<List<VisualizedStoreItem>>(viewer, "activeItems").LastOrDefault();
 
             // The store preview tester: space shows the store's next airplane and shoots it two seconds on, return
             // buys the one shown, escape ends the preview.
@@ -650,7 +633,7 @@ public class PlatformJobsTests
                 Assert.Equal(planes[1].VisualIdentifier, shown().itemKey);
                 TestGame.Frames(10, 0.1f);
                 Key(KeyCode.Return);
-                Assert.Equal(VisualizedStoreItem.VisualizeState.buyItem, F<List<VisualizedStoreItem>>(viewer, "activeItems")[0].state);
+                Assert.Equal(VisualizedStoreItem.VisualizeState.buyItem, Field<List<VisualizedStoreItem>>(viewer, "activeItems")[0].state);
                 Key(KeyCode.Escape);
                 Assert.False(viewer.isEnabled);
                 TestGame.Frames(12, 0.1f);
@@ -720,7 +703,7 @@ public class PlatformJobsTests
                 AMCore.Instance.controllers.airports.CreateConnections("AMS", "LON", 10);
                 TestGame.Frames(2);
                 PassengerConnectionVisualizer connections = AMCore.Instance.visualizers.passengerConnections;
-                PassengerBridge bridge = F<Dictionary<string, PassengerBridge>>(connections, "realBridges").Values.Single();
+                PassengerBridge bridge = Field<Dictionary<string, PassengerBridge>>(connections, "realBridges").Values.Single();
                 Assert.True(bridge.hasFallbackMaterials);
                 Assert.Same(connections.BridgePlatformMaterialFallback, bridge.platformMaterial);
                 AMCore.Instance.visualizers.globeStateHandler.FadeIn();
@@ -804,15 +787,15 @@ public class PlatformJobsTests
         {
             // The airplane card's viewer button: the photo view shows the viewer's render of the plane's model.
             AirplaneShopItem card = ShopCard("FF18");
-            Tap(F<Button>(card, "airplaneViewerButton"));
-            ShopItemPhotoView photo = F<ShopItemPhotoView>(AMCore.Instance.UI.AirplaneShopView, "itemViewer");
+            Tap(Field<Button>(card, "airplaneViewerButton"));
+            ShopItemPhotoView photo = Field<ShopItemPhotoView>(AMCore.Instance.UI.AirplaneShopView, "itemViewer");
             RenderToTextureViewer viewer = AMCore.Instance.store.renderToTextureViewer;
             Assert.True(viewer.isEnabled);
             RenderTexture preview = viewer.GetResult();
-            Assert.Same(preview, F<RawImage>(photo, "rawImage").texture);
+            Assert.Same(preview, Field<RawImage>(photo, "rawImage").texture);
             Assert.Equal(new[] { Screen.width, Screen.height }, new[] { preview.width, preview.height });
-            Assert.Equal(DictionaryDeserializer.GetText("AirplaneName_FF18"), F<Text>(photo, "headerText").text);
-            VisualizedStoreItem plane = Assert.Single(F<List<VisualizedStoreItem>>(viewer, "activeItems"));
+            Assert.Equal(DictionaryDeserializer.GetText("AirplaneName_FF18"), Field<Text>(photo, "headerText").text);
+            VisualizedStoreItem plane = Assert.Single(Field<List<VisualizedStoreItem>>(viewer, "activeItems"));
             Assert.Equal("FF18", plane.itemKey);
             TestGame.Frames(60, 0.1f);
             Assert.Equal(VisualizedStoreItem.VisualizeState.idle, plane.state);
@@ -823,11 +806,11 @@ public class PlatformJobsTests
             TestGame.Frames(10, 0.1f);
             Assert.False(viewer.isEnabled);
             Assert.Null(plane.gameObject);
-            Assert.Empty(F<List<VisualizedStoreItem>>(viewer, "activeItems"));
+            Assert.Empty(Field<List<VisualizedStoreItem>>(viewer, "activeItems"));
 
             // An airport's preview carries its code, rendered as text and flattened onto a label texture.
             viewer.ActivateStoreItem(AEStoreItemType.Airports, "PAR", false);
-            Texture2D label = F<Texture2D>(F<List<VisualizedStoreItem>>(viewer, "activeItems").Last(), "customTexture");
+            Texture2D label = Field<Texture2D>(Field<List<VisualizedStoreItem>>(viewer, "activeItems").Last(), "customTexture");
             Assert.Equal(new object[] { 128, 64, "flattendTexture__P A R" }, new object[] { label.width, label.height, label.name });
             viewer.Disable();
 

@@ -8,16 +8,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Issue 12: in-app purchases, the hard-currency shop, sales and rewarded video, from the start into GameScene.
 public class PurchaseJobsTests
 {
-    // An inspector reference of a view, as the scene holds it (the button that a tap reaches).
-    static T Field<T>(object view, string name)
-    {
-        return (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(view);
-    }
-
     // Opens the hard-currency shop with the HUD's diamond button and returns the buy button of its first pack slot.
     static Button OpenShopAndGetBuyButton(out HardCurrencyShopItem slot)
     {

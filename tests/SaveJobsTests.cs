@@ -329,11 +329,6 @@ public class SaveJobsTests
 		string sealedText = Encryption.EncryptData(message);
 		Assert.Equal(0, Convert.FromBase64String(sealedText).Length % 32);
 		Assert.Equal(message, Encryption.DecryptData(sealedText));
-		Type encrypt = typeof(Encryption).Assembly.GetType("Encrypt");
-		object[] args = { GameParameters.ENCRYPTION_KEY, GameParameters.ENCRYPTION_IV, "plain ascii text" };
-		args[2] = encrypt.GetMethod("EncryptRJ256").Invoke(null, args);
-		Assert.Equal(0, Convert.FromBase64String((string)args[2]).Length % 32);
-		Assert.Equal("plain ascii text", ((string)encrypt.GetMethod("DecryptRJ256").Invoke(null, args)).TrimEnd('\0'));
 	}
 
 	[Fact]

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // The social jobs (issue 13) from the start in GameScene, through the handlers that the game's buttons call: login and the
 // login gift, gifts and requests, sharing, the landmark check-in. The sign-in is Gigya's stand-in (GigyaFeed), the server
@@ -26,17 +27,17 @@ public class SocialJobsTests
 			GigyaFeed.SignInAs(player, Picture(4, 3));
 			GigyaFeed.AddFriend(friend);
 			ProfileSettingsTab profile = OpenSettings<ProfileSettingsTab>();
-			Tap(F<Button>(profile, "LoginButton"));
+			Tap(Field<Button>(profile, "LoginButton"));
 			LoggedIn(player);
-			Until(() => F<bool>(profile, "userPictureLoaded"));
+			Until(() => Field<bool>(profile, "userPictureLoaded"));
 
 			Gigya gigya = DalneRix.Instance.socialNetworkingManager.Gigya;
 			Assert.True(gigya.isLoggedIn);
 			Assert.Equal(GigyaFeed.UidOf(player), gigya.GetUserId());
 			Assert.Contains(GigyaFeed.UidOf(player), Server.Users);
 			Assert.Equal(friend, gigya.GetFriendNameFromId(GigyaFeed.UidOf(friend)));
-			Assert.Equal(4, F<RawImage>(profile, "ProfilePictureImage").texture.width);
-			Assert.Equal(DictionaryDeserializer.GetText("LogoutButton"), F<Button>(profile, "LoginButton").GetComponentInChildren<Text>().text);
+			Assert.Equal(4, Field<RawImage>(profile, "ProfilePictureImage").texture.width);
+			Assert.Equal(DictionaryDeserializer.GetText("LogoutButton"), Field<Button>(profile, "LoginButton").GetComponentInChildren<Text>().text);
 
 			Assert.True(DalneRix.Instance.socialNetworkingManager.LoginGiftReceived);
 			BackendServer.Transaction gift = Assert.Single(Received(player));
@@ -57,27 +58,27 @@ public class SocialJobsTests
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
 			// The login gift from the investors: three airplanes.
 			GiftListItem loginGift = Assert.Single(Items(tab));
-			Tap(F<Button>(loginGift, "acceptButton"));
-			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Succes"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Tap(Field<Button>(loginGift, "acceptButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Succes"), Field<Text>(Result<TradeResultPopup>(), "textField").text);
 			Assert.Equal(3, Owned("DH9B"));
 			Assert.Empty(Items(tab));
 			CloseResult();
 
 			// Two of them to Bob, whose picture the friend list shows.
 			ChooseAmountView amount = ChooseAirplane(tab, "giftButton", "DH9B");
-			ChooseFriendListItem row = Assert.Single(F<ChooseFriendView>(tab, "chooseFriendsView").Items);
+			ChooseFriendListItem row = Assert.Single(Field<ChooseFriendView>(tab, "chooseFriendsView").Items);
 			Assert.Equal(bob, row.NameText.text);
 			Until(() => row.ProfileImage.sprite != null);
 			Assert.Equal(6, row.ProfileImage.sprite.texture.width);
-			Tap(F<Button>(amount, "increaseButton"));
-			Tap(F<Button>(amount, "continueButton"));
-			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Sent_Succes"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Tap(Field<Button>(amount, "increaseButton"));
+			Tap(Field<Button>(amount, "continueButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Sent_Succes"), Field<Text>(Result<TradeResultPopup>(), "textField").text);
 			Assert.Equal(1, Owned("DH9B"));
 			CloseResult();
 
 			// And a request to Bob for one of the store's airplanes.
-			Tap(F<Button>(ChooseAirplane(tab, "requestButton", "FF18"), "continueButton"));
-			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Request_Sent_Succes"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Tap(Field<Button>(ChooseAirplane(tab, "requestButton", "FF18"), "continueButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Request_Sent_Succes"), Field<Text>(Result<TradeResultPopup>(), "textField").text);
 			price = AMCore.Instance.store.library.GetAssetByStoreId("FF18").SoftCurrencyPrice;
 		}
 
@@ -87,23 +88,23 @@ public class SocialJobsTests
 			LogIn(bob, ann);
 			// The trading manager's routine asks the backend every two minutes how many wait for him: the HUD shows it.
 			TestGame.Frames(1, 120f);
-			Until(() => F<Text>(AMCore.Instance.UI.HudView.CurrencyView, "notifyAmount").text == "3");
+			Until(() => Field<Text>(AMCore.Instance.UI.HudView.CurrencyView, "notifyAmount").text == "3");
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
 			List<GiftListItem> items = Items(tab);
 			Assert.Equal(3, items.Count);
 			GiftListItem gift = items.Single(i => i.Gift.fromUserName == ann && !i.Gift.isRequest);
 			Assert.Single(items, i => i.Gift.fromUserName == ann && i.Gift.isRequest);
 
-			Tap(F<Button>(gift, "acceptButton"));
+			Tap(Field<Button>(gift, "acceptButton"));
 			CloseResult();
 			Assert.Equal(2, Owned("DH9B"));
 
 			// Ann's request: Bob pays for it. (The list shows anew: the request's row.)
 			AMCore.Instance.inventoryData.ChangeSoftCurrency(price, false);
 			int money = AMCore.Instance.inventoryData.SoftCurrency;
-			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest), "acceptButton"));
+			Tap(Field<Button>(Items(tab).Single(i => i.Gift.isRequest), "acceptButton"));
 			TestGame.Frames(2);
-			Tap(F<Button>(F<ConfirmRequestView>(tab, "confirmRequestview"), "buyButton"));
+			Tap(Field<Button>(Field<ConfirmRequestView>(tab, "confirmRequestview"), "buyButton"));
 			CloseResult();
 			Assert.Equal(money - price, AMCore.Instance.inventoryData.SoftCurrency);
 			Assert.Single(Items(tab));
@@ -121,7 +122,7 @@ public class SocialJobsTests
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
 			foreach (string airplane in new[] { "FF18", "DC3" })
 			{
-				Tap(F<Button>(ChooseAirplane(tab, "requestButton", airplane), "continueButton"));
+				Tap(Field<Button>(ChooseAirplane(tab, "requestButton", airplane), "continueButton"));
 				CloseResult();
 			}
 		}
@@ -131,11 +132,11 @@ public class SocialJobsTests
 			LogIn(bob, ann);
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
 			AMCore.Instance.inventoryData.ChangeSoftCurrency(AMCore.Instance.store.library.GetAssetByStoreId("FF18").SoftCurrencyPrice, false);
-			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest && i.Gift.storeKey == "FF18"), "acceptButton"));
+			Tap(Field<Button>(Items(tab).Single(i => i.Gift.isRequest && i.Gift.storeKey == "FF18"), "acceptButton"));
 			TestGame.Frames(2);
-			Tap(F<Button>(F<ConfirmRequestView>(tab, "confirmRequestview"), "buyButton"));
+			Tap(Field<Button>(Field<ConfirmRequestView>(tab, "confirmRequestview"), "buyButton"));
 			CloseResult();
-			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest), "removeButton"));
+			Tap(Field<Button>(Items(tab).Single(i => i.Gift.isRequest), "removeButton"));
 			Until(() => Received(bob).All(t => t.Status != BackendServer.Pending || t.SenderID != GigyaFeed.UidOf(ann)));
 		}
 		// Ann finds the FF18 from Bob, and only that, and takes it into her hangar.
@@ -146,8 +147,8 @@ public class SocialJobsTests
 			GiftListItem gift = Assert.Single(Items(tab), i => i.Gift.fromUserName == bob);
 			Assert.False(gift.Gift.isRequest);
 			Assert.Equal("FF18", gift.Gift.storeKey);
-			Tap(F<Button>(gift, "acceptButton"));
-			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Succes"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Tap(Field<Button>(gift, "acceptButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Succes"), Field<Text>(Result<TradeResultPopup>(), "textField").text);
 			Assert.Equal(1, Owned("FF18"));
 		}
 	}
@@ -167,8 +168,8 @@ public class SocialJobsTests
 			Assert.Equal(achievement.Title, post.Title);
 			Assert.Equal("Look at this", post.UserMessage);
 			Assert.Equal(achievement.OnlineImageLocation, post.MediaSource);
-			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Succes"), F<Text>(result, "textField").text);
-			Assert.True(F<Button>(result, "button").interactable);
+			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Succes"), Field<Text>(result, "textField").text);
+			Assert.True(Field<Button>(result, "button").interactable);
 		}
 	}
 
@@ -181,8 +182,8 @@ public class SocialJobsTests
 			Assert.False(london.Owned);
 			InputFeed.SetLocation(51.50f, -0.12f);
 			CheckinPopup popup = Checkin();
-			Assert.True(F<GameObject>(popup, "succesfulGameObject").activeSelf);
-			Tap(F<Button>(popup, "checkinButton"));
+			Assert.True(Field<GameObject>(popup, "succesfulGameObject").activeSelf);
+			Tap(Field<Button>(popup, "checkinButton"));
 			TestGame.Frames(2);
 
 			Assert.True(london.Owned);
@@ -192,8 +193,8 @@ public class SocialJobsTests
 
 			// The next time there: no second reward.
 			popup = Checkin();
-			Assert.True(F<GameObject>(popup, "failedGameObject").activeSelf);
-			Assert.False(F<GameObject>(popup, "succesfulGameObject").activeSelf);
+			Assert.True(Field<GameObject>(popup, "failedGameObject").activeSelf);
+			Assert.False(Field<GameObject>(popup, "succesfulGameObject").activeSelf);
 			Assert.Equal(1, DalneRix.Instance.blueSquareManager.GetCheckins().Count(c => c.landmarkKey == "LON"));
 		}
 	}
@@ -245,21 +246,21 @@ public class SocialJobsTests
 		{
 			// The player closes the login dialog.
 			ProfileSettingsTab profile = OpenSettings<ProfileSettingsTab>();
-			Tap(F<Button>(profile, "LoginButton"));
-			Until(() => F<Button>(profile, "LoginButton").interactable);
+			Tap(Field<Button>(profile, "LoginButton"));
+			Until(() => Field<Button>(profile, "LoginButton").interactable);
 			Assert.False(DalneRix.Instance.socialNetworkingManager.Gigya.isLoggedIn);
-			Assert.Equal(DictionaryDeserializer.GetText("LoginButton"), F<Button>(profile, "LoginButton").GetComponentInChildren<Text>().text);
+			Assert.Equal(DictionaryDeserializer.GetText("LoginButton"), Field<Button>(profile, "LoginButton").GetComponentInChildren<Text>().text);
 
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
-			Tap(F<Button>(tab, "giftButton"));
+			Tap(Field<Button>(tab, "giftButton"));
 			TestGame.Frames(2);
-			Assert.False(F<ChooseFriendView>(tab, "chooseFriendsView").gameObject.activeSelf);
+			Assert.False(Field<ChooseFriendView>(tab, "chooseFriendsView").gameObject.activeSelf);
 			ConfirmActionPopup ask = Top<ConfirmActionPopup>();
-			Assert.Equal(DictionaryDeserializer.GetText("Settings_Gift_GiftNotLoggedIn"), F<Text>(ask, "textField").text);
+			Assert.Equal(DictionaryDeserializer.GetText("Settings_Gift_GiftNotLoggedIn"), Field<Text>(ask, "textField").text);
 
 			string player = Name("Ann");
 			GigyaFeed.SignInAs(player);
-			Tap(F<Button>(ask, "button"));
+			Tap(Field<Button>(ask, "button"));
 			LoggedIn(player);
 		}
 	}
@@ -276,14 +277,14 @@ public class SocialJobsTests
 
 			// Handled on another device meanwhile: accepting it fails, and it stays in the list.
 			Server.Transactions.Single(t => t.ID == loginGift.Gift.transactionId).Status = BackendServer.Accepted;
-			Tap(F<Button>(loginGift, "acceptButton"));
-			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Error"), F<Text>(Result<TradeResultPopup>(), "textField").text);
+			Tap(Field<Button>(loginGift, "acceptButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("TradeResultPopup_Gift_Received_Error"), Field<Text>(Result<TradeResultPopup>(), "textField").text);
 			Assert.Equal(0, Owned("DH9B"));
 			Assert.Same(loginGift, Assert.Single(Items(tab)));
 			CloseResult();
 
 			Server.Transactions.Single(t => t.ID == loginGift.Gift.transactionId).Status = BackendServer.Pending;
-			Tap(F<Button>(loginGift, "removeButton"));
+			Tap(Field<Button>(loginGift, "removeButton"));
 			Until(() => Server.Transactions.Single(t => t.ID == loginGift.Gift.transactionId).Status == BackendServer.Declined);
 			Assert.Empty(Items(tab));
 			Assert.Equal(0, Owned("DH9B"));
@@ -298,22 +299,22 @@ public class SocialJobsTests
 		{
 			LogIn(ann, bob);
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
-			Tap(F<Button>(Assert.Single(Items(tab)), "acceptButton"));
+			Tap(Field<Button>(Assert.Single(Items(tab)), "acceptButton"));
 			CloseResult();
 
 			// A gift: from one up to the three owned.
 			ChooseAmountView amount = ChooseAirplane(tab, "giftButton", "DH9B");
-			for (int i = 0; i < 5; i++) Tap(F<Button>(amount, "increaseButton"));
-			Assert.Equal("3", F<Text>(amount, "amountText").text);
-			for (int i = 0; i < 5; i++) Tap(F<Button>(amount, "decreaseButton"));
-			Assert.Equal("1", F<Text>(amount, "amountText").text);
-			Tap(F<Button>(amount, "cancelButton"));
+			for (int i = 0; i < 5; i++) Tap(Field<Button>(amount, "increaseButton"));
+			Assert.Equal("3", Field<Text>(amount, "amountText").text);
+			for (int i = 0; i < 5; i++) Tap(Field<Button>(amount, "decreaseButton"));
+			Assert.Equal("1", Field<Text>(amount, "amountText").text);
+			Tap(Field<Button>(amount, "cancelButton"));
 
 			// A request: up to ten of anything in the store.
 			amount = ChooseAirplane(tab, "requestButton", "DC3");
-			for (int i = 0; i < 12; i++) Tap(F<Button>(amount, "increaseButton"));
-			Assert.Equal("10", F<Text>(amount, "amountText").text);
-			Tap(F<Button>(amount, "continueButton"));
+			for (int i = 0; i < 12; i++) Tap(Field<Button>(amount, "increaseButton"));
+			Assert.Equal("10", Field<Text>(amount, "amountText").text);
+			Tap(Field<Button>(amount, "continueButton"));
 			CloseResult();
 		}
 		// Bob can buy what Ann asks for only with the money for all ten.
@@ -321,16 +322,16 @@ public class SocialJobsTests
 		{
 			LogIn(bob, ann);
 			GiftSettingsTab tab = OpenSettings<GiftSettingsTab>();
-			Tap(F<Button>(Items(tab).Single(i => i.Gift.isRequest), "acceptButton"));
+			Tap(Field<Button>(Items(tab).Single(i => i.Gift.isRequest), "acceptButton"));
 			TestGame.Frames(2);
-			ConfirmRequestView confirm = F<ConfirmRequestView>(tab, "confirmRequestview");
+			ConfirmRequestView confirm = Field<ConfirmRequestView>(tab, "confirmRequestview");
 			int cost = 10 * AMCore.Instance.store.library.GetAssetByStoreId("DC3").SoftCurrencyPrice;
 			AMCore.Instance.inventoryData.ChangeSoftCurrency(cost - 1 - AMCore.Instance.inventoryData.SoftCurrency, false);
 			TestGame.Frames(2);
-			Assert.False(F<Button>(confirm, "buyButton").interactable);
+			Assert.False(Field<Button>(confirm, "buyButton").interactable);
 			AMCore.Instance.inventoryData.ChangeSoftCurrency(1, false);
 			TestGame.Frames(2);
-			Tap(F<Button>(confirm, "buyButton"));
+			Tap(Field<Button>(confirm, "buyButton"));
 			CloseResult();
 			Assert.Equal(0, AMCore.Instance.inventoryData.SoftCurrency);
 		}
@@ -344,26 +345,26 @@ public class SocialJobsTests
 			// Not logged in: asked to log in, nothing posted.
 			ShareBadge();
 			ConfirmActionPopup ask = Top<ConfirmActionPopup>();
-			Assert.Equal(DictionaryDeserializer.GetText("SharingPopup_NotLoggedIn"), F<Text>(ask, "textField").text);
-			Tap(F<Button>(ask, "cancelButton"));
+			Assert.Equal(DictionaryDeserializer.GetText("SharingPopup_NotLoggedIn"), Field<Text>(ask, "textField").text);
+			Tap(Field<Button>(ask, "cancelButton"));
 			TestGame.Frames(2);
 
 			LogIn(Name("Ann"));
 			GigyaFeed.FailNextWallPost(403024, "Duplicate status");
 			ShareResultPopup result = ShareAchievement("Again");
-			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Error_Duplicate"), F<Text>(result, "textField").text);
+			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Error_Duplicate"), Field<Text>(result, "textField").text);
 			Assert.Same(result, Top<BasePopup>());
-			Tap(F<Button>(result, "button"));
+			Tap(Field<Button>(result, "button"));
 			TestGame.Frames(2);
 
 			// Any other error offers to try again, which posts it.
 			GigyaFeed.FailNextWallPost(500001, "General server error");
 			ShareAchievement("Hello");
 			ConfirmActionPopup retry = Top<ConfirmActionPopup>();
-			Assert.Equal(DictionaryDeserializer.GetText("OopsSomethingWentWrong"), F<Text>(retry, "textField").text);
+			Assert.Equal(DictionaryDeserializer.GetText("OopsSomethingWentWrong"), Field<Text>(retry, "textField").text);
 			Assert.Empty(GigyaFeed.WallPosts);
-			Tap(F<Button>(retry, "button"));
-			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Succes"), F<Text>(Result<ShareResultPopup>(), "textField").text);
+			Tap(Field<Button>(retry, "button"));
+			Assert.Equal(DictionaryDeserializer.GetText("ShareResultPopup_Succes"), Field<Text>(Result<ShareResultPopup>(), "textField").text);
 			Assert.Equal("Hello", Assert.Single(GigyaFeed.WallPosts).UserMessage);
 		}
 	}
@@ -375,23 +376,23 @@ public class SocialJobsTests
 		{
 			// The location is off, or never found.
 			InputFeed.SetLocationEnabled(false);
-			Assert.True(F<GameObject>(Checkin(), "failedGameObject").activeSelf);
+			Assert.True(Field<GameObject>(Checkin(), "failedGameObject").activeSelf);
 			InputFeed.SetLocationEnabled(true);
 			CheckinPopup popup = Checkin();
-			Assert.True(F<GameObject>(popup, "inProgressGameObject").activeSelf);
+			Assert.True(Field<GameObject>(popup, "inProgressGameObject").activeSelf);
 			TestGame.Frames(2, 10f);
 			Assert.Equal(BlueSquareLocationStatus.timeout, DalneRix.Instance.blueSquareManager.status);
-			Assert.True(F<GameObject>(popup, "failedGameObject").activeSelf);
+			Assert.True(Field<GameObject>(popup, "failedGameObject").activeSelf);
 
 			InputFeed.SetLocation(0f, 0f);
-			Assert.Equal(DictionaryDeserializer.GetText("Settings_Checkin_Failed"), F<Text>(Checkin(), "failedText").text);
+			Assert.Equal(DictionaryDeserializer.GetText("Settings_Checkin_Failed"), Field<Text>(Checkin(), "failedText").text);
 
 			// Near London, but with an app that fakes the location installed (one that only detects such apps is fine).
 			InputFeed.SetLocation(51.50f, -0.12f);
 			InstalledApps.Install("Fake GPS Detector");
-			Assert.True(F<GameObject>(Checkin(), "succesfulGameObject").activeSelf);
+			Assert.True(Field<GameObject>(Checkin(), "succesfulGameObject").activeSelf);
 			InstalledApps.Install("Fake GPS Pro");
-			Assert.True(F<GameObject>(Checkin(), "failedGameObject").activeSelf);
+			Assert.True(Field<GameObject>(Checkin(), "failedGameObject").activeSelf);
 			Assert.Equal(BlueSquareLocationStatus.spoofed, DalneRix.Instance.blueSquareManager.status);
 			Assert.Empty(DalneRix.Instance.blueSquareManager.GetCheckins());
 		}
@@ -422,26 +423,6 @@ public class SocialJobsTests
 
 	static int Owned(string airplane) { return AMCore.Instance.inventoryData.Airplanes.Count(a => a == airplane); }
 
-	// A serialized (private) field of a view: its buttons, texts and sub-views.
-	static T F<T>(object o, string name)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new MissingFieldException(o.GetType().Name, name);
-	}
-
-	// A tap on a button that the player can see and use (on the next frame: the screen shows first).
-	static void Tap(Button button)
-	{
-		TestGame.Frames(1);
-		Assert.True(button.gameObject.activeInHierarchy, button.name + " is hidden");
-		Assert.True(button.interactable, button.name + " is off");
-		button.onClick.Invoke();
-	}
-
 	// A profile picture: a PNG file (its header says the size).
 	static string Picture(int width, int height)
 	{
@@ -458,18 +439,18 @@ public class SocialJobsTests
 		if (!settings.gameObject.activeSelf)
 		{
 			TestGame.Frames(2);
-			Tap(F<Button>(AMCore.Instance.UI.HudView.CurrencyView, "menuButton"));
+			Tap(Field<Button>(AMCore.Instance.UI.HudView.CurrencyView, "menuButton"));
 			TestGame.Frames(2);
 		}
 		T tab = settings.GetComponentsInChildren<T>(true).Single();
 		if (settings.currentTab != tab)
 		{
-			Tap(F<Button>(tab.Button, "buttonComponent"));
+			Tap(Field<Button>(tab.Button, "buttonComponent"));
 			TestGame.Frames(2);
 		}
 		// The gift tab asks the backend for the player's gifts and requests.
 		SocialTradingManager trading = DalneRix.Instance.socialNetworkingManager.socialTradingManager;
-		Until(() => !F<bool>(trading, "checkingTransactions"));
+		Until(() => !Field<bool>(trading, "checkingTransactions"));
 		return tab;
 	}
 
@@ -478,7 +459,7 @@ public class SocialJobsTests
 	{
 		GigyaFeed.SignInAs(player, Picture(6, 5));
 		foreach (string friend in friends) GigyaFeed.AddFriend(friend, Picture(6, 5));
-		Tap(F<Button>(OpenSettings<ProfileSettingsTab>(), "LoginButton"));
+		Tap(Field<Button>(OpenSettings<ProfileSettingsTab>(), "LoginButton"));
 		LoggedIn(player);
 	}
 
@@ -495,7 +476,7 @@ public class SocialJobsTests
 
 	static void LogOut()
 	{
-		Button button = F<Button>(OpenSettings<ProfileSettingsTab>(), "LoginButton");
+		Button button = Field<Button>(OpenSettings<ProfileSettingsTab>(), "LoginButton");
 		Tap(button);
 		Until(() => button.interactable);
 		Assert.False(DalneRix.Instance.socialNetworkingManager.Gigya.isLoggedIn);
@@ -504,19 +485,19 @@ public class SocialJobsTests
 	// From the gift tab's gift or request button to the amount, for Bob (the only friend) and the airplane.
 	static ChooseAmountView ChooseAirplane(GiftSettingsTab tab, string button, string airplane)
 	{
-		Tap(F<Button>(tab, button));
+		Tap(Field<Button>(tab, button));
 		TestGame.Frames(10);
-		Tap(F<Button>(F<ChooseFriendView>(tab, "chooseFriendsView").Items.Single(), "chooseButton"));
+		Tap(Field<Button>(Field<ChooseFriendView>(tab, "chooseFriendsView").Items.Single(), "chooseButton"));
 		TestGame.Frames(2);
-		ChooseGiftAirplaneListItem item = F<ChooseGiftAirplaneList>(F<ChooseGiftView>(tab, "chooseGiftView"), "airplaneList").Items
-			.Single(i => F<Text>(i, "nameText").text.Contains(DictionaryDeserializer.GetText("AirplaneName_" + airplane)));
-		Tap(F<Button>(item, "giftButton"));
-		return F<ChooseAmountView>(tab, "chooseAmountView");
+		ChooseGiftAirplaneListItem item = Field<ChooseGiftAirplaneList>(Field<ChooseGiftView>(tab, "chooseGiftView"), "airplaneList").Items
+			.Single(i => Field<Text>(i, "nameText").text.Contains(DictionaryDeserializer.GetText("AirplaneName_" + airplane)));
+		Tap(Field<Button>(item, "giftButton"));
+		return Field<ChooseAmountView>(tab, "chooseAmountView");
 	}
 
-	static List<GiftListItem> Items(GiftSettingsTab tab) { return F<List<GiftListItem>>(tab, "items"); }
+	static List<GiftListItem> Items(GiftSettingsTab tab) { return Field<List<GiftListItem>>(tab, "items"); }
 
-	static List<BasePopup> Popups() { return F<List<BasePopup>>(AMCore.Instance.UI.PopupContainerView, "openPopups"); }
+	static List<BasePopup> Popups() { return Field<List<BasePopup>>(AMCore.Instance.UI.PopupContainerView, "openPopups"); }
 
 	static T Top<T>() where T : BasePopup { return Assert.IsAssignableFrom<T>(Popups().Last()); }
 
@@ -524,14 +505,14 @@ public class SocialJobsTests
 	static T Result<T>() where T : BasePopup
 	{
 		TestGame.Frames(1);
-		Until(() => F<Button>(Top<T>(), "button").interactable);
+		Until(() => Field<Button>(Top<T>(), "button").interactable);
 		return Top<T>();
 	}
 
 	// The trade result's OK.
 	static void CloseResult()
 	{
-		Tap(F<Button>(Result<TradeResultPopup>(), "button"));
+		Tap(Field<Button>(Result<TradeResultPopup>(), "button"));
 		TestGame.Frames(2);
 	}
 
@@ -541,8 +522,8 @@ public class SocialJobsTests
 		AchievementView view = AMCore.Instance.UI.AchievementView;
 		view.Show("beachParty");
 		TestGame.Frames(60);
-		Tap(F<Button>(view, "itemButton"));
-		Tap(F<Button>(Top<ShareAchievementPopup>(), "shareButton"));
+		Tap(Field<Button>(view, "itemButton"));
+		Tap(Field<Button>(Top<ShareAchievementPopup>(), "shareButton"));
 		TestGame.Frames(2);
 	}
 
@@ -551,19 +532,19 @@ public class SocialJobsTests
 	{
 		ShareBadge();
 		ShareAchievementFollowupPopup followup = Top<ShareAchievementFollowupPopup>();
-		F<Text>(followup, "messageText").text = message;
-		Tap(F<Button>(followup, "shareButton"));
+		Field<Text>(followup, "messageText").text = message;
+		Tap(Field<Button>(followup, "shareButton"));
 		TestGame.Frames(1);
 		ShareResultPopup result = Popups().OfType<ShareResultPopup>().Single();
-		Until(() => F<Button>(result, "button").interactable);
+		Until(() => Field<Button>(result, "button").interactable);
 		return result;
 	}
 
 	// The profile tab's check-in button (after closing the check-in popup left open); the popup once the location is in.
 	static CheckinPopup Checkin()
 	{
-		foreach (CheckinPopup open in Popups().OfType<CheckinPopup>().ToList()) Tap(F<Button>(open, "cancelButton"));
-		Tap(F<Button>(OpenSettings<ProfileSettingsTab>(), "checkinButton"));
+		foreach (CheckinPopup open in Popups().OfType<CheckinPopup>().ToList()) Tap(Field<Button>(open, "cancelButton"));
+		Tap(Field<Button>(OpenSettings<ProfileSettingsTab>(), "checkinButton"));
 		TestGame.Frames(5);
 		return Top<CheckinPopup>();
 	}

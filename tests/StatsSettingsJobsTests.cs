@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Statistics and history, settings, texts: each from the start in GameScene, through the handlers the game's buttons call.
 public class StatsSettingsJobsTests
@@ -20,7 +21,7 @@ public class StatsSettingsJobsTests
             AirplaneWO small = Place("DH9B", "AMS", "LON"), big = Place("FF18", "LON", "AMS");
             Fly(small, 100, 40); Fly(small, 300, 40); Fly(big, 900, 100);
 
-            Tap(AMCore.Instance.UI.HudView, "statsButton");
+            Click(AMCore.Instance.UI.HudView, "statsButton");
             StatisticsList tab = OpenTab("AirplaneButton");
             Assert.Equal(StatsTab.fleet, tab.tab);
             // Sorted on the type's name; income and costs are the averages of the plane's flights, profit what is left.
@@ -45,7 +46,7 @@ public class StatsSettingsJobsTests
     {
         using (new TestGame())
         {
-            Tap(AMCore.Instance.UI.HudView, "statsButton");
+            Click(AMCore.Instance.UI.HudView, "statsButton");
             StatisticsList tab = OpenTab("AirportButton");
             AirportWO[] owned = AMCore.Instance.worldData.airports.Where(a => a.Owned).OrderBy(a => a.Key).ToArray();
             Assert.Equal(owned.Select(a => DictionaryDeserializer.GetText("AirportFullName_" + a.Key) + " (" + a.Key + ")"), Rows(tab).Select(r => r[0]));
@@ -69,7 +70,7 @@ public class StatsSettingsJobsTests
             BuildGate("BER");
             Place("DH9B", "LON", "BER");
 
-            Tap(AMCore.Instance.UI.HudView, "statsButton");
+            Click(AMCore.Instance.UI.HudView, "statsButton");
             StatisticsList tab = OpenTab("ConnectionButton");
             // The income is the mean of the newest five flights; the Connection header sorts by the first airport.
             Assert.Equal(new[] { "LON - AMS", "5", "0%", "+100", "0", "0", "0", "0", "+100" }, Rows(tab).Single(r => r[0] == "LON - AMS"));
@@ -89,7 +90,7 @@ public class StatsSettingsJobsTests
     {
         using (new TestGame())
         {
-            Tap(AMCore.Instance.UI.HudView, "statsButton");
+            Click(AMCore.Instance.UI.HudView, "statsButton");
             StatisticsList tab = OpenTab("AirplaneButton");
             Assert.False(tab.DataLoaded);
             Assert.True(tab.NoDataText.gameObject.activeSelf);
@@ -128,7 +129,7 @@ public class StatsSettingsJobsTests
     {
         using (var game = new TestGame())
         {
-            Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+            Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
             SettingsView settings = AMCore.Instance.UI.SettingsView;
             Assert.IsType<ProfileSettingsTab>(settings.currentTab);
             Assert.Equal(GameTimeStatus.pause, GameTime.CurrentTimeStatus);
@@ -143,15 +144,15 @@ public class StatsSettingsJobsTests
 
             AMCore.Instance.inventoryData.ChangeSoftCurrency(777, false);
             int money = AMCore.Instance.inventoryData.SoftCurrency;
-            Tap(options, "SaveButton");
+            Click(options, "SaveButton");
             TestGame.Frames(3);
-            Tap(settings, "CloseButton");
+            Click(settings, "CloseButton");
             Assert.Equal(GameTimeStatus.play, GameTime.CurrentTimeStatus);
 
             game.Boot();
             Assert.Equal(money, AMCore.Instance.inventoryData.SoftCurrency);
             Assert.False(DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.HasStarted);
-            Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+            Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
             options = OpenTab<OptionsSettingsTab>();
             Assert.Equal((float)Settings.SoundLevel.LOW, Field<Slider>(options, "SoundLevelSlider").value);
             Assert.False(Field<bool>(Field<TouchDownButton>(options, "AutoSaveButton"), "toggleState"));
@@ -169,7 +170,7 @@ public class StatsSettingsJobsTests
             WorldData world = AMCore.Instance.worldData;
             AMCore.Instance.inventoryData.ChangeSoftCurrency(4321, false);
             int money = AMCore.Instance.inventoryData.SoftCurrency;
-            Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+            Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
             OptionsSettingsTab options = OpenTab<OptionsSettingsTab>();
             Assert.True(Field<GameObject>(options, "investorModeGameObject").activeSelf);
             Assert.False(Field<GameObject>(options, "storyModeGameObject").activeSelf);
@@ -185,7 +186,7 @@ public class StatsSettingsJobsTests
             Assert.NotEqual(money, AMCore.Instance.inventoryData.SoftCurrency);
 
             world = AMCore.Instance.worldData;
-            Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+            Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
             options = OpenTab<OptionsSettingsTab>();
             Assert.True(Field<GameObject>(options, "storyModeGameObject").activeSelf);
             Assert.False(Field<GameObject>(options, "investorModeGameObject").activeSelf);
@@ -208,14 +209,14 @@ public class StatsSettingsJobsTests
         {
             using (new TestGame())
             {
-                Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+                Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
                 OptionsSettingsTab options = OpenTab<OptionsSettingsTab>();
-                Tap(options, "OpenFacebookButton");
+                Click(options, "OpenFacebookButton");
                 TestGame.Frames(90);
                 Assert.Equal(new[] { "fb://profile/aviation.empire", "https://www.facebook.com/aviation.empire" }, urls);
 
                 urls.Clear();
-                Tap(options, "OpenFacebookButton");
+                Click(options, "OpenFacebookButton");
                 Host.Pause(true);
                 Host.Pause(false);
                 TestGame.Frames(90);
@@ -235,10 +236,10 @@ public class StatsSettingsJobsTests
             Func<double, string> timePlayed = hours =>
             {
                 GameTime.TotalSecondsPlayed = (float)(hours * 3600);
-                Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+                Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
                 stats = Field<SettingsProfileStatsView>(settings.currentTab, "profileStats");
                 string text = Field<Text>(stats, "timePlayedLabel").text;
-                Tap(settings, "CloseButton");
+                Click(settings, "CloseButton");
                 return text;
             };
             Assert.Equal("90 minutes", timePlayed(1.5));
@@ -264,7 +265,7 @@ public class StatsSettingsJobsTests
         {
             using (new TestGame())
             {
-                Tap(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
+                Click(AMCore.Instance.UI.HudView.CurrencyView, "menuButton");
                 GameServicesSettingsTab score = OpenTab<GameServicesSettingsTab>();
                 string[][] rows = Field<List<GameObject>>(score, "listItems")
                     .Select(r => new[] { r.transform.Find("r_Label").GetComponent<Text>().text, r.transform.Find("r_Value").GetComponent<Text>().text }).ToArray();
@@ -274,18 +275,18 @@ public class StatsSettingsJobsTests
                 AboutSettingsTab about = OpenTab<AboutSettingsTab>();
                 Assert.False(score.gameObject.activeSelf);
                 TestGame.Frames(1);
-                Tap(about, "termsButton");
+                Click(about, "termsButton");
                 Assert.Equal(new[] { "http://www.publisher.example/games/game-terms-and-conditions" }, urls);
                 OpenTab<NewsSettingsTab>();
                 Assert.False(about.gameObject.activeSelf);
 
                 OptionsSettingsTab options = OpenTab<OptionsSettingsTab>();
                 UserGuideView guide = AMCore.Instance.UI.UserGuideView;
-                Tap(options, "UserGuideButton");
+                Click(options, "UserGuideButton");
                 TestGame.Frames(15);
                 Assert.True(guide.IsOpen);
                 Assert.False(Field<GameObject>(AMCore.Instance.UI.SettingsView, "settingsWindowContainer").activeSelf);
-                Tap(guide, "CloseButton");
+                Click(guide, "CloseButton");
                 TestGame.Frames(15);
                 Assert.False(guide.gameObject.activeSelf);
                 Assert.True(Field<GameObject>(AMCore.Instance.UI.SettingsView, "settingsWindowContainer").activeSelf);
@@ -342,20 +343,13 @@ public class StatsSettingsJobsTests
 
     // ---- helpers -------------------------------------------------------------------------------------------------
 
-    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static T Field<T>(object target, string name) { return (T)target.GetType().GetField(name, Any).GetValue(target); }
-
-    static void Tap(object view, string button) { Field<Button>(view, button).onClick.Invoke(); }
-
-
     // Taps a button of the options tab, then the popup's confirm ("button") or cancel button.
     static void Confirm(OptionsSettingsTab options, string button, string answer)
     {
-        Tap(options, button);
+        Click(options, button);
         WarningConfirmActionPopup popup = Field<WarningConfirmActionPopup>(options, "popup");
         TestGame.Frames(1); // its buttons listen from its Start
-        Tap(popup, answer);
+        Click(popup, answer);
         TestGame.Frames(1);
         Assert.False(popup);
     }
@@ -375,7 +369,7 @@ public class StatsSettingsJobsTests
     static T OpenTab<T>() where T : BaseSettingsTab
     {
         T tab = Field<BaseSettingsTab[]>(AMCore.Instance.UI.SettingsView, "allTabs").OfType<T>().Single();
-        Tap(tab.Button, "buttonComponent");
+        Click(tab.Button, "buttonComponent");
         Assert.True(tab.gameObject.activeSelf);
         return tab;
     }
@@ -416,7 +410,7 @@ public class StatsSettingsJobsTests
     static StatisticsList OpenTab(string tabButton)
     {
         StatisticsView view = AMCore.Instance.UI.StatisticsView;
-        Tap(view, tabButton);
+        Click(view, tabButton);
         StatisticsList tab = Field<StatisticsList>(Field<StatisticsListView>(view, "statisticsList"), "activeTab");
         for (int i = 0; i < 100 && tab.LoadingDataText.gameObject.activeSelf; i++) TestGame.Frames(1);
         Assert.False(tab.LoadingDataText.gameObject.activeSelf);

@@ -8,23 +8,12 @@ using CloudOnce;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Texts (issue 18): the keys that the views look up have a text in Data/English.xml. From the start in GameScene.
 public class TextJobsTests
 {
     static UI Ui { get { return AMCore.Instance.UI; } }
-
-    static T Field<T>(object owner, string name)
-    {
-        for (Type t = owner.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(owner);
-        }
-        throw new ArgumentException(owner.GetType().Name + " has no field " + name);
-    }
-
-    static void Click(object owner, string button) { Field<Button>(owner, button).onClick.Invoke(); }
 
     // The constant key of each class of the game that gives one (tutorial steps, event solutions).
     static IEnumerable<string> KeysOf<T>(Func<T, string> key)

@@ -46,7 +46,7 @@ public class AirportInjector : MonoBehaviour
 
 	AirportEntityType getBuildingByEra(AirportEntityFunction f)
 	{
-		// Any function the era does not list returns terminalOld. The Old era has no subAtc case.
+		// Any function the era does not list returns terminalOld. The Pioneers era has no subAtc case.
 		AirportEntityType result = AirportEntityType.terminalOld;
 		if (era == Era.Pioneers)
 		{
@@ -230,8 +230,8 @@ public class AirportInjector : MonoBehaviour
 			data.slotName = "slot_main";
 			AMCore.Instance.controllers.airportEntities.CreateWOFromEntityData(data,ap);
 		}
-		// The Old era gets no tower upgrades, which matches getBuildingByEra having no subAtc
-		// entry for Old.
+		// The Pioneers era gets no tower upgrades, which matches getBuildingByEra having no subAtc
+		// entry for Pioneers.
 		if (era != Era.Pioneers)
 		{
 			for (int j = 0; j < numberOFATCUpgrades; j++)

@@ -34,10 +34,18 @@ public static class GlobeHelper
 	/// </summary>
 	public static float CalcRealGlobeDistance(AirportWO from, AirportWO to)
 	{
-		float lat1 = from.RealLatitude * Mathf.Deg2Rad;
-		float lat2 = to.RealLatitude * Mathf.Deg2Rad;
+		return CalcRealGlobeDistance(from.RealLatitude, from.RealLongitude, to.RealLatitude, to.RealLongitude);
+	}
+
+	/// <summary>
+	/// The great-circle distance in kilometres between two real coordinates (degrees).
+	/// </summary>
+	public static float CalcRealGlobeDistance(float fromLatitude, float fromLongitude, float toLatitude, float toLongitude)
+	{
+		float lat1 = fromLatitude * Mathf.Deg2Rad;
+		float lat2 = toLatitude * Mathf.Deg2Rad;
 		float dLat = lat2 - lat1;
-		float dLon = (to.RealLongitude - from.RealLongitude) * Mathf.Deg2Rad;
+		float dLon = (toLongitude - fromLongitude) * Mathf.Deg2Rad;
 
 		// Haversine formula.
 		float a = Mathf.Sin(dLat / 2f) * Mathf.Sin(dLat / 2f) + Mathf.Cos(lat1) * Mathf.Cos(lat2) * Mathf.Sin(dLon / 2f) * Mathf.Sin(dLon / 2f);

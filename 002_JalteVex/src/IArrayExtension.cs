@@ -5,12 +5,6 @@ public static class IArrayExtension
 	/// </summary>
 	public static void Shuffle<T>(this T[] array)
 	{
-		for (int i = array.Length - 1; i > 0; i--)
-		{
-			int j = UnityEngine.Random.Range(0, i + 1);
-			T tmp = array[i];
-			array[i] = array[j];
-			array[j] = tmp;
-		}
+		IListExtension.Shuffle<T>(array);
 	}
 }

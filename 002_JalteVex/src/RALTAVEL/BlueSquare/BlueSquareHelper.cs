@@ -10,16 +10,12 @@ namespace RALTAVEL.BlueSquare
 		/// </summary>
 		public const string CheckinsFileName = "PersonalLandmarksXML";
 
-		const double EarthRadiusMeters = 6371000.0;
-
-		static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
 		/// <summary>
 		/// Seconds since 1970-01-01 UTC.
 		/// </summary>
 		public static double GetUnixTimeStamp()
 		{
-			return (DateTime.UtcNow - UnixEpoch).TotalSeconds;
+			return PersistenceHelper.GetUnixTimeStamp();
 		}
 
 		/// <summary>
@@ -139,13 +135,7 @@ namespace RALTAVEL.BlueSquare
 		/// </summary>
 		static double GetDistanceInMeters(GpsLocation a, GpsLocation b)
 		{
-			double lat1 = a.latitude * Math.PI / 180.0;
-			double lat2 = b.latitude * Math.PI / 180.0;
-			double dLat = lat2 - lat1;
-			double dLon = (b.longitude - a.longitude) * Math.PI / 180.0;
-			double h = Math.Sin(dLat / 2.0) * Math.Sin(dLat / 2.0) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Sin(dLon / 2.0) * Math.Sin(dLon / 2.0);
-			h = Math.Min(1.0, h);
-			return EarthRadiusMeters * 2.0 * Math.Asin(Math.Sqrt(h));
+			return GlobeHelper.CalcRealGlobeDistance(a.latitude, a.longitude, b.latitude, b.longitude) * 1000.0;
 		}
 	}
 }
