@@ -436,15 +436,21 @@ public class InputJobsTests
         }
     }
 
+    // The flight game of the FF18, started from the game's own entry; the airplane once the course is laid out.
+    static Transform StartFF18(FlyAirplane game)
+    {
+        game.StartFlightGame(AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.Find(a => a.Key == "FF18"));
+        Fly(() => UnityEngine.Object.FindObjectsOfType<FlyAirplaneRing>().Length > 0, 200, false);
+        return GameObject.Find("worldAirplane").transform;
+    }
+
     [Fact]
     public void TiltingTurnsThePlaneAndHoldingTheDeviceFlatOrUprightDivesOrClimbsWithinItsAltitudeBand()
     {
         using (new TestGame())
         {
             FlyAirplane game = UnityEngine.Object.FindObjectOfType<FlyAirplane>();
-            game.StartFlightGame(AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.Find(a => a.Key == "FF18"));
-            Fly(() => UnityEngine.Object.FindObjectsOfType<FlyAirplaneRing>().Length > 0, 200, false);
-            Transform plane = GameObject.Find("worldAirplane").transform;
+            Transform plane = StartFF18(game);
 
             // Tilted to the right, the plane's heading swings to the right.
             InputFeed.SetAcceleration(new Vector3(0.6f, 0.7f, -0.7f));
@@ -468,10 +474,7 @@ public class InputJobsTests
     {
         using (new TestGame())
         {
-            FlyAirplane game = UnityEngine.Object.FindObjectOfType<FlyAirplane>();
-            game.StartFlightGame(AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.Find(a => a.Key == "FF18"));
-            Fly(() => UnityEngine.Object.FindObjectsOfType<FlyAirplaneRing>().Length > 0, 200, false);
-            Transform plane = GameObject.Find("worldAirplane").transform;
+            Transform plane = StartFF18(UnityEngine.Object.FindObjectOfType<FlyAirplane>());
             InputFeed.SetAcceleration(new Vector3(0f, 0.7f, -0.7f));
 
             // The pad is drawn 35 px in from the lower right corner; the finger goes 60 px left of its middle, or
