@@ -10,6 +10,15 @@ public class AdvisorEnabler : MonoBehaviour
 		base.gameObject.SetActive(false);
 	}
 
+	private void OnDestroy()
+	{
+		if (AMCore.Instance.UI != null)
+		{
+			AMCore.Instance.UI.OnViewClosed -= OnViewClosed;
+			AMCore.Instance.UI.OnViewOpened -= OnViewOpened;
+		}
+	}
+
 	private void OnViewOpened(BaseView obj)
 	{
 		// The type must match exactly, so subclasses of these views do not show the advisor.
