@@ -33,7 +33,12 @@ public class AirplaneComponent : MonoBehaviour, IGameTimeListener, IWorldObjectC
     public void SetWorldObject(WorldObject value)
     {
         // The ID is set before InitWorldObjectData so that the listeners attach to the new object.
+        RemoveListeners();
         myWorldObjectID = value.ID;
+        _myAirplaneWO = null;
+        isFlyingRoute = null;
+        isDescendingRoute = null;
+        isInAirQueueRoute = null;
         InitWorldObjectData();
     }
 

@@ -34,6 +34,7 @@ public class AirportComponent : MonoBehaviour,IWorldObjectComponent
 		// Only the ID is stored and serialized. The airport object itself is always found through
 		// myAirportWO.
 		myWorldObjectID = value.ID;
+		_myAirportWO = null;
 	}
 
 	public bool isSelected = false;

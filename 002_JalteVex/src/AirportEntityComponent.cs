@@ -37,6 +37,7 @@ public class AirportEntityComponent : MonoBehaviour, IWorldObjectComponent
 	public void SetWorldObject(WorldObject value)
 	{
 		myWorldObjectKey = value.ID;
+		_myAirportEntityWO = null;
 	}
 
 	public Transform GetTransform()
