@@ -27,8 +27,9 @@ public class AirplaneSaleManager : BaseSaleManager<AEStoreItem> {
             // picks the same airplane.
             var rnd = new Random(GetSaleSeed());
 
-            // An empty eligible list makes Next(0, 0) return 0, and indexing the empty list then
-            // throws.
+            // An empty eligible list has no airplane to put on sale.
+            if (airplanesList.Count == 0)
+                return null;
             cachedItemOnSale = airplanesList[rnd.Next(0, airplanesList.Count)];
             cachedTimestamp = AMCore.Instance.inventoryData.LatestAirplaneSaleTimestamp;
         }
