@@ -75,6 +75,10 @@ public class AirplaneShopView : BaseView {
         // Redisplay range in case the store is reopened.
         DisplayRange(currentFilter);
 
+        // Stop any running close animation so it cannot fight the opening one or deactivate the shop.
+        ownCanvasGroup.DOKill();
+        transform.DOKill();
+
         // Place the shop off screen and make it transparent.
         ownCanvasGroup.alpha = 0f;
         // Shifts right by one screen width from wherever the panel currently is, so the tween

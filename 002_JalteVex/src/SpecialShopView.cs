@@ -89,6 +89,9 @@ public class SpecialShopView : BaseView
             PopulateShop();
         }
 
+        // Stop any running close animation so it cannot fight the opening one or deactivate the shop.
+        ownCanvasGroup.DOKill();
+        transform.DOKill();
         ownCanvasGroup.alpha = 0;
         // Shifts the view one screen width to the right so the tween below slides it in to x = 0.
         transform.Translate(Screen.width, 0, 0);
