@@ -765,10 +765,11 @@ public class AirplanesController : BaseController, IGameTimeListener
         if (airplane.Health >= airplane.mySharedInfo.MaxHealth)
         {
             airplane.Health = airplane.mySharedInfo.MaxHealth;
+            int repairCost = airplane.CurrentMaintenanceCost;
             PayMaintenance(airplane);
 
             if (OnAirplaneRepaired != null)
-                OnAirplaneRepaired(airplane, airplane.CurrentMaintenanceCost);
+                OnAirplaneRepaired(airplane, repairCost);
 
             //Check if the plane also needs deicing.
             if (AirplanesStateHelper.CheckNeedsDeicing(airplane)
@@ -787,8 +788,8 @@ public class AirplanesController : BaseController, IGameTimeListener
     {
         if (IncrementState(airplane))
         {
-            if (OnAirplaneEnterMaintenance != null)
-                OnAirplaneEnterMaintenance(airplane);
+            if (OnAirplaneEnterDeicing != null)
+                OnAirplaneEnterDeicing(airplane);
 
             ChangeState(airplane, AirplaneState.atDeicing);
         }
