@@ -80,6 +80,11 @@ public class Airport : MonoBehaviour{
 			if (showAirport){
 				ShowAirport(true);
 				UnHighlightSlots();
+				foreach(Area area in areas){
+					if (area.transform != null && area.transform.GetComponent<Renderer>() != null){
+						area.transform.GetComponent<Renderer>().enabled = false;
+					}
+				}
 			}
 		}
 	}
@@ -285,7 +290,7 @@ public class Airport : MonoBehaviour{
 				if (slot.currentEntityGO != null && slot.slotType == SlotType.upgrade || slot.slotType == SlotType.gate){
 					// Each dependent starts its particles after the delay built up so far, so the
 					// removals play one after another.
-					removeOwnParticleDelay += DeleteEntity(slot.currentEntityGO, removeImmediate, startParticlesDelay + removeOwnParticleDelay);
+					removeOwnParticleDelay += DeleteEntity(slot.currentEntityGO, removeImmediate, startParticlesDelay + removeOwnParticleDelay, removeWO);
 				}
 			}
 			// Removing a main building frees every slot in its area, not just its own.
