@@ -14,6 +14,8 @@ public class AirportCameraController : MonoBehaviour {
     [HideInInspector]
     public static bool allowTap = true;
 
+    bool gestureLockPending = false;
+
     public enum PanMode {
         Disabled,
         OneFinger,
@@ -122,6 +124,12 @@ public class AirportCameraController : MonoBehaviour {
         FingerGestureManager.Instance.OnTap -= new FingerGestureManager.TapGestureEvent(OnTap);
         FingerGestureManager.Instance.OnLongPress -= new FingerGestureManager.LongPressGestureEvent(OnLongPress);
 		FingerGestureManager.Instance.OnTwist -= new FingerGestureManager.TwistGestureEvent (OnTwist);
+
+        // A running lock coroutine stops on disable, so the lock it holds is released here.
+        if (this.gestureLockPending) {
+            this.gestureLockPending = false;
+            allowGestures = true;
+        }
     }
 
     bool IsPointOverUIObject(Vector2 screenPosition) {
@@ -709,10 +717,12 @@ public class AirportCameraController : MonoBehaviour {
 
     private IEnumerator lockGesturesCoroutine(float duration) {
         allowGestures = false;
+        this.gestureLockPending = true;
 
         yield return new WaitForSeconds(duration);
 
         allowGestures = true;
+        this.gestureLockPending = false;
     }
 
     public void EnterAirport () {
