@@ -136,8 +136,8 @@ public class AirportEntityController : BaseController {
 	
 	public TerminalWO CreateNewTerminalWO(AirportWO parentAirport, int ID = -1)
 	{
-		// Because of this check, callers must handle a null return, as CreateWOFromEntityData does
-		// not.
+		// Because of this check, callers must handle a null return, as CreateWOFromEntityData
+		// does.
 		if(parentAirport.Terminals.Count >= MaxTerminalsPerAirport)
 		{
 			BRAROZA.Log.DoWarning(BRAROZA.DebugPriority.Medium, "Airport " + parentAirport.ID + " has " + parentAirport.Terminals.Count + " terminals already. The max-per-airport is: " + MaxTerminalsPerAirport, null);
@@ -420,8 +420,8 @@ public class AirportEntityController : BaseController {
 	
 	/// <summary>
 	/// Builds the world object that matches the function of the saved entity type. The result is
-	/// null if the gate's terminal is missing, and the other cases use the default auto-assigned
-	/// ID.
+	/// null if the gate's terminal is missing or the gate or terminal limit is reached, and the
+	/// other cases use the default auto-assigned ID.
 	/// </summary>
 	public AirportEntityWO CreateWOFromEntityData(AirportEntityData data, AirportWO parentAirport)
 	{		
@@ -474,6 +474,11 @@ public class AirportEntityController : BaseController {
 		}
 		
 		#endregion
+		
+		if(newAirportEntityWO == null)
+		{
+			return null;
+		}
 		
 		//SET ME AS IT'S DATA
 		newAirportEntityWO.myData = data;		
