@@ -162,8 +162,11 @@ public class AirportHighlighter : MonoBehaviour {
             // defaultColor; every beam takes defaultScale.
             Color color = (colors == null || i >= colors.Length) ? defaultColor : colors[i];
 
-            // A null beam from an unknown airport key will throw here.
+            // A null beam from an unknown airport key is skipped.
             AirportFXBeam beam = beams[i];
+            if (beam == null) {
+                continue;
+            }
             beam.SetTargetScale(defaultScale);
             beam.SetTargetColor(color);
             beam.Enable();
