@@ -404,8 +404,8 @@ public static class Analytics
 		if(AMCore.Instance.airportManager.AirportData == null)
 			return;
 		GameEvent gameEvent = AnalyticsHelper.GenerateEventWithDefaultParameters("itemDeleted")
-			.AddParam("itemName", "terminal classic")				
-				.AddParam("itemType", "building")
+			.AddParam("itemName", itemName)				
+				.AddParam("itemType", itemType)
 					.AddParam("airportName", DictionaryDeserializer.GetText("AirportCityName_" + AMCore.Instance.airportManager.AirportData.Key))				
 						.AddParam("virtualCurrencyName", SOFT_CURRENCY_NAME)
 							.AddParam("virtualCurrencyAmount", cost * -1);
