@@ -35,9 +35,8 @@ public abstract class BaseSaleManager<T> : MonoBehaviour {
     /// <returns>The sale seed.</returns>
     protected int GetSaleSeed() {
         DateTime date = GetSaleStartDate();
-        // Summing the parts can collide across different windows; for example, day 2 hour 1 gives
-        // the same seed as day 1 hour 2.
-        int seed = date.Year + date.Day + date.Hour + date.Minute;
+        // Each part has its own place in the number, so distinct windows give distinct seeds.
+        int seed = ((date.Year * 366 + date.DayOfYear) * 24 + date.Hour) * 60 + date.Minute;
 
         return seed;
     }
