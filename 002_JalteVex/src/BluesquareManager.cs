@@ -449,10 +449,14 @@ public class BlueSquareManager : UniqueMonoBehaviour
 		// Checkin
 		if(callback != null)
 		{	
-			personalCheckinData.lastKnownTimeStamp = BlueSquareHelper.GetUnixTimeStamp();
-			personalCheckinData.lastKnownLocation = new GpsLocation( currentLocation.x, currentLocation.y );
-			BlueSquareHelper.SaveCheckins(personalCheckinData);
-			callback(status, personalCheckinData.lastKnownLocation, errorMessage);
+			GpsLocation foundLocation = new GpsLocation( currentLocation.x, currentLocation.y );
+			if(status == BlueSquareLocationStatus.complete)
+			{
+				personalCheckinData.lastKnownTimeStamp = BlueSquareHelper.GetUnixTimeStamp();
+				personalCheckinData.lastKnownLocation = foundLocation;
+				BlueSquareHelper.SaveCheckins(personalCheckinData);
+			}
+			callback(status, foundLocation, errorMessage);
 		}
 	}
 
