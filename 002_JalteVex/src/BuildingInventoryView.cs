@@ -44,8 +44,8 @@ public class BuildingInventoryView : BaseInventoryView
 
 	private void OnItemRemoved(AEStoreItemType type, string Key, int amount)
 	{
-		// Only removals of the Airplanes type trigger a refresh here.
-		if (type != AEStoreItemType.Airplanes) return;
+		// Removals of the Airplanes type do not affect this list, so they skip the refresh.
+		if (type == AEStoreItemType.Airplanes) return;
 		UpdateContent();
 	}
 
