@@ -107,6 +107,8 @@ public class BuildingShopView : BaseView {
 
         // Starts transparent and one screen width to the right, then slides in; the fade finishes
         // well before the slide.
+        ownCanvasGroup.DOKill();
+        transform.DOKill();
         ownCanvasGroup.alpha = 0f;
         transform.Translate(Screen.width, 0f, 0f);
         ownCanvasGroup.DOFade(1f, 0.15f);
@@ -307,8 +309,9 @@ public class BuildingShopView : BaseView {
     void OnItemClicked(AEStoreItem item) {
         AMCore.Instance.store.manager.BuyOrShowPopup(item, delegate {
             AMCore.Instance.UI.ShopNotificationView.ShowNotification(item);
-            // getCurrentObjective is not null-checked here, unlike in DisplayEra.
-            AMCore.Instance.objectiveManager.getCurrentObjective().CreditsSpend += item.SoftCurrencyPrice;
+            var objective = AMCore.Instance.objectiveManager.getCurrentObjective();
+            if (objective != null)
+                objective.CreditsSpend += item.SoftCurrencyPrice;
         });
     }
 
