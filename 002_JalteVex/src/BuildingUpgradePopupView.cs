@@ -41,11 +41,12 @@ public class BuildingUpgradePopupView : MonoBehaviour {
 
         DalneRix.Instance.simpleAudioManager.Play(ASFAudioSource.UIMenu, "FastWhoosh");
 
-        // Kills the previous fade so a Hide still in progress cannot finish and deactivate the
-        // popup after this Show.
+        // Kills the previous fade and scale tweens so a Hide still in progress cannot finish and
+        // deactivate the popup after this Show.
         this.backgroundTransform.localScale = Vector3.zero;
         canvasGroup.alpha = 0f;
         this.canvasGroup.DOKill();
+        this.backgroundTransform.DOKill();
         this.canvasGroup.DOFade(1f, 0.18f);
         this.backgroundTransform.DOScale(1f, 0.18f);
 
