@@ -47,9 +47,9 @@ public class CloudSaveConflictPopup : BasePopup
 		confirmButton.onClick.AddListener(OnConfirmButtonClicked);
 		cancelButton.onClick.AddListener(OnCancelButtonClicked);
 		SetButtonTexts();
-		// The confirm buttons start invisible until a save is chosen. Alpha alone leaves them
-		// clickable.
+		// The confirm buttons start invisible and not interactable until a save is chosen.
 		buttonContainer.alpha = 0f;
+		buttonContainer.interactable = false;
 	}
 
 	private void SetButtonTexts()
@@ -99,12 +99,14 @@ public class CloudSaveConflictPopup : BasePopup
 	private void ShowConfirm()
 	{
 		buttonContainer.DOKill();
+		buttonContainer.interactable = true;
 		buttonContainer.DOFade(1f, 0.5f);
 	}
 
 	private void HideConfirm()
 	{
 		buttonContainer.DOKill();
+		buttonContainer.interactable = false;
 		buttonContainer.DOFade(0f, 0.5f);
 	}
 }
