@@ -168,8 +168,8 @@ public static class DictionaryDeserializer
             // Missing keys render as "*key?*" so gaps are visible on screen.
             return "*" + lastKey + "?*";
         }
-        // Throws if the node has neither platform nor default text, since Text stays null.
-        if (node.Text.Equals(string.Empty))
+        // A node with neither platform nor default text keeps a null Text and gets the empty-text marker.
+        if (String.IsNullOrEmpty(node.Text))
         {
             BRAROZA.Log.DoWarning(BRAROZA.DebugPriority.Medium, "Node with key " + lastKey + " has empty text field.");
             return "*text_" + lastKey + "*";
