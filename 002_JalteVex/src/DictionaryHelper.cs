@@ -156,7 +156,7 @@ public static class DictionaryHelper
         }
 
         var lastKey = keys[keys.Length - 1];
-        var node = isNodeContainer ? parent.Children.Find(x => x.Name != null && x.Name.Equals(key)) : parent.Children.Find(x => x.Key != null && x.Key.Equals(lastKey));
+        var node = isNodeContainer ? parent.Children.Find(x => x.Name != null && x.Name.Equals(lastKey)) : parent.Children.Find(x => x.Key != null && x.Key.Equals(lastKey));
         if (node == null)
         {
             if (showWarnings)
