@@ -40,17 +40,22 @@ class Encrypt
         var fromEncrypt = Convert.FromBase64String(sEncryptedString);
 
         // The buffer is sized to the ciphertext, which is at least as long as the plaintext, so
-        // the decrypted text is followed by zero bytes in the returned string.
+        // only the bytes actually read are taken into the returned string.
         var fromEncrypt2 = new byte[fromEncrypt.Length];
 
         var msDecrypt = new MemoryStream(fromEncrypt);
         var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 
 
-        // A single Read call is relied on to fill the buffer; the count it returns is not used.
-        csDecrypt.Read(fromEncrypt2, 0, fromEncrypt2.Length);
+        // Read is repeated until the stream ends, and the bytes it returns are counted.
+        var total = 0;
+        int read;
+        while ((read = csDecrypt.Read(fromEncrypt2, total, fromEncrypt2.Length - total)) > 0)
+        {
+            total += read;
+        }
 
-        return Encoding.ASCII.GetString(fromEncrypt2);
+        return Encoding.ASCII.GetString(fromEncrypt2, 0, total);
     }
 
       /// <summary>
