@@ -50,6 +50,8 @@ public class EventPopupView : BaseView
 
     public void SetCurrentEvent(IWorldEvent worldEvent, System.Action OnEventCompleted)
     {
+        ResetView();
+
         currentEvent = worldEvent;
         onEventCompleted = OnEventCompleted;
 
