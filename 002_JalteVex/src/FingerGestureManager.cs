@@ -125,7 +125,10 @@ public class FingerGestureManager : MonoBehaviour {
     //====================================================================================================================//
 
     private void longOnGesture(LongPressGesture gesture) {
-        // Long presses are only logged and never reach OnLongPress listeners.
+        // Long presses are logged and then forwarded to OnLongPress listeners.
         Log.Do(DebugPriority.Low, "longOnGesture: " + gesture, null);
+        if (OnLongPress != null) {
+            OnLongPress(gesture);
+        }
     }
 }
