@@ -390,7 +390,7 @@ public class FlyAirplane : MonoBehaviour
 
 		foreach (AirplaneWO airplane in AMCore.Instance.worldData.airplanes) {
 			if (airplane.myComponent != null) {
-				airplane.myComponent.Visualize = false;
+				airplane.myComponent.UpdateVisibility();
 			}
 		}
 	}
