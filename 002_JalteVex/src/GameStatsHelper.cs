@@ -141,9 +141,8 @@ public static class GameStatsHelper
         if (flightData != null && flightData.Count > 0)
         {
             FlightData data = flightData[0];
-            // Only penaltyCost is added; maintenance and fuel are subtracted. The sign convention
-            // follows the flight record.
-            int expenseValue = data.penaltyCost - data.maintenanceCost - data.fuelCost;
+            // Penalty, maintenance and fuel costs are all added up as the expense.
+            int expenseValue = data.penaltyCost + data.maintenanceCost + data.fuelCost;
             int incomeValue = data.income;
 
             // equal, then brakeEven
