@@ -72,6 +72,7 @@ public class Gigya : MonoBehaviour
 				Log.Do (DebugPriority.High, "TIMEOUT GIGYA EVENT: " + GetInstanceID() + ",removed: " + currentEvent.type + " took to long");
 				handleFailedEvent(currentEvent);
 				pendingEvents.RemoveAt(i);
+				checkLockInput();
 			}
 		}
 
