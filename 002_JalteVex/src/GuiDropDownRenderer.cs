@@ -103,6 +103,10 @@ public class GuiDropDownRenderer
                 break;
 
             case EventType.MouseUp:
+                if (GUIUtility.hotControl == idButton)
+                {
+                    GUIUtility.hotControl = 0;
+                }
                 
                 if (showList)
                 {
@@ -206,7 +210,7 @@ public class GuiDropDownRenderer
 
                 lastTime = Time.realtimeSinceStartup;
             }
-            else 
+            else if (currentIndexSelected != 0 && currentIndexSelected != ItemList.Length - 1)
             {
                 listIndex = currentIndexSelected + idxOfset - 1;
             }
