@@ -329,8 +329,8 @@ public class InterfaceGUILibrary
     /// Each property returns whatever texture its key string names, so check the key rather than
     /// the property name when swapping images.
     /// </summary>
-    public Texture2D tutorial_airplane_icons_seperate { get { return textureLibrary["building_icons"]; } }
-    public Texture2D tutorial_building_icons_seperate { get { return textureLibrary["airplane_icons"]; } }
+    public Texture2D tutorial_airplane_icons_seperate { get { return textureLibrary["airplane_icons"]; } }
+    public Texture2D tutorial_building_icons_seperate { get { return textureLibrary["building_icons"]; } }
 
     public Texture2D about_switch { get { return textureLibrary["switch_help" + DictionaryDeserializer.GetImageSuffix()]; } }
     public Texture2D tutorial_terminal_upgrade { get { return textureLibrary["terminal_upgrade"]; } }
