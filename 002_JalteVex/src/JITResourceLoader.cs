@@ -47,7 +47,7 @@ public class JITResourceLoader : MonoBehaviour
 		
 		if(jitResourceObjects.ContainsKey(key))
 		{
-			jitResourceTimeStamps[key]= Time.realtimeSinceStartup;
+			jitResourceTimeStamps[key]= jitResourceTimeStamps[key]==float.MaxValue ? float.MaxValue : Time.realtimeSinceStartup;
 			
 			return jitResourceObjects[key];
 		}
