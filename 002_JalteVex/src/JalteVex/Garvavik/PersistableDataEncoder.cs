@@ -146,7 +146,7 @@ namespace JalteVex.Garvavik {
                         var value = field.GetValue(dataObject);
 
                         switch (decoder) {
-                            case PersistDataType.prim: primitives[primitiveCount] = (value == null) ? PersistEnvironment.nullPrimitive : value.ToString(); primitiveCount++; break;
+                            case PersistDataType.prim: primitives[primitiveCount] = (value == null) ? PersistEnvironment.nullPrimitive : PersistableDataEncoder.PrimitiveToString(value); primitiveCount++; break;
                             case PersistDataType.obj : objectsArr[objectCount] = (value == null) ? PersistEnvironment.nullObject      : AnalyzeObjectRecursively(value, packageInfo); objectCount++; break;
                             case PersistDataType.coll: collections[collectionCount] = (value == null) ? PersistEnvironment.nullCollection : PersistableDataEncoder.AnalyzeCollectionRecursively(value, packageInfo); collectionCount++; break;
                         }
@@ -205,7 +205,7 @@ namespace JalteVex.Garvavik {
                     // decoder rebuilds them, so a repeated element refers back to one already
                     // rebuilt. Null elements stay null rather than using the null markers.
                     switch (collectionDescriptor.collectionElementType) {//리스트, 배열인 상태
-                        case PersistDataType.prim: var strprimitiveArr = new string[collection.Count]; i = collection.Count; while (--i > -1) { strprimitiveArr[i] = (collection[i] == null) ? null : collection[i].ToString();}     persistCollection.primitiveValues = PersistenceHelper.ConcatenateValues(strprimitiveArr);  break;
+                        case PersistDataType.prim: var strprimitiveArr = new string[collection.Count]; i = collection.Count; while (--i > -1) { strprimitiveArr[i] = (collection[i] == null) ? null : PersistableDataEncoder.PrimitiveToString(collection[i]);}     persistCollection.primitiveValues = PersistenceHelper.ConcatenateValues(strprimitiveArr);  break;
 
                         case PersistDataType.obj : var objectsArr     = new PersistObject[collection.Count]; for (i = 0; i < collection.Count; i++) { objectsArr    [i] = (collection[i] == null) ? null : AnalyzeObjectRecursively(collection[i], packageInfo);    } persistCollection.objectReferences = objectsArr; break;
                         case PersistDataType.coll: var collectionArr  = new PersistCollection[collection.Count]; for (i = 0; i < collection.Count; i++) { collectionArr [i] = (collection[i] == null) ? null : AnalyzeCollectionRecursively(collection[i], packageInfo); } persistCollection.collections = collectionArr; break;
@@ -218,6 +218,18 @@ namespace JalteVex.Garvavik {
 
             persistCollection.IDS = PersistenceHelper.ConcatenateValues(analyzeID.ToString(), referencedID.ToString(), collectionDescriptorID.ToString());
             return persistCollection;
+        }
+
+        // "R" keeps every digit, so a float or double reads back as the same number; the text stays
+        // in the device's number format, which the decoder reads.
+        private static string PrimitiveToString(object value) {
+            if (value is float) {
+                return ((float)value).ToString("R");
+            }
+            if (value is double) {
+                return ((double)value).ToString("R");
+            }
+            return value.ToString();
         }
 
         /// <summary>
