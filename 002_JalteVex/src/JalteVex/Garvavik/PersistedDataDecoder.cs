@@ -378,7 +378,10 @@ namespace JalteVex.Garvavik
 			}
 			
 			if(returnCollection != null)
+			{
 				PersistEnvironment.RevertFromTable(ref returnCollection);
+				packageInfo.decodedCollections.Add(localID, returnCollection);
+			}
 		
 			
 			return returnCollection;
