@@ -13,6 +13,8 @@ namespace JalteVex.Garvavik
     /// </summary>
     public static class XmlPackageSerializer
     {
+        private static XmlSerializer packageSerializer;
+
         #region Garvavik Data SerializationUtility
 
         /// <summary>
@@ -34,7 +36,7 @@ namespace JalteVex.Garvavik
                     typeof(PersistCollectionDescriptor),
                     typeof(PersistDataType)
                 };
-                XmlSerializer serializer = new XmlSerializer(typeof(PersistDataPackage), classTypes);
+                XmlSerializer serializer = packageSerializer ?? (packageSerializer = new XmlSerializer(typeof(PersistDataPackage), classTypes));
                 serializer.Serialize(stream, dataPackage);
                 output = stream.ToString(); //need to cache since the stream gets closed here
                 stream.Close();
@@ -68,7 +70,7 @@ namespace JalteVex.Garvavik
                     typeof(PersistCollectionDescriptor),
                     typeof(PersistDataType)
                 };
-                XmlSerializer serializer = new XmlSerializer(typeof(PersistDataPackage), classTypes);
+                XmlSerializer serializer = packageSerializer ?? (packageSerializer = new XmlSerializer(typeof(PersistDataPackage), classTypes));
                 output = (PersistDataPackage)serializer.Deserialize(XmlReader.Create(stream, settings));
                 stream.Close();
                 stream = null;
