@@ -36,8 +36,9 @@ public class LinearPath
         distances = new float[length];
         totalDistance = 0;
 
-        // Throws on an empty array, because distances[0] does not exist.
-        distances[0] = 0;
+        // An empty array has no distances[0], so only a non-empty one gets the starting 0.
+        if (length > 0)
+            distances[0] = 0;
         for (int i = 1; i < length; i++)
         {
             float dist = (points[i - 1] - points[i]).magnitude;
@@ -165,7 +166,7 @@ public static void RedistrubutePointsOnPath(LinearPath path)
             {
                 // Closed paths wrap positions into 0..1, e.g. -0.25 becomes 0.75 and 1.25 becomes
                 // 0.25.
-                curvePosition = 1 - (curvePosition - Mathf.Ceil(curvePosition));
+                curvePosition = 1 + (curvePosition - Mathf.Ceil(curvePosition));
             }
             else if (curvePosition > 1)
             {
