@@ -132,6 +132,11 @@ public static class MaterialHelper
 			result.AddRange(from.GetComponentsInChildren<LineRenderer>() );
 		}
 
+		if(exeptions!=null)
+		{
+			result.RemoveAll(r => exeptions.Exists(t => r.transform.IsChildOf(t)));
+		}
+
 		return result.ToArray();
 	}
 	
@@ -366,7 +371,7 @@ public static class MaterialHelper
 				
 				Vector3 dif2= vertex-projPoint;
 				
-				float mappedWidth= ProjectVector(dif2,rotatedRight).magnitude;
+				float mappedWidth= ProjectVector(dif,rotatedRight).magnitude;
 				float mappedHeight= ProjectVector(dif2,up).magnitude;
 				
 	

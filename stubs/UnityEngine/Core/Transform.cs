@@ -152,6 +152,9 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return m_Children[index]; }
 
+        // True for the parent itself and for any transform below it.
+        public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
+
         internal Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 
         // A path of child names separated by '/'; inactive children are found too.
