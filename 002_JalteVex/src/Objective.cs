@@ -319,8 +319,8 @@ public class Objective
         {
             bool done = false;
             float percentageDone = 0;
-            // A finished subobjective is not re-evaluated, so its progress stays at 1.
-            if (_subObjectives[subObjectiveIndex].donePercentage < 1)
+            // A finished subobjective, other than an owned-plane count, is not re-evaluated, so its progress stays at 1.
+            if (_subObjectives[subObjectiveIndex].donePercentage < 1 || _subObjectives[subObjectiveIndex].objective == PlayerObjectiveType.hasAirplanesTotal)
             {
                 percentageDone = ObjectiveInterpreter.objectiveAchieved(_subObjectives[subObjectiveIndex].objective, _subObjectives[subObjectiveIndex].objectiveParams);
             }
