@@ -57,8 +57,8 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
 	private Button activeContinueButton;
 
 	/// <summary>
-	/// Interactable state of the continue button saved before an ad starts. UpdateLockedRewards
-	/// writes it back, so any refresh restores this value, not the live one.
+	/// Interactable state of the continue button saved before an ad starts. It is written back
+	/// when the ad finishes or fails.
 	/// </summary>
 	private bool cachedContinueButtonState;
 
@@ -171,8 +171,8 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Besides syncing the lock mask, this re-enables the unlock button and restores the cached
-	/// continue state. It is called after an ad finishes or fails, to undo OnVideoButtonClicked.
+	/// Besides syncing the lock mask, this re-enables the unlock button. It is also called after
+	/// an ad finishes or fails, to undo OnVideoButtonClicked.
 	/// </summary>
 	private void UpdateLockedRewards()
 	{
@@ -185,7 +185,6 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
 			this.unlockView.Lock();
 		}
 		this.unlockView.UpdateUnlockButtonState(true);
-		this.SetContinueButtonInteractable(this.cachedContinueButtonState);
 	}
 
 	private void Awake()
@@ -219,6 +218,7 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
         this.unlockView.transform.DOPunchScale(Vector3.one * 0.5f, 0.5f, 5, 1f).SetDelay(0.2f);
 		AMCore.Instance.inventoryData.HasUnlockedBonusObjectiveReward = true;
 		this.UpdateLockedRewards();
+		this.SetContinueButtonInteractable(this.cachedContinueButtonState);
 		// This throws if SetButton was never called, since the callback would be null.
 		this.onVideoRewardPlayed();
 	}
@@ -226,6 +226,7 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
 	private void OnFailedAdWatch()
 	{
 		this.UpdateLockedRewards();
+		this.SetContinueButtonInteractable(this.cachedContinueButtonState);
 	}
 
 	private void CreatePanel(Reward reward)
@@ -236,7 +237,7 @@ public class ObjectiveOverlayRewardPanel : MonoBehaviour
 		this.SetRewardCopy(objectiveOverlayRewardItem, reward);
 		this.SetRewardTypeIcon(objectiveOverlayRewardItem, reward.type);
 		this.rewardPanels.Add(objectiveOverlayRewardItem);
-		// It refreshes after every row, so the continue button state is also reapplied as each row
+		// It refreshes after every row, so the lock state is also reapplied as each row
 		// is added.
 		this.UpdateLockedRewards();
 	}
