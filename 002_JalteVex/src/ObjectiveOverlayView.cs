@@ -111,6 +111,10 @@ public class ObjectiveOverlayView : BaseView
 
 	public void SubObjectiveUpdated(bool done)
 	{
+		if (!base.IsShowing)
+		{
+			return;
+		}
 		this.HideAdvisorHelpText(true);
 		this.CheckHelpAvailability();
 	}
