@@ -40,8 +40,8 @@ public class PassengerStateSettings : MonoBehaviour
     public Dictionary<PassengerState, StateProgressionSetting> stateProgressions = new Dictionary<PassengerState, StateProgressionSetting>();
 
     /// <summary>
-    /// The dictionary is filled in the constructor from the field initializers, so values that
-    /// Unity deserializes later reach only the fields, not the dictionary entries. A duplicate key
+    /// The dictionary is filled in the constructor from the field initializers and refreshed in
+    /// Awake with the values Unity deserializes into the fields. A duplicate key
     /// would make Add throw.
     /// </summary>
     public PassengerStateSettings()
@@ -55,5 +55,17 @@ public class PassengerStateSettings : MonoBehaviour
         stateProgressions.Add(PassengerState.atDropOff, atDropOff);
         stateProgressions.Add(PassengerState.atBagageBelts, atBagageBelts);
         stateProgressions.Add(PassengerState.isLeaving, isLeaving);
+    }
+
+    private void Awake()
+    {
+        stateProgressions[PassengerState.enteringAirport] = enteringAirport;
+        stateProgressions[PassengerState.atTerminal] = atTerminal;
+        stateProgressions[PassengerState.atGate] = atGate;
+        stateProgressions[PassengerState.inGateQueue] = inQueue;
+        stateProgressions[PassengerState.isBoarding] = isBoarding;
+        stateProgressions[PassengerState.atDropOff] = atDropOff;
+        stateProgressions[PassengerState.atBagageBelts] = atBagageBelts;
+        stateProgressions[PassengerState.isLeaving] = isLeaving;
     }
 }
