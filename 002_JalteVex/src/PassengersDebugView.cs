@@ -16,6 +16,8 @@ public class PassengersDebugView : MonoBehaviour
     private AirportEntityWO selectedAirportEntity = null;
     private Vector2 scrollPos = Vector2.zero;
     private string visableKey = null;
+    private List<float> listTops = new List<float>();
+    private int listIndex = 0;
 
     //-----------------------------------------------
 
@@ -53,6 +55,7 @@ public class PassengersDebugView : MonoBehaviour
 
     private void DrawGUI()
     {
+        listIndex = 0;
         if (Expanded)
         {
             GUI.Box(size, string.Empty);
@@ -210,6 +213,11 @@ public class PassengersDebugView : MonoBehaviour
             GUILayout.BeginHorizontal();
             GUILayout.BeginVertical();
             GUILayout.Space(30);
+            if (listTops.Count <= listIndex) { listTops.Add(0f); }
+            float listTop = listTops[listIndex];
+            if (Event.current.type == EventType.Repaint)
+            { listTops[listIndex] = GUILayoutUtility.GetLastRect().yMax; }
+            listIndex++;
             GUI.skin.label.alignment = TextAnchor.MiddleLeft;
             for (int i = 0; i < List.Count; i++)
             {
@@ -217,7 +225,7 @@ public class PassengersDebugView : MonoBehaviour
                 // Rows scrolled out of view are replaced by 20px spacers, so only rows near the
                 // viewport build widgets. This assumes every row is 20px high; transfer rows draw
                 // a second line, so the estimate drifts.
-                if ((i * 20) - scrollPos.y < 0 || ((i + 1) * 20) - scrollPos.y > size.height+50)
+                if ((listTop + i * 20) - scrollPos.y < 0 || (listTop + (i + 1) * 20) - scrollPos.y > size.height+50)
                 {
                     GUILayout.Space(20);
                     continue;

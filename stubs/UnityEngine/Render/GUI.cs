@@ -1,7 +1,7 @@
-// Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUIUtility, GUIContent, GUIStyle, GUISkin,
-// Event, EventType, TextEditor, FocusType, ScaleMode). Nothing is drawn: a button answers true once for a click that
-// UnityEngine.StandIn.InputFeed.ClickGUIButton fed for this frame, else false; toggles and sliders answer the value
-// given, scroll views the position given, windows the rect given.
+// Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility, GUIContent,
+// GUIStyle, GUISkin, Event, EventType, TextEditor, FocusType, ScaleMode). Nothing is drawn: a button answers true once
+// for a click that UnityEngine.StandIn.InputFeed.ClickGUIButton fed for this frame, else false; toggles and sliders
+// answer the value given, scroll views the position given, windows the rect given.
 namespace UnityEngine
 {
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -122,6 +122,12 @@ namespace UnityEngine
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return clientRect; }
+    }
+
+    public static class GUILayoutUtility
+    {
+        // Nothing is laid out, so the last control's rect is empty.
+        public static Rect GetLastRect() { return new Rect(); }
     }
 
     public static class GUILayout
