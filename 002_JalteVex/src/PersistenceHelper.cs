@@ -415,7 +415,10 @@ public static class PersistenceHelper
                     continue;
                 // the to-value IS supposed to be set here
                 System.Object toValue = toArray.GetValue(i);
-                MirgrateSavableFieldsRecursive(ref fromValue, ref toValue, preserveNonSavables, ref succes, ref errorString);
+                if (toValue == null)
+                    toValue = fromValue;
+                else
+                    MirgrateSavableFieldsRecursive(ref fromValue, ref toValue, preserveNonSavables, ref succes, ref errorString);
                 toArray.SetValue(toValue, i);
             }
             return toArray;
