@@ -293,7 +293,7 @@ public class PrefabPool : MonoBehaviour
 
     /// <summary>
     /// Hands the object to its resettable components; if none exist or any reports failure, the
-    /// object is destroyed.
+    /// object is destroyed when destroyIfStoreFailes is true.
     /// </summary>
     public static void ReturnToPool(MonoBehaviour component, bool destroyIfStoreFailes = true)
     {
@@ -316,7 +316,7 @@ public class PrefabPool : MonoBehaviour
             }
         }
 
-        if (!stored)
+        if (!stored && destroyIfStoreFailes)
         {
             if (!Application.isPlaying)
             {
