@@ -127,6 +127,8 @@ public class BlueSquareManager : UniqueMonoBehaviour
 				return true;
 			}
 
+			if (personalCheckinData.checkins == null) personalCheckinData.checkins = new PersonalCheckin[0];
+			if (serverData.checkins == null) serverData.checkins = new PersonalCheckin[0];
 			List<PersonalCheckin> newSetOfCheckins = new List<PersonalCheckin>(personalCheckinData.checkins);
 			int i = serverData.checkins.Length;
 			while(--i > -1)

@@ -23,6 +23,7 @@ namespace RALTAVEL.BlueSquare
 
 			// Grows the array by one on every add, so each call copies all existing check-ins;
 			// duplicates of a key are not prevented.
+			if (checkins == null) checkins = new PersonalCheckin[0];
 			Array.Resize(ref checkins, checkins.Length + 1);
 			checkins[checkins.Length - 1] = checkin;
 		}
