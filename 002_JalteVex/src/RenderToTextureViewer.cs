@@ -432,8 +432,9 @@ public class RenderToTextureViewer : MonoBehaviour
 			// the list.
 			for (int i = this.activeItems.Count; --i > -1; )
 			{
-				this.ApplyVisualStyle(this.activeItems[i]);
-				if (this.DebugMode)
+				VisualizedStoreItem item = this.activeItems[i];
+				this.ApplyVisualStyle(item);
+				if (this.DebugMode && i < this.activeItems.Count && this.activeItems[i] == item)
 				{
 					Vector3[] allVerticesWorldSpace = GameObjectHelper.GetAllVerticesWorldSpace(this.activeItems[i].gameObject, null, false);
 					for (int j = 0; j < allVerticesWorldSpace.Length; j++)
