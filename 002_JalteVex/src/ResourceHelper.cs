@@ -64,7 +64,7 @@ public static class ResourceHelper
 			}
 			else
 			{
-				resultPaths= foundPaths;
+				resultPaths.Add( foundPath.Replace( functionFolder, string.Empty) );
 			}
 		}
 		
