@@ -93,14 +93,18 @@ public class Reward
                 AirportWO airport;
 
                 // Picks a random unowned airport and stores its key, so unlocking again gives the
-                // same airport. With no unowned airports, Range(0,0) is 0 and indexing throws.
+                // same airport. With no unowned airports, no airport is added.
                 if (_identifier == "rnd")
                 {
                     List<AirportWO> airports = AMCore.Instance.worldData.airports.FindAll(item => item.Owned == false);
-                    int r = UnityEngine.Random.Range(0, airports.Count);
+                    airport = null;
+                    if (airports.Count > 0)
+                    {
+                        int r = UnityEngine.Random.Range(0, airports.Count);
 
-                    airport = airports[r];
-                    _identifier = airport.Key;
+                        airport = airports[r];
+                        _identifier = airport.Key;
+                    }
                 }
                 else
                 {
