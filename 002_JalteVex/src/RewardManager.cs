@@ -74,7 +74,16 @@ public class RewardManager
 
     private void OnRewardsClose(string action, int ID)
     {
-        // Cleared first so the giveReward call below takes the non-queue path.
+        // Each closing set finishes its own attached objective while rewardData is still set,
+        // so any reward given from there waits in the queue; getObjectiveByID may return null.
+        if (attachedObjective > -1)
+        {
+            int closedObjective = attachedObjective;
+            attachedObjective = -1;
+            AMCore.Instance.objectiveManager.getObjectiveByID(closedObjective).setObjectiveDone();
+        }
+
+        // Cleared so the giveReward call below takes the non-queue path.
         rewardData = null;
 
         if (rewardQueue.Count != 0)
@@ -86,15 +95,6 @@ public class RewardManager
             attachedObjectiveQueue.RemoveAt(0);
 
             giveReward(newRewardData, newAttachedObjective);
-        }
-        else
-        {
-            // Only after the queue is empty is the last attached objective finished;
-            // getObjectiveByID may return null.
-            if (attachedObjective > -1)
-            {
-                AMCore.Instance.objectiveManager.getObjectiveByID(attachedObjective).setObjectiveDone();
-            }
         }
     }
 
