@@ -159,10 +159,10 @@ public partial class RouteWizard : MonoBehaviour {
     }
 
     /// <summary>
-    /// Requires the fully faded-in state; an empty route would fail at routeAirports[0] below.
+    /// Requires the fully faded-in state and at least one stop, which routeAirports[0] below needs.
     /// </summary>
     public void ConfirmWizard() {
-        if(globeHandler.state != GlobeVisualState.enabled) {
+        if(globeHandler.state != GlobeVisualState.enabled || routeAirports.Count == 0) {
             return;
         }        
 
@@ -433,6 +433,7 @@ public partial class RouteWizard : MonoBehaviour {
     /// order.
     /// </summary>
     void HighlightFilteredAirports(List<LegitAirport> filteredAirports) {
+        filteredAirports = filteredAirports.FindAll(delegate(LegitAirport item) { return item.airport != null; });
         List<LegitAirport> unownedAirports = filteredAirports.FindAll(delegate(LegitAirport item) { return !item.airport.Owned; });
         List<LegitAirport> okAirports = filteredAirports.FindAll(delegate(LegitAirport item) { return item.airport.Owned && item.isLegit && !routeAirports.Contains(item.airport); });
         List<LegitAirport> errorAirports = filteredAirports.FindAll(delegate(LegitAirport item) { return item.airport.Owned && !item.isLegit && !routeAirports.Contains(item.airport); });
@@ -514,10 +515,12 @@ public partial class RouteWizard : MonoBehaviour {
             string airportKeyA = routeAirports[routeAirports.Count - 2].Key;
             string airportKeyB = routeAirports[routeAirports.Count - 1].Key;
 
-            // Gates are restored even for a link that already existed, which AddAirportToRoute did
-            // not decrement.
-            availableGates[airportKeyA]++;
-            availableGates[airportKeyB]++;
+            // Gates are restored only for a link that did not already exist, as AddAirportToRoute
+            // decremented only those.
+            if(!CheckIfNewConnection(airportKeyA, airportKeyB)) {
+                availableGates[airportKeyA]++;
+                availableGates[airportKeyB]++;
+            }
 
 
             bool currentBridgeExists = CheckIfNewConnection(airportKeyA, airportKeyB);        
