@@ -211,7 +211,7 @@ public class RouteWizardView : BaseView
 			else 
 			{
 				// last item, hide connector
-				items [i].EnableRemoveButton ();
+				if (!items [i].IsLocked) items [i].EnableRemoveButton ();
 				items [i].SetConnectorVisibility (false);
 			}
 		}
