@@ -249,6 +249,38 @@ public class SaveJobsTests
 	}
 
 	[Fact]
+	public void WithNoLocalSaveYetTheCloudGameIsOfferedBesideTheRunningOneAndChoosingItResumesIt()
+	{
+		CloudStandIn.PlayerName = "player";
+		try
+		{
+			using (var game = new TestGame())
+			{
+				TestGame.Frames(5);
+				string cloudId = PlayerPrefs.GetString("SaveGameID");
+				Saves.CreateNewSaveMeta(); // a new game that has not been saved here yet
+				AMCore.Instance.inventoryData.ChangeSoftCurrency(55, false);
+				File.Delete(Path.Combine(Application.persistentDataPath, Resume + SaveGameManager.MetaDataSuffix));
+				Saves.CheckCloudGame();
+				TestGame.Frames(3);
+
+				CloudSaveConflictPopup popup = UnityEngine.Object.FindObjectOfType<CloudSaveConflictPopup>();
+				Assert.NotNull(popup);
+				Assert.Equal("55", Get<Text>(Get<SaveGameView>(popup, "localSaveGameView"), "softCurrencyText").text);
+				Get<Button>(Get<SaveGameView>(popup, "cloudSaveGameView"), "chooseButton").onClick.Invoke();
+				Get<Button>(popup, "confirmButton").onClick.Invoke();
+				TestGame.RunToGameScene();
+				Assert.Equal(cloudId, PlayerPrefs.GetString("SaveGameID"));
+				Assert.Equal(0, AMCore.Instance.inventoryData.SoftCurrency);
+			}
+		}
+		finally
+		{
+			CloudStandIn.PlayerName = null;
+		}
+	}
+
+	[Fact]
 	public void TheCloudIsLeftAloneOnCellularAndAfterAFailedSignIn()
 	{
 		try

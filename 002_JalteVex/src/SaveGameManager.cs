@@ -451,7 +451,7 @@ public class SaveGameManager : UniqueMonoBehaviour
         PersistenceHelper.LoadFromPersistentDataPath(loadKey, out loadedLocalSaveGameObj, false);
         string localMeta = (string)loadedLocalSaveGameObj;
 
-        LocalMetaData = UnpackMetaData(localMeta);
+        LocalMetaData = string.IsNullOrEmpty(localMeta) ? null : UnpackMetaData(localMeta);
 
         if (string.IsNullOrEmpty(CloudSaveMetaString))
         {
@@ -464,6 +464,12 @@ public class SaveGameManager : UniqueMonoBehaviour
         if (CloudMetaData == null)
         {
             return saveConflict;
+        }
+
+        // With no local metadata on disk, the running game stands for the local side.
+        if (LocalMetaData == null)
+        {
+            LocalMetaData = UnpackMetaData(PackageMetaData());
         }
         
         if(CloudMetaData.SaveGameID != LocalMetaData.SaveGameID)
