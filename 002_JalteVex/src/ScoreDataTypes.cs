@@ -38,10 +38,6 @@ public class ScoreData
 
 		// Type is the first element of the string;
 		string strType = buffer[0];
-		// Strips every occurrence of "<type>_", not just the leading one, so "action_x_action_y"
-		// becomes "x_y"; an unknown prefix still leaves type none but cuts it from the identifier.
-		identifier = actionName.Replace(strType + "_", string.Empty);
-
 		ScoreDataType[] allTypes = (ScoreDataType[])Enum.GetValues(typeof(ScoreDataType));
 
 		foreach (var item in allTypes) {
@@ -50,6 +46,8 @@ public class ScoreData
 				break;
 			} 
 		}
+		// Strips only the leading "<type>_"; an unknown prefix leaves type none and stays in the identifier.
+		identifier = (type != ScoreDataType.none && buffer.Length > 1) ? actionName.Substring(strType.Length + 1) : actionName;
 	}
 
 	public string GetCompleteIdentifier(){
