@@ -629,7 +629,7 @@ public class ScoreManager
 				scoreData = scoreSaveData.scores.FindAll(item => (item.type == ScoreDataType.badge));
 				// Tier counters for these three actions are valued at the badge rate, since each
 				// unlocked tier is a badge.
-				var els = scoreSaveData.scores.FindAll(item => (item.identifier == "hoops_cleared" ||
+				var els = scoreSaveData.scores.FindAll(item => item.type == ScoreDataType.action && (item.identifier == "hoops_cleared" ||
 				                                                   item.identifier == "in_a_row_logins" ||
 				                                                   item.identifier == "friends_playing"
 				                                                   ));
