@@ -18,6 +18,7 @@ public class StatisticsListItem : MonoBehaviour
     private List<StatisticsListField> fields = new List<StatisticsListField>();
     private List<StatsData> fieldData;
     private bool isCulled = false;
+    private int usedFieldCount = 0;
 
     [SerializeField]
     public Color positiveMoneyBackground = Color.green;
@@ -51,8 +52,8 @@ public class StatisticsListItem : MonoBehaviour
 
         isCulled = true;
 
-        foreach (var field in fields)
-            field.Cull();
+        for (int i = 0; i < usedFieldCount; i++)
+            fields[i].Cull();
     }
 
     public void Uncull()
@@ -62,8 +63,8 @@ public class StatisticsListItem : MonoBehaviour
 
         isCulled = false;
 
-        foreach (var field in fields)
-            field.Uncull();
+        for (int i = 0; i < usedFieldCount; i++)
+            fields[i].Uncull();
     }
 
     public void CreateAirportItem(StatsAirportData airportData, Action<StatsAirportData> OnSelectAirport = null)
@@ -81,15 +82,18 @@ public class StatisticsListItem : MonoBehaviour
         // firing the callbacks of earlier data.
         selectButton.onClick.RemoveAllListeners();
         
-        // Once hidden here the button is never re-activated by this class, so a pooled row that
-        // was filled once without a callback stays without a button.
+        // The button is hidden without a callback and shown again when a callback is given, so a
+        // pooled row can switch between both.
         if (OnSelectAirport == null)
             selectButton.gameObject.SetActive(false);
         else
+        {
+            selectButton.gameObject.SetActive(true);
             selectButton.onClick.AddListener(() =>
         {
                 OnSelectAirport(airportData);
                 });
+        }
     }
 
     public void CreateRouteItem(StatsRouteData routeData, bool enableZoomButton, Action<StatsRouteData> OnSelectRoute = null)
@@ -116,6 +120,7 @@ public class StatisticsListItem : MonoBehaviour
             selectButton.gameObject.SetActive(false);
         else
         {
+            selectButton.gameObject.SetActive(true);
             selectButton.onClick.AddListener(() =>
             {
                 OnSelectRoute(routeData);
@@ -143,6 +148,7 @@ public class StatisticsListItem : MonoBehaviour
             selectButton.gameObject.SetActive(false);
         else
         {
+            selectButton.gameObject.SetActive(true);
             selectButton.onClick.AddListener(() =>
             {
                 OnSelectAirplane(airplaneData);
@@ -163,6 +169,8 @@ public class StatisticsListItem : MonoBehaviour
         {
             if (i < fields.Count)
             {
+                if (i >= usedFieldCount && !isCulled)
+                    fields[i].Uncull();
                 fields[i].Set(newFields[i], fieldData[i].fieldType);
             }
             else
@@ -176,5 +184,12 @@ public class StatisticsListItem : MonoBehaviour
                 fields.Add(newField);
             }
         }
+
+        for (int i = newFields.Length; i < usedFieldCount; i++)
+        {
+            if (!isCulled)
+                fields[i].Cull();
+        }
+        usedFieldCount = newFields.Length;
     }
 }
