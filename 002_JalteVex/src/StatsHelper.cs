@@ -34,9 +34,9 @@ public class StatsHelper
         var airplaneStatsData = new StatsAirplanesData();
         airplaneStatsData.planeId = airplane.ID;
         airplaneStatsData.planeName = DictionaryDeserializer.GetText("AirplaneName_" + airplane.Key, true);
-        // Throws if the plane has no destinations. The route rows skip such planes, but this one
-        // does not.
-        airplaneStatsData.startAirport = airplane.DestinationKeys[0];
+        // A plane with no destinations gets an empty start airport. The route rows skip such planes,
+        // but this one does not.
+        airplaneStatsData.startAirport = airplane.DestinationKeys.Count > 0 ? airplane.DestinationKeys[0] : string.Empty;
         airplaneStatsData.route = airplane.DestinationKeys;
         // Occupancy is a 0..1 ratio shown as a whole percent, for example 0.734 becomes 73.
         airplaneStatsData.occupancy = Mathf.RoundToInt(averageData.occupancy * 100f);
@@ -85,7 +85,7 @@ public class StatsHelper
             airplaneStatsData.planeId = planeWO.ID;
             airplaneStatsData.planeName =
                 DictionaryDeserializer.GetText("AirplaneName_" + planeWO.Key, true);
-            airplaneStatsData.startAirport = planeWO.DestinationKeys[0];
+            airplaneStatsData.startAirport = planeWO.DestinationKeys.Count > 0 ? planeWO.DestinationKeys[0] : string.Empty;
             airplaneStatsData.route = planeWO.DestinationKeys;
             airplaneStatsData.occupancy = Mathf.RoundToInt(averageData.occupancy * 100f);
             airplaneStatsData.income = Mathf.RoundToInt(averageData.income);
