@@ -396,6 +396,26 @@ public class AirportJobsTests
     }
 
     [Fact]
+    public void LeavingTheAirportWhileATemplateRebuildsItGivesTheTapsAndTheInputBack()
+    {
+        using (new TestGame())
+        {
+            Inventory.AddHardCurrency(40, false);
+            ZoomInto("AMS");
+            Press(Ui.AirportInspectorView, "AirportLayerUpgradeButton");
+            Buy(Ui.AirportTemplateShopView.GetComponentsInChildren<AirportTemplatePopupItem>().Single());
+            TestGame.Frames(2);
+            Assert.True(AMCore.Instance.store.templateHelper.isBusy);
+            Assert.True(Layers.GotoWorldLayer());
+            RunUntil(() => Idle(GameLayerType.world));
+            Assert.False(AMCore.Instance.store.templateHelper.isBusy);
+            Assert.True(AirportCameraController.allowTap);
+            Assert.True(TestGame.Field<bool>(AMCore.Instance.worldInputManager, "inputEnabled"));
+            Assert.True(Ui.CanvasGroup.blocksRaycasts);
+        }
+    }
+
+    [Fact]
     public void TheTechTreeLocksAnUpgradeUntilItsMainBuildingStandsAtTheAirport()
     {
         using (new TestGame())

@@ -33,6 +33,14 @@ public class StoreTemplateHelper : MonoBehaviour {
             // StopCoroutine by name only stops coroutines that were started by the same string
             // name, which is why StartCoroutine below uses the string form.
             StopCoroutine("DoUpgradeAirportByTemplate");
+            if (isBusy) {
+                // Runs the end steps the stopped coroutine skipped, so input is restored; the UI fades
+                // in again when the world layer is entered.
+                AMCore.Instance.airportPopulator.populateAirportOnInit = true;
+                AMCore.Instance.worldInputManager.EnableInput();
+                AirportCameraController.allowTap = true;
+                isBusy = false;
+            }
         }
     }
 
