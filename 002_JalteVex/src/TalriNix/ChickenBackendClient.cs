@@ -137,8 +137,8 @@ namespace TalriNix
 
         public void AcceptRequest(string sid, string uid)
         {
-            if (acceptGiftHandle != null)
-                acceptGiftHandle.Abort();
+            if (acceptRequestHandle != null)
+                acceptRequestHandle.Abort();
 
             SendBackendMethod("Transaction.acceptRequest('" + sid + "','" + uid + "')", acceptRequestHandle, AcceptRequestResponse);
         }
@@ -308,9 +308,27 @@ namespace TalriNix
             var newRequest = MakeMethodParameter(method);
 
             if (_useNonce)
+            {
                 NonceRedirect(newRequest, handle, response);
+                SetHandle(response, nonceHandle);
+            }
             else
-                handle = restClient.ExecuteAsync(newRequest, response);
+                SetHandle(response, restClient.ExecuteAsync(newRequest, response));
+        }
+
+        private void SetHandle(Action<IRestResponse> response, RestRequestAsyncHandle handle)
+        {
+            if (response == (Action<IRestResponse>)PingBackendResponse) pingHandle = handle;
+            else if (response == (Action<IRestResponse>)CountTransactionsResponse) countTransactionsHandle = handle;
+            else if (response == (Action<IRestResponse>)CheckTransactionsResponse) checkTransactionsHandle = handle;
+            else if (response == (Action<IRestResponse>)GiftItemResponse) giftItemHandle = handle;
+            else if (response == (Action<IRestResponse>)AcceptGiftResponse) acceptGiftHandle = handle;
+            else if (response == (Action<IRestResponse>)DeclineGiftResponse) declineGiftHandle = handle;
+            else if (response == (Action<IRestResponse>)RequestItemResponse) requestItemHandle = handle;
+            else if (response == (Action<IRestResponse>)AcceptRequestResponse) acceptRequestHandle = handle;
+            else if (response == (Action<IRestResponse>)DeclineRequestResponse) declineRequestHandle = handle;
+            else if (response == (Action<IRestResponse>)RegisterUserResponse) registerUserHandle = handle;
+            else if (response == (Action<IRestResponse>)GetUserActionsResponse) getUserActionsHandle = handle;
         }
 
         private RestRequest MakeMethodParameter(string method)
@@ -357,7 +375,7 @@ namespace TalriNix
                 originalRequest.AddParameter("snonce", snonce);
                 originalRequest.AddParameter("hash", hash);
 
-                originalHandle = restClient.ExecuteAsync(originalRequest, originalResponse);
+                SetHandle(originalResponse, restClient.ExecuteAsync(originalRequest, originalResponse));
             });
         }
 
