@@ -37,7 +37,7 @@ namespace TalriNix.Client
             foreach (var field in signals)
             {
                 if (field.FieldType == typeof(USignal) ||
-                    (!field.FieldType.IsGenericType ||
+                    (field.FieldType.IsGenericType &&
                     (field.FieldType.GetGenericTypeDefinition() == typeof(USignal<>) ||
                      field.FieldType.GetGenericTypeDefinition() == typeof(USignal<,>) ||
                      field.FieldType.GetGenericTypeDefinition() == typeof(USignal<,,>))))
