@@ -326,8 +326,9 @@ public class TechtreeManager
 			tL.currentNumber += 1;
 			// The entry is dropped once the allowances are exhausted, so the building then falls
 			// back to the tutorial rules.
-			if(tL.maxNumber < 0 || tL.currentNumber >= tL.maxNumber)
+			if(tL.maxNumber <= 0)
 				soldBuildings.Remove (tL);
+			updateLocked (sender, true);
 		} else {
 			updateLocked (sender, true);
 		}
