@@ -24,6 +24,8 @@ public class TextParticle : MonoBehaviour {
 		// The texture is built once here, so changing labelText after Start has no effect;
 		// labelColor is not passed in, so a red label still draws in the fixed tint.
 		particleTexture = DalneRix.Instance.textureUtility.TextToTexture2D (labelText, new Color(0.9f,0.9f,1f,1f), LCFontSize._32, LCFont.Noa,   -1);
+		if (particleTexture != null)
+			labelSize = new Vector2 (particleTexture.width, particleTexture.height);
 
 		if (delay == 0) {
 			locked = false;
@@ -79,8 +81,7 @@ public class TextParticle : MonoBehaviour {
 			return;
 
 		GUI.color = new Color (1, 1, 1, alpha);
-		// labelSize is never set in this class, so the width, height and centring offset all stay
-		// zero unless set elsewhere.
+		// labelSize is set from the texture in Start, giving the width, height and centring offset.
 		float textHalfWidth = -labelSize.x / 2f;
 		// convert to screen percentages
 		Vector2 screenCoord = Camera.main.WorldToViewportPoint(this.transform.position);
