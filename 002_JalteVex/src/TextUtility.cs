@@ -38,8 +38,8 @@ public class TextUtility : UniqueMonoBehaviour
 	protected override void Awake()
 	{
 		base.Awake();
-		DontDestroyOnLoad(this.myRenderCam);
 		this.myRenderCam			= this.GetComponent<Camera>();
+		DontDestroyOnLoad(this.myRenderCam);
 		
 		this.myRenderCam.enabled 		= false;
 		this.myRenderCam.transform.position 		= this.position;
@@ -547,6 +547,7 @@ public class TextUtility : UniqueMonoBehaviour
 								preBeforeFine = textMesh.GetComponent<Renderer>().bounds.size.x;
 								charWidthDict.Add(keypreb, preBeforeFine);
 							}
+							beforeFine = preBeforeFine;
 						}
 						
 						textMesh.text	= string.Empty + bchar+ch+bchar;
