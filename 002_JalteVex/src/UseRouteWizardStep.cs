@@ -23,11 +23,12 @@ public class UseRouteWizardStep : ITutorialStep
 
     /// <summary>
     /// Only the first owned airport is checked. With no owned airport, FirstOrDefault returns null
-    /// and the check fails.
+    /// and the step is not yet complete.
     /// </summary>
     public bool IsCompleted()
     {
-        return AMCore.Instance.worldData.airports.FirstOrDefault(a => a.Owned).Connections.Count != 0;
+        var ownedAirport = AMCore.Instance.worldData.airports.FirstOrDefault(a => a.Owned);
+        return ownedAirport != null && ownedAirport.Connections.Count != 0;
     }
 
     public bool IsSkippable()
