@@ -39,7 +39,7 @@ public static class VideoAdHelper {
 			if (hasEarnedReward) {
 				onSuccess();
 			} else {
-				onSuccess();
+				onFail();
 			}
 		};
 		rewardedAd.OnRewardedAdFailedToOpen += (reason) => {
