@@ -187,8 +187,7 @@ public class VisualizedStoreItem
         if (unlockedOrOwned)
         {
             item = AMCore.Instance.libraries.prefabs.airportAirplanePool.Fetch(Key);
-            // Only the airport pool path checks for a missing key; a null from the world pool
-            // reaches the scale line below.
+            // A missing key in either pool logs a warning and returns null.
             if (item == null) {
                 Log.DoWarning(DebugPriority.Medium, "Key not found!");
                 return null;
@@ -205,6 +204,10 @@ public class VisualizedStoreItem
         else
         {
 			item = AMCore.Instance.libraries.prefabs.worldAirplanePool.Fetch(Key);
+			if (item == null) {
+				Log.DoWarning(DebugPriority.Medium, "Key not found!");
+				return null;
+			}
         }
 
         float maxScale = scaleAirplanes * scaleMult;
