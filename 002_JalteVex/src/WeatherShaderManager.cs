@@ -137,6 +137,13 @@ public class WeatherShaderManager : MonoBehaviour
 				weatherLerp = 1f;
 			}
 		}
+		else if (this.nextCondition != nextCondition)
+		{
+			this.nextCondition = nextCondition;
+			currentCondition = nextCondition;
+			weatherLerp = 1f;
+			KillMaterial();
+		}
 	}
 
 	private void Update()
