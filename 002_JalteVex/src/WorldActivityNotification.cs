@@ -124,7 +124,7 @@ public class WorldActivityNotification : MonoBehaviour, IPointerDownHandler
 			balloonRectTransform.gameObject.SetActive(false);
 			videoAdTransform.gameObject.SetActive(true);
 		}
-		if(keys != null)
+		if(keys != null && keys.Length > 0)
 		{
 			//Set a random key text from the notifications' list
 			text.text = DictionaryDeserializer.GetText(keys[UnityEngine.Random.Range(0, keys.Length)], true);
