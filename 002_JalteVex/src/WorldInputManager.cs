@@ -65,6 +65,9 @@ public class WorldInputManager : MonoBehaviour {
             // Screen dpi is queried only once and cached.
             if (cachedDpi == 0) {
                 cachedDpi = Screen.dpi;
+                if (cachedDpi <= 0) {
+                    cachedDpi = REFERENCE_SCREEN_DPI;
+                }
             }
             // With the 300 reference, a 264 DPI screen gives 0.88 and a 326 DPI screen gives about
             // 1.09.
