@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// The airplane jobs (issue 6): buy an airplane, manage the fleet, create a route, fly it for money, tune a connection.
+// The airplane jobs: buy an airplane, manage the fleet, create a route, fly it for money, tune a connection.
 // Each test boots the game from the start into GameScene and acts through the handlers that the game's buttons and
 // taps call.
 public class AirplaneJobsTests

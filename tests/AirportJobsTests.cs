@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7: airports, the airport layer, buildings and the tech tree, from the start into GameScene and through the
+// Airports, the airport layer, buildings and the tech tree, from the start into GameScene and through the
 // handlers that the game's buttons and taps call.
 public class AirportJobsTests
 {

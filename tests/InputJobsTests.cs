@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 14: touch input, the globe and airport cameras, and the fly-the-airplane mini game, from the start into
+// Touch input, the globe and airport cameras, and the fly-the-airplane mini game, from the start into
 // GameScene: touches, pinches and tilt are fed to the stand-in's Input and reach the game through its own
 // recognizers, FingerInput and WorldInputManager.
 public class InputJobsTests

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Issue 15: analytics, audio, local notifications and rate this app, the message views, the debug options, and the
+// Analytics, audio, local notifications and rate this app, the message views, the debug options, and the
 // platform adaptation and rendering helpers, from the start into GameScene.
 public class PlatformJobsTests
 {

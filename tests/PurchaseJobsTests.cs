@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Issue 12: in-app purchases, the hard-currency shop, sales and rewarded video, from the start into GameScene.
+// In-app purchases, the hard-currency shop, sales and rewarded video, from the start into GameScene.
 public class PurchaseJobsTests
 {
     // Opens the hard-currency shop with the HUD's diamond button and returns the buy button of its first pack slot.

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 11: local save and load, autosave and quit, the package serializers and encryption helpers, cloud save.
+// Local save and load, autosave and quit, the package serializers and encryption helpers, cloud save.
 public class SaveJobsTests
 {
 	static readonly string Resume = SaveGameManager.SavePackageKey_Resume;

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// The social jobs (issue 13) from the start in GameScene, through the handlers that the game's buttons call: login and the
+// The social jobs from the start in GameScene, through the handlers that the game's buttons call: login and the
 // login gift, gifts and requests, sharing, the landmark check-in. The sign-in is Gigya's stand-in (GigyaFeed), the server
 // the backend stand-in, shared by all tests: each test's players have names of their own.
 public class SocialJobsTests

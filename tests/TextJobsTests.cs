@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Texts (issue 18): the keys that the views look up have a text in Data/English.xml. From the start in GameScene.
+// Texts: the keys that the views look up have a text in Data/English.xml. From the start in GameScene.
 public class TextJobsTests
 {
     static UI Ui { get { return AMCore.Instance.UI; } }

@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: world events, weather, day and night, activity notifications.
+// World events, weather, day and night, activity notifications.
 public class WorldEventJobsTests
 {
     // --- helpers -----------------------------------------------------------------------------------------------------
