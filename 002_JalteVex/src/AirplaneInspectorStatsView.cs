@@ -59,14 +59,13 @@ public class AirplaneInspectorStatsView : MonoBehaviour {
 		int profit = StatsHelper.GetAirplaneData (airplane, 5).profit;
 		profitText.text = FormatProfit (profit);
 
-		int capactityPercentage = 0;
-		// Despite the name this is a sum of passenger unit sizes, shown against capacity, e.g.
-		// "37/50".
+		int passengerUnits = 0;
+		// A sum of passenger unit sizes, shown against capacity, e.g. "37/50".
 		foreach (PassengerWO passenger in airplane.airplanePassengers) {
-			capactityPercentage += passenger.UnitSize;
+			passengerUnits += passenger.UnitSize;
 		}
 
-		passengerText.text = string.Format ("{0}/{1}", capactityPercentage, sharedInfo.Capacity);
+		passengerText.text = string.Format ("{0}/{1}", passengerUnits, sharedInfo.Capacity);
 
 		statusText.text = DictionaryDeserializer.GetText ("AirplaneState_" + airplane.State.ToString ()).ToUpper ();
 

@@ -683,36 +683,36 @@ public class PassengerBridge : MonoBehaviour
             int arrayIndex = Mathf.Min(count * placeRingInterval, path.Length - 1);
             Vector3 center = path[arrayIndex];
             Vector3 prev = path[arrayIndex - 1];
-            // Despite its name this is the midpoint position between the two path points. Its
-            // direction from the origin serves as the ring's local up.
-            Vector3 centerInbetweenDir = (center + prev) / 2f;
-            Vector3 tangent = centerInbetweenDir.normalized;
+            // The midpoint position between the two path points. Its direction from the origin
+            // serves as the ring's local up.
+            Vector3 centerInbetween = (center + prev) / 2f;
+            Vector3 tangent = centerInbetween.normalized;
             Vector3 tangentRotatedDir = (prev - center).normalized;
             // This axis is perpendicular to both the outward direction and the path direction. The
             // quad is built from these two axes and faces along the line.
             Vector3 tangentRotated = Vector3.Cross(tangent, tangentRotatedDir);
 
-            vertices[verticesIndex] = centerInbetweenDir + (tangent + -tangentRotated) * halfSize;
+            vertices[verticesIndex] = centerInbetween + (tangent + -tangentRotated) * halfSize;
             uvs[verticesIndex] = new Vector2(0, 0);
             normals[verticesIndex] = tangentRotatedDir;
             tangents[verticesIndex] = Vector4.one;
             ++verticesIndex;
 
 
-            vertices[verticesIndex] = centerInbetweenDir + (tangent + tangentRotated) * halfSize;
+            vertices[verticesIndex] = centerInbetween + (tangent + tangentRotated) * halfSize;
             uvs[verticesIndex] = new Vector2(1, 0);
             normals[verticesIndex] = tangentRotatedDir;
             tangents[verticesIndex] = Vector4.one;
             ++verticesIndex;
 
 
-            vertices[verticesIndex] = centerInbetweenDir + (-tangent + tangentRotated) * halfSize;
+            vertices[verticesIndex] = centerInbetween + (-tangent + tangentRotated) * halfSize;
             uvs[verticesIndex] = new Vector2(1, 1);
             normals[verticesIndex] = tangentRotatedDir;
             tangents[verticesIndex] = Vector4.one;
             ++verticesIndex;
 
-            vertices[verticesIndex] = centerInbetweenDir + (-tangent + -tangentRotated) * halfSize;
+            vertices[verticesIndex] = centerInbetween + (-tangent + -tangentRotated) * halfSize;
             uvs[verticesIndex] = new Vector2(0, 1);
             normals[verticesIndex] = tangentRotatedDir;
             tangents[verticesIndex] = Vector4.one;

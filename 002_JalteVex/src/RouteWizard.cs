@@ -399,16 +399,15 @@ public partial class RouteWizard : MonoBehaviour {
                 //requirements
                 if(selectedAirplaneInfo.requiredBuildingTypes.Count > 0) {
                     List<AirportEntityWO> airportEntities = airport.GetAllAirportEntities();
-                    int missingCount = 0;
+                    int foundCount = 0;
 
-                    // Despite its name, missingCount counts the required types found; all must be
-                    // present.
+                    // Counts the required types found; all must be present.
                     foreach(AirportEntityType requiredType in selectedAirplaneInfo.requiredBuildingTypes) {
                         if(airportEntities.Find(delegate(AirportEntityWO item) { return item.myData.airportEntityType == requiredType; }) != null) {
-                            missingCount++;
+                            foundCount++;
                         }
                     }
-                    if(missingCount != selectedAirplaneInfo.requiredBuildingTypes.Count) {
+                    if(foundCount != selectedAirplaneInfo.requiredBuildingTypes.Count) {
                         errorReasons.Add(ErrorType.needsEntity);
                     }else {
                         okayReasons.Add(OkayType.hasEntity);
@@ -476,9 +475,9 @@ public partial class RouteWizard : MonoBehaviour {
             }
             
             
-            // Despite its name, this is true when the link already exists, so only new links get a
-            // preview bridge that pulses green.
-            bool currentBridgeExists = CheckIfNewConnection(airportA.Key, airportB.Key);
+            // True when the link already exists, so only new links get a preview bridge that pulses
+            // green.
+            bool currentBridgeExists = CheckIfConnectionExists(airportA.Key, airportB.Key);
 
 
             PassengerBridge tempVisualizer = AMCore.Instance.visualizers.passengerConnections.GetBridge(airportA.Key, airportB.Key, !currentBridgeExists);
@@ -517,13 +516,13 @@ public partial class RouteWizard : MonoBehaviour {
 
             // Gates are restored only for a link that did not already exist, as AddAirportToRoute
             // decremented only those.
-            if(!CheckIfNewConnection(airportKeyA, airportKeyB)) {
+            if(!CheckIfConnectionExists(airportKeyA, airportKeyB)) {
                 availableGates[airportKeyA]++;
                 availableGates[airportKeyB]++;
             }
 
 
-            bool currentBridgeExists = CheckIfNewConnection(airportKeyA, airportKeyB);        
+            bool currentBridgeExists = CheckIfConnectionExists(airportKeyA, airportKeyB);        
             
 
             PassengerBridge tempVisualizer = AMCore.Instance.visualizers.passengerConnections.GetBridge(airportKeyA, airportKeyB, !currentBridgeExists);
@@ -553,7 +552,7 @@ public partial class RouteWizard : MonoBehaviour {
     /// <param name="airportA"></param>
     /// <param name="airportB"></param>
     /// <returns></returns>
-    bool CheckIfNewConnection(string airportA, string airportB) {
+    bool CheckIfConnectionExists(string airportA, string airportB) {
         return AMCore.Instance.worldData.airports.Find(
             delegate(AirportWO airportItem) {
                 return airportItem.Key == airportA && airportItem.Connections.Find(
