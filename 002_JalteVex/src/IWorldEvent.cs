@@ -1,12 +1,22 @@
-public interface IWorldEvent {
-	int Probability {get;}
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
 
-	WorldEventType Type {get;}
+public interface IWorldEvent
+{
+    void Initialize();
+    /// <summary>
+    /// Conditions are checked separately from Probability, which is an int.
+    /// </summary>
+    bool AreConditionsMet();
 
-	/// <summary>
-	/// Called once just before the event is shown in the popup.
-	/// </summary>
-	void Initialize ();
+    int Probability { get; }
+    string Title { get; }
+    string Description { get; }
 
-	bool AreConditionsMet ();
+    WorldEventType Type { get; }
+
+    IEnumerable<BaseEventSolution> Solutions { get; }
+
+    Vector3 WorldPosition { get; }
 }
