@@ -120,7 +120,7 @@ public class AirportJobsTests
             AirplaneComponent component = Assert.IsType<AirplaneComponent>(resumed.myComponent);
             Assert.Same(resumed, component.myAirplaneWO);
             Assert.NotNull(component.transform.Find("body"));
-            Assert.All(AMCore.Instance.worldData.airports, a => Assert.Same(a, ((AirportComponent)a.myComponent).myAirportWO));
+            Assert.All(AMCore.Instance.worldData.airports, a => Assert.Same(a, a.myComponent.myAirportWO));
         }
     }
 

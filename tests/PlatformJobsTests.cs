@@ -87,9 +87,9 @@ public class PlatformJobsTests
                 new[] { p["coinBalance"], p["diamondsBalance"], p["isTutorial"], p["currentYear"], p["isInvestorMode"] });
             Assert.Equal(new object[] { "SOFT CURRENCY PURCHASE - " + plane.Title, "FF18", "PURCHASE" },
                 new[] { p["transactionName"], p["productID"], p["transactionType"] });
-            var received = (Dictionary<string, object>)Assert.Single((List<Dictionary<string, object>>)((Product)p["productsReceived"]).Parameters["items"]);
+            var received = Assert.Single((List<Dictionary<string, object>>)((Product)p["productsReceived"]).Parameters["items"]);
             Assert.Equal(new object[] { plane.Title, "Airplanes", 1 }, new[] { received["itemName"], received["itemType"], received["itemAmount"] });
-            var spent = (Dictionary<string, object>)Assert.Single((List<Dictionary<string, object>>)((Product)p["productsSpent"]).Parameters["virtualCurrencies"]);
+            var spent = Assert.Single((List<Dictionary<string, object>>)((Product)p["productsSpent"]).Parameters["virtualCurrencies"]);
             Assert.Equal(new object[] { "Credits", "GRIND", plane.SoftCurrencyPrice }, new[] { spent["virtualCurrencyName"], spent["virtualCurrencyType"], spent["virtualCurrencyAmount"] });
 
             // The settings' usage statistics toggle, tapped off.

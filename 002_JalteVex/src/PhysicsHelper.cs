@@ -16,8 +16,7 @@ public static class PhysicsHelper
 	public static LayerMask NameToLayerMask(string layerName)
 	{
 		int layer = LayerMask.NameToLayer(layerName);
-		LayerMask mask = layer < 0 ? 0 : 1 << layer;
-		return mask;
+		return layer < 0 ? 0 : 1 << layer;
 	}
 
 	/// <summary>

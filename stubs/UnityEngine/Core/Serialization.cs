@@ -139,7 +139,7 @@ namespace UnityEngine
         static IList BlankAssets(Type listType, int count)
         {
             Type element = listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
-            IList list = listType.IsArray ? (IList)Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(listType);
+            IList list = listType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(listType);
             for (int i = 0; i < count; i++)
             {
                 Object asset = (Object)Activator.CreateInstance(element, true);

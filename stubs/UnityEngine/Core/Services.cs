@@ -66,8 +66,7 @@ namespace UnityEngine
     {
         static void Write(string level, object message, Object context)
         {
-            string text = message == null ? "Null" : message.ToString();
-            Host.Write(level, text);
+            Host.Write(level, message == null ? "Null" : message.ToString());
         }
 
         public static void Log(object message) { Write("Log", message, null); }
@@ -152,8 +151,7 @@ namespace UnityEngine
                     : Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
             }
-            string dir = Path.GetDirectoryName(Path.GetFullPath(s_LoadedFrom));
-            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(s_LoadedFrom)));
             File.WriteAllText(s_LoadedFrom, sb.ToString());
         }
     }
@@ -200,7 +198,7 @@ namespace UnityEngine
                 if (type == typeof(Object)) type = typeof(GameObject);
                 GameObject prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? PrefabFiles.Load(path) : null;
                 string image = Path.Combine(Host.ResourcesPath ?? "", path + ".png");
-                if (prefab != null) result = type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
+                if (prefab != null) result = type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
                 else if (type == typeof(Texture2D) && File.Exists(image))
                 {
                     // An image that ships: a texture of its size.

@@ -112,8 +112,7 @@ namespace UnityEngine
         // world parameter: local point = o + t * d is world point = ray.origin + t * ray.direction.
         internal bool IntersectLocalBox(Ray ray, Vector3 center, Vector3 size, out float distance, out Vector3 normal)
         {
-            Matrix4x4 m = transform.localToWorldMatrix;
-            Matrix4x4 inv = m.inverse;
+            Matrix4x4 inv = transform.localToWorldMatrix.inverse;
             Vector3 o = inv.MultiplyPoint3x4(ray.origin), d = inv.MultiplyVector(ray.direction);
             Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
             float tmin = 0f, tmax = float.PositiveInfinity;

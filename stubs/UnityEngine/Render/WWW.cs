@@ -32,8 +32,7 @@ namespace UnityEngine
                 Finish(null, "unreachable");
                 return;
             }
-            var worker = new Thread(() => Fetch(uri)) { IsBackground = true, Name = "WWW " + url };
-            worker.Start();
+            new Thread(() => Fetch(uri)) { IsBackground = true, Name = "WWW " + url }.Start();
         }
 
         public string url { get; private set; }
