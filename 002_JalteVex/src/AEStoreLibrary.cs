@@ -237,7 +237,7 @@ public class AEStoreLibrary : MonoBehaviour {
             currentAEIndex.Storeid = airport.Key;
             currentAEIndex.Title = airport.FullName;
             currentAEIndex.Description = airport.Description;
-            currentAEIndex.YearUnlocked = 1919;
+            currentAEIndex.YearUnlocked = GameParameters.YEAR_START;
             currentAEIndex.VisualIdentifier = airport.Key;
             currentAEIndex.VisualType = AEStoreVisualType.GameObject;
 
@@ -331,19 +331,19 @@ public class AEStoreLibrary : MonoBehaviour {
             // entry keeps the default.
             switch (building.EraClass) {
                 case Era.Pioneers:
-                    currentAEIndex.YearUnlocked = 1919;
+                    currentAEIndex.YearUnlocked = GameParameters.ERA_START_PIONEER;
 
                     break;
                 case Era.Global:
-                    currentAEIndex.YearUnlocked = 1937;
+                    currentAEIndex.YearUnlocked = GameParameters.ERA_START_GLOBAL;
 
                     break;
                 case Era.Jet:
-                    currentAEIndex.YearUnlocked = 1962;
+                    currentAEIndex.YearUnlocked = GameParameters.ERA_START_JET;
 
                     break;
                 case Era.Modern:
-                    currentAEIndex.YearUnlocked = 1973;
+                    currentAEIndex.YearUnlocked = GameParameters.ERA_START_MODERN;
 
                     break;
             }
@@ -465,7 +465,7 @@ public class AEStoreLibrary : MonoBehaviour {
         template.AirportEntities = airportEntity.ToArray();
         template.Amount = 1;
         template.Itemtype = AEStoreItemType.Template;
-        template.YearUnlocked = 1919;
+        template.YearUnlocked = GameParameters.YEAR_START;
         BRAROZA.Log.Do(BRAROZA.DebugPriority.low, buildingInfo);
         BRAROZA.Log.Do(BRAROZA.DebugPriority.low, $@"total price : {totalPrice}");
     }

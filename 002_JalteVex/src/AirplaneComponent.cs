@@ -1269,7 +1269,7 @@ public class AirplaneComponent : MonoBehaviour, IGameTimeListener, IWorldObjectC
         }
         else
         {
-            return worldPos.normalized * (100 + minDistanceAboveGround);
+            return worldPos.normalized * (GlobeHelper.GlobeRadius + minDistanceAboveGround);
         }
 
         float distance = groundPos.magnitude + minDistanceAboveGround;

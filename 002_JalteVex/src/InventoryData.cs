@@ -99,8 +99,8 @@ public class InventoryData : MonoBehaviour
 
     #region History
 
-    public FieldHistory globalIncomeHistory = new FieldHistory(1500);
-    public FieldHistory globalExpenseHistory = new FieldHistory(1500);
+    public FieldHistory globalIncomeHistory = new FieldHistory(FieldHistory.AbsoluteHistoryCountCap);
+    public FieldHistory globalExpenseHistory = new FieldHistory(FieldHistory.AbsoluteHistoryCountCap);
 
     #endregion
 

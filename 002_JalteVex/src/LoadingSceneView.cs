@@ -46,7 +46,7 @@ public class LoadingSceneView : MonoBehaviour
 	{
         buildInfoLabel.gameObject.SetActive(BuildParameters.DebugBuild);
         // The build label is visible only in debug builds.
-        buildInfoLabel.text = "build v1.0.1 #" + 164;
+        buildInfoLabel.text = "build v" + BuildParameters.BUNDLE_VERSION + " #" + BuildParameters.BUILD_NUMBER;
         
         canvasGroup.DOKill(false);
 		// Visible turns true only after the fade completes, not when it starts.

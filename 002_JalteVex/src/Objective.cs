@@ -113,7 +113,7 @@ public class Objective
             // The ad credit reward grows with year and is a multiple of 100, never below 100.
             // Example: year 1969 gives 50^1.12 ≈ 80.0, times 80 / 100 = 64 after truncation, times
             // 100 = 6400 credits. Years up to 1920 fall to the 100 floor.
-            int creditReward = Math.Max(100, (int)(Math.Pow(year - 1919, 1.12) * 80 / 100) * 100);
+            int creditReward = Math.Max(100, (int)(Math.Pow(year - GameParameters.YEAR_START, GameParameters.OBJECTIVE_AD_REWARD_POWER) * GameParameters.OBJECTIVE_AD_REWARD_START_AMOUNT / 100) * 100);
             Reward softCurrencyAdReward = new Reward(RewardType.softCurrencyAdReward, creditReward.ToString());
             // Copies the existing rewards into a new array with the ad reward appended, so the
             // RewardData passed in is changed for every holder of it.

@@ -78,8 +78,8 @@ public class ObjectiveManager : MonoBehaviour {
 
     private void giveFreeToPlayStartRewards()
     {
-        AMCore.Instance.inventoryData.AddHardCurrency(5, false);
-        AMCore.Instance.inventoryData.ChangeSoftCurrency(5000,true, ChangeSoftCurrencyType.generic, 2014);
+        AMCore.Instance.inventoryData.AddHardCurrency(GameParameters.INVESTOR_MODE_AWARD_SPECIAL, false);
+        AMCore.Instance.inventoryData.ChangeSoftCurrency(GameParameters.INVESTOR_MODE_AWARD,true, ChangeSoftCurrencyType.generic, 2014);
     }
 
     void OnWorldPopulated(object sender)

@@ -326,8 +326,8 @@ public class  SceneTransitionManager : UniqueMonoBehaviour
 
                     AMCore.Instance.objectiveManager.OnObjectiveNew(newObjective);
                 
-                    AMCore.Instance.inventoryData.ChangeSoftCurrency(5000, true, ChangeSoftCurrencyType.generic, 2014);
-                    AMCore.Instance.inventoryData.AddHardCurrency(5, false);
+                    AMCore.Instance.inventoryData.ChangeSoftCurrency(GameParameters.STORY_MODE_START_CAPITAL, true, ChangeSoftCurrencyType.generic, 2014);
+                    AMCore.Instance.inventoryData.AddHardCurrency(GameParameters.STORY_MODE_START_CAPITAL_SPECIAL, false);
                 }
                 
                 // Resets the carried-over values so a later new game can't reapply them without

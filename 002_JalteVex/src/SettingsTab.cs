@@ -50,7 +50,7 @@ public class AboutSettingsTab : BaseSettingsTab
 	void Start()
 	{
 		termsButton.onClick.AddListener(OnTermsClicked);
-		versionText.text = "1.0.1." + 164;
+		versionText.text = BuildParameters.BUNDLE_VERSION + "." + BuildParameters.BUILD_NUMBER;
 	}
 
 	void OnTermsClicked()

@@ -141,7 +141,7 @@ public class SocialTradingManager : MonoBehaviour
 				CheckBackendForTransactionsAmount();
 			}
 			
-			yield return new WaitForSeconds(120);
+			yield return new WaitForSeconds(GameParameters.CHECK_GIFTS_INTERVAL);
 		}
 	}
 	

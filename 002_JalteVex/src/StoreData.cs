@@ -170,7 +170,7 @@ public class AEStoreItem
 	public int SoftCurrencySalePrice
 	{
 		// The sale price is 60% rounded toward zero, for example 1999 becomes 1199.
-		get {return (int)(DefaultSoftCurrencyPrice * 0.6f);}
+		get {return (int)(DefaultSoftCurrencyPrice * GameParameters.AIRPLANE_SALE_PERCENTAGE);}
 	}
 }
 

@@ -78,7 +78,7 @@ public class TutorialManager : MonoBehaviour {
 
     IEnumerator StartTutorialDelayer(List<ITutorialStep> steps) {
         // The intro waits for the era unlock screen to close, polling once per frame.
-        AMCore.Instance.UI.UnlockEraView.Show(1919, DictionaryDeserializer.GetText("UnlockEraScreen_Era1"), 0f, 2.2f);
+        AMCore.Instance.UI.UnlockEraView.Show(GameParameters.ERA_START_PIONEER, DictionaryDeserializer.GetText("UnlockEraScreen_Era1"), 0f, 2.2f);
         while (AMCore.Instance.UI.UnlockEraView.IsShowing) {
             yield return new WaitForEndOfFrame();
         }

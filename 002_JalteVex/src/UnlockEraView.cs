@@ -92,7 +92,7 @@ public class UnlockEraView : MonoBehaviour
         // Uses the current era as the index, so it must be valid for MAX_AIRPLANES_FOR_ERA.
         airplanesUnlockedText.text = GameParameters.MAX_AIRPLANES_FOR_ERA[AMCore.Instance.gameLayerManager.CurrentEra].ToString();
         // For 1919 the airplanes panel is hidden, and the sequence later skips its fade and wait.
-        airplanesUnlockedCanvasGroup.gameObject.SetActive(year != 1919);
+        airplanesUnlockedCanvasGroup.gameObject.SetActive(year != GameParameters.ERA_START_PIONEER);
 
         StartCoroutine(DoAnimation(initialWaitTime, timeBeforeUnlockEra));
     }

@@ -19,13 +19,13 @@ public class GameLayerManager : MonoBehaviour {
                 var objManager = AMCore.Instance.objectiveManager;
                 var currentYear = objManager.CurrentYear;
 
-                if (currentYear >= 1937)
+                if (currentYear >= GameParameters.ERA_START_GLOBAL)
                     era = Era.Global;
 
-                if (currentYear >= 1962)
+                if (currentYear >= GameParameters.ERA_START_JET)
                     era = Era.Jet;
 
-                if (currentYear < 1973)
+                if (currentYear < GameParameters.ERA_START_MODERN)
                     era = Era.Modern;
             }
 
