@@ -139,7 +139,7 @@ public class StatsSettingsJobsTests
             Field<TouchDownButton>(options, "AutoSaveButton").OnPointerDown(null);
             Field<TouchDownButton>(options, "UsageStatsButton").OnPointerDown(null);
             TestGame.Frames(40); // the sound level fades over a second
-            Assert.Equal(0.1f, DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton").source.volume, 3);
+            Assert.Equal(0.1f, DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton").source.volume, 3);
             Assert.False(DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.HasStarted);
 
             AMCore.Instance.inventoryData.ChangeSoftCurrency(777, false);
@@ -158,7 +158,7 @@ public class StatsSettingsJobsTests
             Assert.False(Field<bool>(Field<TouchDownButton>(options, "AutoSaveButton"), "toggleState"));
             Assert.False(Field<bool>(Field<TouchDownButton>(options, "UsageStatsButton"), "toggleState"));
             TestGame.Frames(40);
-            Assert.Equal(0.1f, DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton").source.volume, 3);
+            Assert.Equal(0.1f, DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton").source.volume, 3);
         }
     }
 

@@ -1,7 +1,7 @@
 // Other names the game's code uses for the channels of AEAudioChannel (the first argument of
 // SimpleAudioManager.Play and SetAudioChannelVolume), and two holders of sample keys (the second
 // argument). They are ints and strings, not enums, because the calls pass them uncast.
-// Interface and effect sounds go to sharedLayers, like the calls that pass 4.
+// Interface and effect sounds go to sharedLayers, like the game's other interface sounds.
 
 public static class ASFAudioSource { public const int UIMenu = AEAudioChannel.sharedLayers; }
 

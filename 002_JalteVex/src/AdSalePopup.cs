@@ -85,7 +85,7 @@ public class AdSalePopup : BasePopup
 	public override void OnBackgroundTap()
 	{
 		AMCore.Instance.store.renderToTextureViewer.DeactivateActiveItem();
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		Close();
 	}
 
@@ -99,7 +99,7 @@ public class AdSalePopup : BasePopup
 	private void OnCancelButtonClicked()
 	{
 		AMCore.Instance.store.renderToTextureViewer.DeactivateActiveItem();
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		cancelButtonClickedCallback();
 	}
 
@@ -109,7 +109,7 @@ public class AdSalePopup : BasePopup
 		// the callback runs.
 		SetWatchButtonInteractable(interactable: false);
 		AMCore.Instance.store.renderToTextureViewer.DeactivateActiveItem();
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		buttonClickedCallback();
 	}
 

@@ -607,7 +607,7 @@ public class AirplanesController : BaseController, IGameTimeListener
 
             //Send warning sound effect.
             if(airplane.CurrentInAirQueueCycles % 3 == 0)
-                DalneRix.Instance.simpleAudioManager.Play(2, "inAirQueueWarning", 0.65f);
+                DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "inAirQueueWarning", 0.65f);
 
             // The penalty is charged right away here. The accumulated total is only written to the
             // history at landing by PayPenalty, which does not charge the money a second time.

@@ -384,7 +384,7 @@ public class Airport : MonoBehaviour{
 				}
 			}
 
-			DalneRix.Instance.simpleAudioManager.Play(3, "DenyOrErrorSound", 0.5f);
+			DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.airportLayer, "DenyOrErrorSound", 0.5f);
 
 			UnHighlightSlots();
 			AirportHelper.RemovePlacementObject();
@@ -399,7 +399,7 @@ public class Airport : MonoBehaviour{
 		cameraControls.InitCameraForBuildingPlacement();
 		cameraControls.cameraMode = CameraMode.PLACEMENT;
 
-		DalneRix.Instance.simpleAudioManager.Play(3, "ClickGenericBuildingTab", 0.5f);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.airportLayer, "ClickGenericBuildingTab", 0.5f);
 	}
 
 	public void HighlightSlots(AirportEntityType entityType, List<Slot> compatibleSlots){

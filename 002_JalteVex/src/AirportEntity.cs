@@ -328,7 +328,7 @@ public class AirportEntity : MonoBehaviour, IResettableGameObject
             // the price is nonzero.
             if (ShowInfoTextParticles(destinationTransform, -this.airportEntityWO.mySharedInfo.Price, delayFactor, null, "$ "))
             {
-                DalneRix.Instance.simpleAudioManager.Play(3, "BuySound");
+                DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.airportLayer, "BuySound");
                 delayFactor += particleDelayInc;
             }
 
@@ -379,7 +379,7 @@ public class AirportEntity : MonoBehaviour, IResettableGameObject
 
     private System.Collections.IEnumerator PlacementCoroutine(Transform destinationTransform, float dur)
     {
-        DalneRix.Instance.simpleAudioManager.Play(3, "ConfirmOrCreateBuildingOrUpgradeSound");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.airportLayer, "ConfirmOrCreateBuildingOrUpgradeSound");
         // Entering GETTING_PLACED makes later SetEntityMode calls without overwriteMode do nothing
         // until the drop ends, so taps during the animation cannot restyle the building.
         SetEntityMode(AirportEntityMode.GETTING_PLACED);
@@ -446,7 +446,7 @@ public class AirportEntity : MonoBehaviour, IResettableGameObject
             // unlike the amount credited in OnConfirmSell.
             if (ShowInfoTextParticles(this.transform, this.airportEntityWO.mySharedInfo.Price * AirportPopulator.sellPercentage, startParticlesDelay + delayFactor, null, "$ "))
             {
-                DalneRix.Instance.simpleAudioManager.Play(3, "GainMoneySound", 0.9f);
+                DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.airportLayer, "GainMoneySound", 0.9f);
                 delayFactor += particleDelayInc;
             }
 

@@ -11,12 +11,12 @@ public abstract class BasePopup : MonoBehaviour
 
 	public virtual void OnShown()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh");
 	}
 
 	public void Close(bool destroyPopup = true)
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh");
 		// OnCloseHandler must be assigned before Close is called, or this call throws.
 		OnCloseHandler(this, destroyPopup);
 	}

@@ -48,13 +48,13 @@ public class BuyAirportPopup : BasePopup
 
 	private void OnCancelButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		cancelButtonClickedCallback();
 	}
 
 	private void OnSellButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		sellButtonClickedCallback();
 	}
 }

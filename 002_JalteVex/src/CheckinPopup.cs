@@ -128,7 +128,7 @@ public class CheckinPopup : BasePopup
 
 	private void OnCheckinButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		// The handler subscribes per click and unsubscribes in the handler, so it fires once per
 		// check-in.
 		DalneRix.Instance.blueSquareManager.OnCheckinComplete += OnCheckinCompleted;
@@ -149,7 +149,7 @@ public class CheckinPopup : BasePopup
 
 	private void OnCancelButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		cancelButtonClickedCallback();
 	}
 

@@ -77,7 +77,7 @@ public class CloudSaveConflictPopup : BasePopup
 
 	private void OnConfirmButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		if (confirmCallback != null)
 		{
 			// The callback receives true to restore the cloud save, and false to keep the local
@@ -88,7 +88,7 @@ public class CloudSaveConflictPopup : BasePopup
 
 	private void OnCancelButtonClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		// Cancelling clears the selection on both views and hides the confirm buttons, but
 		// restoreCloudSave keeps its last value.
 		HideConfirm();

@@ -51,13 +51,13 @@ public class ConfirmActionPopup : BasePopup
 
     void OnCancelButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         cancelButtonClickedCallback();
     }
 
     void OnButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         buttonClickedCallback();
     }
 }

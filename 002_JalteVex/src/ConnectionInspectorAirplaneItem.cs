@@ -59,7 +59,7 @@ public class ConnectionInspectorAirplaneItem : MonoBehaviour
 	/// </summary>
 	private void OnItemClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 
 		if (OnAirplaneSelected != null) {
 			OnAirplaneSelected.Invoke(airplane);

@@ -106,7 +106,7 @@ public class ConnectionInspectorControlsView : BaseInventoryListView<ConnectionI
 			return;
 		}
 
-		DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh");
 
 		// Kills the running tween first, so a quick toggle does not let two tweens fight over the
 		// position.
@@ -128,7 +128,7 @@ public class ConnectionInspectorControlsView : BaseInventoryListView<ConnectionI
 			return;
 		}
 
-		DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh");
 
 		rectTransform.DOKill();	
 		

@@ -90,7 +90,7 @@ public class ConnectionInspectorGateView : MonoBehaviour
 	/// </summary>
 	private void OnTicketSlideValueChanged(float value)
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton", 1f, false, 0f, 1f, false);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton", 1f, false, 0f, 1f, false);
 
 		TicketPriceIndicator newPriceIndicator = (TicketPriceIndicator)(int)ticketPriceSlider.value;
 
@@ -136,7 +136,7 @@ public class ConnectionInspectorGateView : MonoBehaviour
 
 	private void IncreaseOccupancyClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton", 1f, false, 0f, 1f, false);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton", 1f, false, 0f, 1f, false);
 
 		int price = AMCore.Instance.visualizers.passengerBooster.GetPriceOfBoostForGate(gate, PassengerBoosterVisualizer.PassengerBoosterType.fastForward);
 
@@ -150,7 +150,7 @@ public class ConnectionInspectorGateView : MonoBehaviour
 
 	private void IncreaseHappinessClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton", 1f, false, 0f, 1f, false);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton", 1f, false, 0f, 1f, false);
 
 		int price = AMCore.Instance.visualizers.passengerBooster.GetPriceOfBoostForGate(gate, PassengerBoosterVisualizer.PassengerBoosterType.present);
 
@@ -163,7 +163,7 @@ public class ConnectionInspectorGateView : MonoBehaviour
 
 	private void DecreaseOccupancyClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton", 1f, false, 0f, 1f, false);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton", 1f, false, 0f, 1f, false);
 
 		int price = AMCore.Instance.visualizers.passengerBooster.GetPriceOfBoostForGate(gate, PassengerBoosterVisualizer.PassengerBoosterType.sleep);
 

@@ -39,7 +39,7 @@ public class ConnectionInspectorView : BaseView
 
 		AMCore.Instance.tutorialManager.ShowTutorialOnce(new List<ITutorialStep> { new ConnectionInspectorTicketPricesStep(), new ConnectionInspectorManageStep() });
 
-		DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh", 1f, false, 0f, 1f, false);
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh", 1f, false, 0f, 1f, false);
 
 		AMCore.Instance.UI.InventoryView.Hide();
 		AMCore.Instance.UI.HudView.ObjectiveView.Hide(false);
@@ -164,7 +164,7 @@ public class ConnectionInspectorView : BaseView
 
 		if (!instant)
 		{
-			DalneRix.Instance.simpleAudioManager.Play(4, "FastWhoosh", 1f, false, 0f, 1f, false);
+			DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FastWhoosh", 1f, false, 0f, 1f, false);
 		}
 
 		AMCore.Instance.UI.HudView.ObjectiveView.Show(false);

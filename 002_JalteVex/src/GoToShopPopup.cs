@@ -39,13 +39,13 @@ public class GoToShopPopup : BasePopup
 
     void OnGoToShopButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         goToShopButtonClickedCallback();
     }
 
     void OnCancelButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         cancelButtonClickedCallback();
     }
 }

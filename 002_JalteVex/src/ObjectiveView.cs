@@ -106,13 +106,13 @@ public class ObjectiveView : MonoBehaviour
 
 	private void OnObjectiveInfoButtonTapped()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(2, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "GenericButton");
 		AMCore.Instance.UI.ObjectiveOverlayView.Show();
 	}
 
 	private void OnBackgroundTapped()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(2, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "GenericButton");
 		AMCore.Instance.UI.ObjectiveOverlayView.Show();
 	}
 

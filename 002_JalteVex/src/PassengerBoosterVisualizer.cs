@@ -491,7 +491,7 @@ public class PassengerBoosterVisualizer : MonoBehaviour
         StartReplenishing(PassengerBoosterType.sleep);
         AMCore.Instance.inventoryData.ChangeSoftCurrency(-price);
 
-        DalneRix.Instance.simpleAudioManager.Play(2, "LessPeople", .5f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "LessPeople", .5f);
     }
 
     IEnumerator LeavePassengersOverTime(PassengerWO[] waitingPassengers)
@@ -533,7 +533,7 @@ public class PassengerBoosterVisualizer : MonoBehaviour
         StartReplenishing(PassengerBoosterType.present);
         AMCore.Instance.inventoryData.ChangeSoftCurrency(-price);
 
-        DalneRix.Instance.simpleAudioManager.Play(2, "HappyPeople", .85f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "HappyPeople", .85f);
     }
 
     public void ExecuteBooster_FastForward(GateWO gate)
@@ -584,7 +584,7 @@ public class PassengerBoosterVisualizer : MonoBehaviour
         StartReplenishing(PassengerBoosterType.fastForward);
         AMCore.Instance.inventoryData.ChangeSoftCurrency(-price);
 
-        DalneRix.Instance.simpleAudioManager.Play(2, "MorePeople", .5f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "MorePeople", .5f);
     }
 
     private int CalcSpawnExtraPassengers(GateWO gate)

@@ -66,7 +66,7 @@ public class PrizeVideoView : BaseView
         // The advisor text stays at zero scale until the video has been watched.
         advisorText.localScale = Vector3.zero;
         advisorContainer.DOLocalMoveX(0, .7f).SetEase(Ease.OutExpo);
-        DalneRix.Instance.simpleAudioManager.Play(4, "ObjectiveSemiCompleted");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "ObjectiveSemiCompleted");
     }
 
     public void ShufflePrePrizes()

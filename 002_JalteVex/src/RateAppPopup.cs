@@ -45,13 +45,13 @@ public class RateAppPopup : BasePopup
 
     public override void OnBackgroundTap()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         Close();
     }
 
     void OnStarClicked(int rating)
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         buttonClickedCallback(rating);
     }
 }

@@ -48,13 +48,13 @@ public class RestockPopup : BasePopup
 
     void OnBuyButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         buyButtonClickedCallback();
     }
 
     void OnCancelButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         cancelButtonClickedCallback();
     }
 }

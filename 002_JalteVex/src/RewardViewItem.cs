@@ -36,7 +36,7 @@ public class RewardViewItem : UnityEngine.MonoBehaviour
     public void Show(float delay)
     {
         // The item turns visible at the flash peak, so the flash hides the pop-in.
-        flashImage.DOFade(1, flashInDuration).SetDelay(delay).OnComplete(() => { canvasGroup.alpha = 1; DalneRix.Instance.simpleAudioManager.Play(4, "Whoosh"); });
+        flashImage.DOFade(1, flashInDuration).SetDelay(delay).OnComplete(() => { canvasGroup.alpha = 1; DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "Whoosh"); });
         flashImage.DOFade(0, flashOutDuration).SetDelay(flashInDuration + delay);
     }
     public void Move(float delay, UnityEngine.Vector2 targetPos, Action onMoveComplete)
@@ -56,7 +56,7 @@ public class RewardViewItem : UnityEngine.MonoBehaviour
             // image.
             flashImage.DOFade(0, flashOutDuration).SetDelay(flashInDuration).OnComplete(delegate { UnityEngine.Object.Destroy(gameObject); });
 
-            DalneRix.Instance.simpleAudioManager.Play(4, "FilledBarInstantly", .8f);
+            DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "FilledBarInstantly", .8f);
         });
     }
 

@@ -201,8 +201,8 @@ public partial class RouteWizard : MonoBehaviour {
 
         AMCore.Instance.visualizers.worldActivityNotifier.ShowExclamations();
 
-        DalneRix.Instance.simpleAudioManager.Play(2, "AddedConnection", 1f);
-        DalneRix.Instance.simpleAudioManager.Play(2, "ConfirmAddConnection", 1f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "AddedConnection", 1f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "ConfirmAddConnection", 1f);
 
         selectedAirplaneInfo = null;
         routeAirports.Clear();
@@ -279,7 +279,7 @@ public partial class RouteWizard : MonoBehaviour {
                 HighlightFilteredAirports(filteredAirports);
             }
         }else {
-            DalneRix.Instance.simpleAudioManager.Play(2, "DenyOrErrorSound", 1f);
+            DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "DenyOrErrorSound", 1f);
             
             if (legitAirport.negativeFeedback.Contains(ErrorType.noFreeGatesLastAdded)) {
                 allGatesFullPos = routeAirports[routeAirports.Count - 1].WorldPosition;
@@ -457,7 +457,7 @@ public partial class RouteWizard : MonoBehaviour {
     #region Visualizers & Stack Interaction
     public bool AddAirportToRoute(AirportWO airport) {
         if(routeAirports.Contains(airport)) {
-            DalneRix.Instance.simpleAudioManager.Play(2, "DenyOrErrorSound", 1f);
+            DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "DenyOrErrorSound", 1f);
             return false;
         }
 
@@ -495,7 +495,7 @@ public partial class RouteWizard : MonoBehaviour {
 
         OnAirportAdded(airport);
 
-        DalneRix.Instance.simpleAudioManager.Play(2, "ClickAddDestination", 0.6f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "ClickAddDestination", 0.6f);
         return true;
     }
 
@@ -505,10 +505,10 @@ public partial class RouteWizard : MonoBehaviour {
     /// <returns></returns>
     public bool RemoveLastAirport() {
         if(routeAirports.Count == 0) {
-            DalneRix.Instance.simpleAudioManager.Play(2, "DenyOrErrorSound", 0.8f);
+            DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "DenyOrErrorSound", 0.8f);
             return false;
         }
-        DalneRix.Instance.simpleAudioManager.Play(2, "ClickRemoveDestination", 0.8f);
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.worldLayer, "ClickRemoveDestination", 0.8f);
         //UI update
         if(routeAirports.Count > 1) {
             string airportKeyA = routeAirports[routeAirports.Count - 2].Key;

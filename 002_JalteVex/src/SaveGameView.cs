@@ -100,7 +100,7 @@ public class SaveGameView : MonoBehaviour
 
     void OnChooseButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         SetSelected();
         chooseButtonClickedCallback();
     }

@@ -444,14 +444,14 @@ public class  SceneTransitionManager : UniqueMonoBehaviour
 
     private void StopGameAudio()
     {
-        DalneRix.Instance.simpleAudioManager.KillSoundChannel(3, 1f);
-        DalneRix.Instance.simpleAudioManager.KillSoundChannel(4, 1f);
-        DalneRix.Instance.simpleAudioManager.KillSoundChannel(2, 1f);
+        DalneRix.Instance.simpleAudioManager.KillSoundChannel(AEAudioChannel.airportLayer, 1f);
+        DalneRix.Instance.simpleAudioManager.KillSoundChannel(AEAudioChannel.sharedLayers, 1f);
+        DalneRix.Instance.simpleAudioManager.KillSoundChannel(AEAudioChannel.worldLayer, 1f);
     }
 
     private void StopMainMenuAudio()
     {
-        DalneRix.Instance.simpleAudioManager.KillSoundChannel(1, 1f);
+        DalneRix.Instance.simpleAudioManager.KillSoundChannel(AEAudioChannel.mainMenu, 1f);
     }
 
     public AMEvent OnWorldDestroyedBubble;

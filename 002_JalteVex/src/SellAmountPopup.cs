@@ -77,25 +77,25 @@ public class SellAmountPopup : BasePopup
 
     void OnPlusButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         SetAmount(amount + 1);
     }
 
     void OnMinusButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         SetAmount(amount - 1);
     }
 
     void OnSellButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         sellButtonClickedCallback(amount);
     }
 
     void OnCancelButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         cancelButtonClickedCallback();
     }
 }

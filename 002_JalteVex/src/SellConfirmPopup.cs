@@ -48,13 +48,13 @@ public class SellConfirmPopup : BasePopup
 
     void OnSellButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         sellButtonClickedCallback();
     }
 
     void OnCancelButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         cancelButtonClickedCallback();
     }
 }

@@ -167,7 +167,7 @@ public class SettingsView : BaseView
 
     void OnCloseButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         Hide();
     }
 
@@ -189,7 +189,7 @@ public class SettingsView : BaseView
             }
         }
 
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
     }
 
     void SetNotifications(Type type, int amount)

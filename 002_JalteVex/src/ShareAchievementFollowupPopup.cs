@@ -64,13 +64,13 @@ public class ShareAchievementFollowupPopup : BasePopup
 
     void OnContinueButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         continueButtonClickedCallback();
     }
 
     void OnShareButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         shareButtonClickedCallback(messageText.text);
     }
 }

@@ -48,13 +48,13 @@ public class ShareAchievementPopup : BasePopup
 
     void OnContinueButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         continueButtonClickedCallback();
     }
 
     void OnShareButtonClicked()
     {
-        DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+        DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
         shareButtonClickedCallback();
     }
 }

@@ -26,7 +26,7 @@ public class UserGuideView : BaseView
 		//Should always invoke the base implementation.
 		base.Show();
 		isOpen = true;
-		DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "FastWhoosh", targetVolume: 1f, loop: false);
+		DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "FastWhoosh", targetVolume: 1f, loop: false);
 		ownCanvasGroup.alpha = 0;
 		// Shifting down by one screen height first makes the DOMoveY to 0 slide the panel up from
 		// below the screen.
@@ -52,7 +52,7 @@ public class UserGuideView : BaseView
 		AMCore.Instance.UI.SettingsView.SetActualSettingsWindowVisibility(true);
 
 		isOpen = false;
-		DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "FastWhoosh", targetVolume: 1f, loop: false);
+		DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "FastWhoosh", targetVolume: 1f, loop: false);
 		ownCanvasGroup.DOFade (0f, 0.35f);
 		transform.DOMoveY (-Screen.height, 0.35f).SetEase (Ease.OutQuint).OnComplete (delegate {
 			// Deactivation waits for the slide-out to finish so the animation stays visible.
@@ -75,7 +75,7 @@ public class UserGuideView : BaseView
 
 	private void OnCloseButton()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "GenericButton", targetVolume: 1f, loop: false);
+		DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "GenericButton", targetVolume: 1f, loop: false);
 		Hide();
 	}
 }

@@ -240,7 +240,7 @@ public class WorldActivityNotification : MonoBehaviour, IPointerDownHandler
 		// Drawn above sibling notifications while the reward text plays.
 		transform.SetAsLastSibling();
 		visible = false;
-		DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "GenericButton", targetVolume: 1f, loop: false);
+		DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "GenericButton", targetVolume: 1f, loop: false);
 		warningIcon.gameObject.SetActive(false);
 		balloonCanvasGroup.alpha = 1;
 		balloonCanvasGroup.DOKill();
@@ -280,11 +280,11 @@ public class WorldActivityNotification : MonoBehaviour, IPointerDownHandler
 			// sound.
 			Reward reward = new Reward (type: RewardType.softCurrency, identifier: "10");
 			AMCore.Instance.UI.RewardView.Show (reward, 0f, 0);
-			DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "CrowdHappySurprised", targetVolume: 0.5f, loop: false);
+			DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "CrowdHappySurprised", targetVolume: 0.5f, loop: false);
 		} 
 		else
 		{
-			DalneRix.Instance.simpleAudioManager.Play(channelIDX: 4, key: "CrowdDissapointedSurprise", targetVolume: 0.5f, loop: false);
+			DalneRix.Instance.simpleAudioManager.Play(channelIDX: AEAudioChannel.sharedLayers, key: "CrowdDissapointedSurprise", targetVolume: 0.5f, loop: false);
 		}
 	}
 		else

@@ -124,7 +124,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnPreviousClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 
 		List<AirportWO> airports = AMCore.Instance.worldData.airports;
 		// Sorting reorders the shared world list in place, so anything relying on its order sees
@@ -146,7 +146,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnNextClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 
 		List<AirportWO> airports = AMCore.Instance.worldData.airports;
 		airports.Sort((x, y) => x.GameLongitude.CompareTo(y.GameLongitude));
@@ -164,7 +164,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnUpgradeClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		AMCore.Instance.UI.AirportTemplateShopView.Show(View.AirportWO, OnUpgradeDone);
 	}
 
@@ -175,7 +175,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnSellClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 		// The popup reference is kept so the sell and cancel handlers can close it.
 		popup = SellConfirmPopup.Create("SellConfirmAirport",
 		                                View.AirportWO.FullName,
@@ -201,7 +201,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnBuyClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 
 		AEStoreItem airportStoreItem = AMCore.Instance.store.library.GetAssetByStoreId(View.AirportWO.Key);
 		// The callback runs only on a successful purchase, and it adds the soft currency price to
@@ -214,7 +214,7 @@ public class WorldLevelBehaviour : BaseAirportInspectorBehaviour
 
 	private void OnZoomClicked()
 	{
-		DalneRix.Instance.simpleAudioManager.Play(4, "GenericButton");
+		DalneRix.Instance.simpleAudioManager.Play(AEAudioChannel.sharedLayers, "GenericButton");
 
 		// Zooming in is only allowed for owned airports; otherwise the click just plays the sound.
 		if (View.AirportWO.Owned) {
