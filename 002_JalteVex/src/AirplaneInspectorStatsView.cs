@@ -56,7 +56,7 @@ public class AirplaneInspectorStatsView : MonoBehaviour {
 	public void UpdateValues(){
 		AirplaneSharedInfo sharedInfo = AMCore.Instance.libraries.sharedInfo.AirplanesSharedInfo.First (a => a.Key == airplane.Key);
 
-		int profit = StatsHelper.GetAirplaneData (airplane, 5).profit;
+		int profit = StatsHelper.GetAirplaneData (airplane, AEStatsEnum.PROFIT).profit;
 		profitText.text = FormatProfit (profit);
 
 		int passengerUnits = 0;

@@ -511,7 +511,7 @@ public static class ObjectiveInterpreter {
                     {
                         // Profit is judged from the stats helper's figure for the last 5 periods;
                         // only a positive value counts.
-                        StatsAirplanesData stats = StatsHelper.GetAirplaneData(plane, 5);
+                        StatsAirplanesData stats = StatsHelper.GetAirplaneData(plane, AEStatsEnum.PROFIT);
                         if (stats.profit > 0)
                         {
                             rightAmount++;
