@@ -451,7 +451,8 @@ public class SaveGameManager : UniqueMonoBehaviour
         PersistenceHelper.LoadFromPersistentDataPath(loadKey, out loadedLocalSaveGameObj, false);
         string localMeta = (string)loadedLocalSaveGameObj;
 
-        LocalMetaData = string.IsNullOrEmpty(localMeta) ? null : UnpackMetaData(localMeta);
+        // With no local metadata on disk, the running game stands for the local side.
+        LocalMetaData = UnpackMetaData(string.IsNullOrEmpty(localMeta) ? PackageMetaData() : localMeta);
 
         if (string.IsNullOrEmpty(CloudSaveMetaString))
         {
@@ -464,12 +465,6 @@ public class SaveGameManager : UniqueMonoBehaviour
         if (CloudMetaData == null)
         {
             return saveConflict;
-        }
-
-        // With no local metadata on disk, the running game stands for the local side.
-        if (LocalMetaData == null)
-        {
-            LocalMetaData = UnpackMetaData(PackageMetaData());
         }
         
         if(CloudMetaData.SaveGameID != LocalMetaData.SaveGameID)
