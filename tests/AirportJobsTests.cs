@@ -369,15 +369,21 @@ public class AirportJobsTests
         }
     }
 
+    // The template shop opened inside Amsterdam's airport layer, its one template bought.
+    static void BuyTheTemplateInsideAmsterdam()
+    {
+        Inventory.AddHardCurrency(40, false);
+        ZoomInto("AMS");
+        Press(Ui.AirportInspectorView, "AirportLayerUpgradeButton");
+        Buy(Ui.AirportTemplateShopView.GetComponentsInChildren<AirportTemplatePopupItem>().Single());
+    }
+
     [Fact]
     public void ATemplateBoughtInsideItsAirportRebuildsTheLayerWhereThePlanesFindTheirWay()
     {
         using (new TestGame())
         {
-            Inventory.AddHardCurrency(40, false);
-            ZoomInto("AMS");
-            Press(Ui.AirportInspectorView, "AirportLayerUpgradeButton");
-            Buy(Ui.AirportTemplateShopView.GetComponentsInChildren<AirportTemplatePopupItem>().Single());
+            BuyTheTemplateInsideAmsterdam();
             RunUntil(() => !AMCore.Instance.store.templateHelper.isBusy);
             Assert.True(AirportCameraController.allowTap);
             Assert.Equal(2 * 3 + 3, Entities("AMS").Length);
@@ -400,10 +406,7 @@ public class AirportJobsTests
     {
         using (new TestGame())
         {
-            Inventory.AddHardCurrency(40, false);
-            ZoomInto("AMS");
-            Press(Ui.AirportInspectorView, "AirportLayerUpgradeButton");
-            Buy(Ui.AirportTemplateShopView.GetComponentsInChildren<AirportTemplatePopupItem>().Single());
+            BuyTheTemplateInsideAmsterdam();
             TestGame.Frames(2);
             Assert.True(AMCore.Instance.store.templateHelper.isBusy);
             Assert.True(Layers.GotoWorldLayer());

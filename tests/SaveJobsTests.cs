@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CloudOnce;
 using JalteVex.Garvavik;
 using RALTAVEL.BlueSquare;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Local save and load, autosave and quit, the package serializers and encryption helpers, cloud save.
 public class SaveJobsTests
@@ -15,11 +15,6 @@ public class SaveJobsTests
 	static readonly string Resume = SaveGameManager.SavePackageKey_Resume;
 
 	static SaveGameManager Saves { get { return DalneRix.Instance.saveGameManager; } }
-
-	static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-	}
 
 	// The money in the resume save on disk, as the game reads it back (its metadata).
 	static int SavedMoney()
@@ -131,13 +126,13 @@ public class SaveJobsTests
 
 				CloudSaveConflictPopup popup = UnityEngine.Object.FindObjectOfType<CloudSaveConflictPopup>();
 				Assert.NotNull(popup);
-				SaveGameView local = Get<SaveGameView>(popup, "localSaveGameView"), cloud = Get<SaveGameView>(popup, "cloudSaveGameView");
+				SaveGameView local = Field<SaveGameView>(popup, "localSaveGameView"), cloud = Field<SaveGameView>(popup, "cloudSaveGameView");
 				Assert.NotSame(local, cloud);
-				Assert.Equal("4,321", Get<Text>(cloud, "softCurrencyText").text);
-				Assert.Equal("0", Get<Text>(local, "softCurrencyText").text);
+				Assert.Equal("4,321", Field<Text>(cloud, "softCurrencyText").text);
+				Assert.Equal("0", Field<Text>(local, "softCurrencyText").text);
 
-				Get<Button>(cloud, "chooseButton").onClick.Invoke();
-				Get<Button>(popup, "confirmButton").onClick.Invoke();
+				Field<Button>(cloud, "chooseButton").onClick.Invoke();
+				Field<Button>(popup, "confirmButton").onClick.Invoke();
 				TestGame.RunToGameScene();
 				Assert.Equal(4321, AMCore.Instance.inventoryData.SoftCurrency);
 				Assert.Equal(cloudId, PlayerPrefs.GetString("SaveGameID"));
@@ -232,8 +227,8 @@ public class SaveJobsTests
 				Assert.NotNull(popup);
 				Assert.Equal(first, CloudMeta().SaveGameID); // nothing uploaded while the player chooses
 
-				Get<Button>(Get<SaveGameView>(popup, "localSaveGameView"), "chooseButton").onClick.Invoke();
-				Get<Button>(popup, "confirmButton").onClick.Invoke();
+				Field<Button>(Field<SaveGameView>(popup, "localSaveGameView"), "chooseButton").onClick.Invoke();
+				Field<Button>(popup, "confirmButton").onClick.Invoke();
 				TestGame.Frames(3);
 				Assert.False(popup);
 				Assert.Equal(PlayerPrefs.GetString("SaveGameID"), CloudMeta().SaveGameID);
@@ -266,9 +261,9 @@ public class SaveJobsTests
 
 				CloudSaveConflictPopup popup = UnityEngine.Object.FindObjectOfType<CloudSaveConflictPopup>();
 				Assert.NotNull(popup);
-				Assert.Equal("55", Get<Text>(Get<SaveGameView>(popup, "localSaveGameView"), "softCurrencyText").text);
-				Get<Button>(Get<SaveGameView>(popup, "cloudSaveGameView"), "chooseButton").onClick.Invoke();
-				Get<Button>(popup, "confirmButton").onClick.Invoke();
+				Assert.Equal("55", Field<Text>(Field<SaveGameView>(popup, "localSaveGameView"), "softCurrencyText").text);
+				Field<Button>(Field<SaveGameView>(popup, "cloudSaveGameView"), "chooseButton").onClick.Invoke();
+				Field<Button>(popup, "confirmButton").onClick.Invoke();
 				TestGame.RunToGameScene();
 				Assert.Equal(cloudId, PlayerPrefs.GetString("SaveGameID"));
 				Assert.Equal(0, AMCore.Instance.inventoryData.SoftCurrency);
