@@ -32,6 +32,7 @@ namespace JalteVex.Garvavik
             try
             {
                 BinaryFormatter bFormatter = new BinaryFormatter();
+                bFormatter.Binder = new PackageBinder();
                 using (MemoryStream mStream = new MemoryStream())
                 {
                     mStream.Write(data, 0, data.Length);
@@ -44,6 +45,18 @@ namespace JalteVex.Garvavik
                 Log.DoError(DebugPriority.DEBUG, "DeserializeDataPackage: " + e.Message + e.StackTrace);
             }
             return deserializedDataPackage;
+        }
+
+        // Reads back the package's own classes alone (and arrays of them); any other type in the bytes ends the read.
+        private sealed class PackageBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override System.Type BindToType(string assemblyName, string typeName)
+            {
+                System.Type type = typeof(PersistDataPackage).Assembly.GetType(typeName);
+                if (type == null || (type.IsArray ? type.GetElementType() : type).Namespace != typeof(PersistDataPackage).Namespace)
+                    throw new System.Runtime.Serialization.SerializationException("Not a package type: " + typeName);
+                return type;
+            }
         }
     }
 }
