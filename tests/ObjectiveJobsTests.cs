@@ -66,10 +66,13 @@ public class ObjectiveJobsTests
                 DalneRix.Instance.debugMaster.EnableObjectiveSkipping = true;
                 while (AMCore.Instance.objectiveManager.getCurrentObjective().year < 1937)
                     ContinueInObjectiveOverlay();
+                Achievement eras = AchievementContent.achievements.Single(a => a.LocalIdentifier == "eras_unlocked1");
                 Assert.DoesNotContain("eras_unlocked1", CloudStandIn.UnlockedAchievements);
+                Assert.Equal(DictionaryDeserializer.GetText("Achievement_eras_unlockedLocked1", true), eras.Description);
                 TestGame.Frames(12, 1f);
                 Assert.Contains("eras_unlocked1", CloudStandIn.UnlockedAchievements);
-                Assert.True(AchievementContent.achievements.Single(a => a.LocalIdentifier == "eras_unlocked1").completed);
+                Assert.True(eras.completed);
+                Assert.Equal(DictionaryDeserializer.GetText("Achievement_eras_unlockedHave1", true), eras.Description);
                 Assert.Equal(60, ScoreManager.Instance.getHighscoreByType(ScoreContent.SCORES_BADGE));
 
                 // The badge shows; a tap on it offers to share it.

@@ -17,7 +17,7 @@ public class Achievement
 
 	private string onlineImageLocation;
 
-	public Achievement(string localIdentifier, SubAchievement[] subAchievements, string title, string descLocked, string descUnlocked, string onlineImageLocation)
+	public Achievement(string localIdentifier, SubAchievement[] subAchievements, string title, string descUnlocked, string descLocked, string onlineImageLocation)
 	{
 		this.completed = false;
 		this.subAchievements = subAchievements;
