@@ -385,13 +385,18 @@ public class AirplaneJobsTests
             plane.Health = 60f;
             GameTime.SetFastForward();
             bool repaired = false;
+            float landing = 0f;
             for (int i = 0; i < 3000 && !(repaired && plane.State == AirplaneState.idle); i++)
             {
                 TestGame.Frames(1);
                 repaired |= plane.State == AirplaneState.atMaintenance;
+                if (plane.State == AirplaneState.isLanding && plane.StateDuration > 0f) landing = plane.StateDuration;
             }
 
             Assert.True(repaired);
+            // Worn, it lands slower.
+            AirplaneStateSettings settings = AMCore.Instance.settings.airplaneState;
+            Assert.Equal(settings.stateProgressions[AirplaneState.isLanding].duration * settings.cruisingDurationDamagedMultiplier, landing);
             Assert.Equal(plane.mySharedInfo.MaxHealth, plane.Health);
             FlightData flight = AMCore.Instance.historyManager.GetHistoryByPlaneId(plane.ID, 1).Single();
             Assert.True(flight.maintenanceCost > 0);

@@ -886,8 +886,7 @@ public class AirplanesController : BaseController, IGameTimeListener
     public bool IncrementState(AirplaneWO airplane)
     {
         // A StateDuration of -1 marks a state whose duration has not been set yet.
-        // ResetAirplaneState writes it; ChangeState overwrites it right away with the base
-        // duration.
+        // ResetAirplaneState and ChangeState write it, so each new state sets its duration here.
         if (airplane.StateDuration == -1f)
         {
             airplane.StateDuration = AirplanesStateHelper.GetStateDuration(airplane.State);
@@ -930,7 +929,7 @@ public class AirplanesController : BaseController, IGameTimeListener
         airplane.StatePosition = 0f;
         // Calling ChangeState with the same state still resets progress and starts a new cycle.
         // The boarding, idle and queue waits rely on this to repeat.
-        airplane.StateDuration = AirplanesStateHelper.GetStateDuration(targetState);
+        airplane.StateDuration = -1f;
 
         if (airplane.OnStateChanged != null)
             airplane.OnStateChanged(airplane, cachedCurrentState, targetState);
