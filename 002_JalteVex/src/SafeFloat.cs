@@ -8,17 +8,17 @@ public struct SafeFloat{
 	[Savable]
 	private float offset;
 	[Savable]
-	private float value;
+	private double value;
 
 	public SafeFloat (float value = 0f)
 	{
 		this.offset = UnityEngine.Random.Range(-1000, 1000);
-		this.value = value + this.offset;
+		this.value = (double)value + this.offset;
 	}
 
 	public float GetValue()
 	{
-		return this.value - this.offset;
+		return (float)(this.value - this.offset);
 	}
 
 	public void Dispose ()
