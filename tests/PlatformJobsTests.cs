@@ -214,6 +214,14 @@ public class PlatformJobsTests
             Assert.False(click.source);
             Assert.Null(Audio.Play(AEAudioChannel.sharedLayers, "NoSuchSound"));
 
+            // A one-shot that fades in is heard as it rises, and its pitch set back to normal reaches its source.
+            SimpleAudioClipData rising = Audio.Play(AEAudioChannel.sharedLayers, "GenericButton", 1f, false, 2f, 2f);
+            TestGame.Frames(2);
+            Audio.SetPitch("GenericButton", 1f);
+            TestGame.Frames(1);
+            Assert.True(rising.source.volume > 0f);
+            Assert.Equal(1f, rising.source.pitch);
+
             // The user guide, opened from the settings, slides in with its sound at normal pitch.
             OptionsSettingsTab options = OpenSettings<OptionsSettingsTab>();
             Tap(Field<Button>(options, "UserGuideButton"));

@@ -235,16 +235,8 @@ public class SimpleAudioManager : JITResourceLoader
             }
 
             //Apply lerped values to audioSource
-            if (clipData.loop)
-            {
-                clipData.source.volume = this.GetVolume(clipData.ignoresMute, clipData.currentVolume, clipData.audioChannelIdx);
-            }
-            // Pitch is pushed to the source only when it differs from 1. After a clip is set back
-            // to 1, the source keeps its old pitch until Play runs again.
-            if (clipData.pitch != 1f)
-            {
-                clipData.source.pitch = clipData.pitch;
-            }
+            clipData.source.volume = this.GetVolume(clipData.ignoresMute, clipData.currentVolume, clipData.audioChannelIdx);
+            clipData.source.pitch = clipData.pitch;
             clipData.source.loop = clipData.loop;
         }
     }
