@@ -4,7 +4,7 @@ public class TextParticle : MonoBehaviour {
 
 	public float delay = 0;
 
-	public Color labelColor = Color.white;
+	public Color labelColor = new Color(0.9f,0.9f,1f,1f);
 	public string labelText = string.Empty;
 
 	private float lifeSpanTime = 3f;
@@ -21,9 +21,8 @@ public class TextParticle : MonoBehaviour {
 	}
 
 	void Start () {
-		// The texture is built once here, so changing labelText after Start has no effect;
-		// labelColor is not passed in, so a red label still draws in the fixed tint.
-		particleTexture = DalneRix.Instance.textureUtility.TextToTexture2D (labelText, new Color(0.9f,0.9f,1f,1f), LCFontSize._32, LCFont.Noa,   -1);
+		// The texture is built once here, so changing labelText or labelColor after Start has no effect.
+		particleTexture = DalneRix.Instance.textureUtility.TextToTexture2D (labelText, labelColor, LCFontSize._32, LCFont.Noa,   -1);
 		if (particleTexture != null)
 			labelSize = new Vector2 (particleTexture.width, particleTexture.height);
 
