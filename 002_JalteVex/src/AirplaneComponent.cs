@@ -573,8 +573,8 @@ public class AirplaneComponent : MonoBehaviour, IGameTimeListener, IWorldObjectC
 
     private void UpdateAirplanePositions(float deltaGameTime)
     {
-        // A StateDuration of -1 marks a state with no timed progress, so positions are left
-        // untouched.
+        // A StateDuration of -1 marks a state with no timed progress, or a new state whose duration
+        // is not set yet, so positions are left untouched.
         if (myAirplaneWO.StateDuration == -1) return;
 
         if (AMCore.Instance.gameLayerManager.currentGameLayer == GameLayerType.world)
